@@ -1,0 +1,183 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+/// <summary>
+/// Spinning enemy: turns as its EnemyBrain directs, loops a motor sound only while turning, and
+/// ends the round when a player touches it outside the Alarm1 animation.
+/// </summary>
+public sealed class SpinnerEnemy : MovingObject
+{
+    private AnimationSet anim;
+    private EnemyBrain senseSys;
+    private Level level;
+    private Actor player;
+    private SoundEffectInstance motionBeep;
+    private bool alarmSituation;
+
+    public SpinnerEnemy(Context game, Level leve, Vector2 start, EnemyBrain osys)
+        : base(game, 2f, start, new Vector2(44f, 69f), new Vector2(20f, 40f), new Vector2(12f, 22f), 22f)
+    {
+        level = leve;
+        anim = SpriteAnimations.BuildShortAnimations();
+        senseSys = osys;
+        player = leve.GetPlayer();
+        aoz(1.0f, new Vector2(0f, -0.4f));
+        aoz(1.2f, 1.5f, 3f, 10f);
+        alarmSituation = false;
+        aol.avw().adn(Faction.Enemy);
+        aom.avw().adn(Faction.Enemy);
+        aol.avw().adn(new Callback(OnContact));
+        aom.avw().adn(new Callback(OnContact));
+        motionBeep = Audio2.xs(FrameFlag.GAME_ENEMY_DETECT);
+        motionBeep.IsLooped = true;
+    }
+
+    public void ScaleMotorVolume(float slowDown)
+    {
+        bool flag = false;
+        if (motionBeep.State == SoundState.Playing)
+        {
+            // Stop before changing volume and restart after, so the change is heard on a sound
+            // that is already playing.
+            motionBeep.Stop();
+            flag = true;
+        }
+        // The factor compounds on each call: 0.5 twice turns volume 1.0 into 0.25, and nothing
+        // here restores it.
+        motionBeep.Volume = motionBeep.Volume * slowDown;
+        if (flag)
+            motionBeep.Play();
+    }
+
+    public bool IsWaiting() { return alarmSituation; }
+
+    public void SetWaiting(bool alarm)
+    {
+        alarmSituation = alarm;
+        if (alarmSituation)
+            anim.vk(AnimationKey.Alarm1);
+        else
+            anim.vk(AnimationKey.Normal1);
+    }
+
+    public void ReleaseSound()
+    {
+        // Only a playing instance is disposed; a stopped one stays undisposed, so every later use
+        // checks IsDisposed first.
+        if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Playing)
+        {
+            motionBeep.Stop();
+            motionBeep.Dispose();
+        }
+    }
+
+    public override void Update(GameTime time, InputState c)
+    {
+        anim.vk(time);
+
+        if (alarmSituation)
+        {
+
+            // In alarm, a player within 100 units while Features.agi is positive calms the enemy,
+            // and this frame skips the brain.
+            if (Features.agi > 0f && Vector2.Distance(aol.cvt(), Coords.ama(player.cty().cre())) < 100f)
+            {
+                SetWaiting(false);
+                return;
+            }
+        }
+        else
+        {
+            // While this global condition holds the enemy stands still in Alarm1, which also makes
+            // contact harmless.
+            if (Features.agl && Features.agj == 0)
+            {
+                this.aon.byc(0f);
+                anim.vk(AnimationKey.Alarm1);
+                return;
+            }
+            Direction move_angular = senseSys.__ne259d5310309d15228339f31(time, Coords.ama(aom.avw().cre()));
+            if (move_angular == Direction.NONE)
+            {
+                aon.byc(0f);
+                anim.vk(AnimationKey.Normal1);
+                if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Playing)
+                    motionBeep.Stop();
+            }
+            else if (move_angular == Direction.STAYING)
+            {
+                aon.byc(0f);
+                anim.vk(AnimationKey.Alarm1);
+                if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Playing)
+                    motionBeep.Stop();
+            }
+            else if (move_angular == Direction.MovementRight)
+            {
+                // Both spin branches scale the same rate by 2π and differ only in sign; aos
+                // mirrors the sprite to match the direction.
+                aon.byc(aot * MathHelper.TwoPi);
+                anim.vk(AnimationKey.Spin1);
+                aos = false;
+
+                // Play only from Stopped, so a loop already running is not restarted each frame.
+                if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Stopped)
+                    motionBeep.Play();
+            }
+            else if (move_angular == Direction.MovementLeft)
+            {
+                aon.byc(-MathHelper.TwoPi * aot);
+                anim.vk(AnimationKey.Spin1);
+                aos = true;
+                if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Stopped)
+                    motionBeep.Play();
+            }
+        }
+    }
+
+    public override void Draw(SpriteBatch batchdraw)
+    {
+        Rectangle sourceRec = Rectangle.Empty;
+        sourceRec = new Rectangle((int)(aol.cvt().X - (aol.avx().X / 2f) - aow.X), (int)(aol.cvt().Y - (aol.avx().Y / 2f) - aow.Y + 2f), (int)aou.X, (int)aou.Y);
+        anim.vk(batchdraw, sourceRec, 0f, aos, Color.White);
+        if (Debug.bay)
+        {
+            foreach (Particle dyn in aoy)
+            {
+                dyn.aqy(batchdraw);
+            }
+        }
+    }
+
+
+    public bool OnContact(Collider theOtherGuy, Collider thisGuy, CollisionInfo type)
+    {
+        // Contacts with an untagged collider, or after the mission is completed, are ignored.
+        if (theOtherGuy.cvf().cqz() == null || thisGuy.cvf().cqz() == null || level.GetState() == LevelMode.Mission_Completed)
+        {
+            return true;
+        }
+
+        //determine first objects:
+        Faction c1obj_type = (Faction)theOtherGuy.cvf().cqz();
+        Faction c2obj_type = (Faction)thisGuy.cvf().cqz();
+
+        //check now what is colliding:
+        bool c1is_player = (c1obj_type == Faction.Player || c1obj_type == Faction.PlayerWheel || c2obj_type == Faction.Player || c2obj_type == Faction.PlayerWheel);
+        bool c1is_enemy = (c1obj_type == Faction.Enemy || c2obj_type == Faction.Enemy);
+
+        if (c1is_player)
+        {
+            // Alarm1 is the harmless state; both standing still and calming set it, so only
+            // Normal1 or Spin1 can end the round.
+            if (c1is_enemy && anim.vj != AnimationKey.Alarm1)
+            {
+                level.ScheduleLevelChange(3, EventKind.Killed);
+            }
+        }
+        return true;
+    }
+}
