@@ -52,6 +52,8 @@ public sealed class Actor : MovingObject
         this.SetForce(1f, new Vector2(0.0f, -.400f));
 
         this.SetSpring(5f, 1.5f, 3f, 10f);
+        // The motor stays off until the player is in play, so it stands at the door meanwhile.
+        this.hinge.SetMotorSpeed(0f);
 
         this.topBody.GetBody().SetUserData(Faction.PlayerBody);
         this.bottomBody.GetBody().SetUserData(Faction.PlayerWheel);
@@ -61,7 +63,7 @@ public sealed class Actor : MovingObject
         this.crashed = false;
         this.destroyed = false;
 
-        this.bottomBody.GetBody().AddCondition(new Callback(this.HandleContact));
+        this.bottomBody.GetBody().AddCollisionHandler(new Callback(this.HandleContact));
 
         this.animations.Play(AnimationKey.Idle);
         // Multiplies landing speed into how far a drop platform sinks.
@@ -213,13 +215,13 @@ public sealed class Actor : MovingObject
             if (hazard.HandleCollisionWith(this))
             {
                 this.crashed = true;
-                this.AddToWorld(this.level.GetWorld());
+                this.RemoveFrom(this.level.GetWorld());
             }
         }
 
         // A near-zero vertical speed ends the jump state and goes back to Idle. Starting a jump
         // needs a stricter 0.005.
-        if (this.isStarted && System.Math.Abs(this.GetBottomBody().GetVelocity().Y) < 0.05f)
+        if (this.isStarted && System.Math.Abs(this.GetBottomBody().LinearVelocity.Y) < 0.05f)
         {
             this.isStarted = false;
             this.animations.Play(AnimationKey.Idle);
@@ -357,7 +359,7 @@ public sealed class Actor : MovingObject
 
                     // Jumping needs a fresh press and almost no vertical speed, which rules out
                     // jumps in mid-air.
-                    if (input.JustPressed(InputMode.Jump) && System.Math.Abs(this.GetBottomBody().GetVelocity().Y) < .005f)
+                    if (input.JustPressed(InputMode.Jump) && System.Math.Abs(this.GetBottomBody().LinearVelocity.Y) < .005f)
                     {
                         this.braking = false;
                         // The horizontal part of the jump force comes from the current motor
@@ -410,30 +412,30 @@ public sealed class Actor : MovingObject
         }
     }
 
-    public void AddToWorld(Context context)
+    public void RemoveFrom(Context context)
     {
-        context.AddBody(this.GetTopBody());
-        context.AddBody(this.GetBottomBody());
+        context.RemoveBody(this.GetTopBody());
+        context.RemoveBody(this.GetBottomBody());
     }
 
     public bool HandleContact(Collider first, Collider second, CollisionInfo contact)
     {
         // Checked before the casts, because unboxing null into an enum throws. Outside Playing,
         // contacts have no effect.
-        if (first.GetParentBody().GetUserData() == null || second.GetParentBody().GetUserData() == null || this.level.GetState() != LevelMode.Playing)
+        if (first.GetBody().GetUserData() == null || second.GetBody().GetUserData() == null || (this.level.GetState() != LevelMode.Playing && this.level.GetState() != LevelMode.Leaving))
         {
             return true;
         }
 
-        Faction firstFaction = (Faction)first.GetParentBody().GetUserData();
-        Faction secondFaction = (Faction)second.GetParentBody().GetUserData();
+        Faction firstFaction = (Faction)first.GetBody().GetUserData();
+        Faction secondFaction = (Faction)second.GetBody().GetUserData();
 
         bool isPlayer = firstFaction == default(Faction) || firstFaction == Faction.PlayerWheel || (secondFaction == default(Faction) || secondFaction == Faction.PlayerWheel);
         bool isPlatform = firstFaction == Faction.OneWayPlatform || firstFaction == Faction.SolidPlatform || secondFaction == Faction.OneWayPlatform || secondFaction == Faction.SolidPlatform ||
             firstFaction == Faction.DropPlatform || secondFaction == Faction.DropPlatform || firstFaction == Faction.ScreenDropPlatform || secondFaction == Faction.ScreenDropPlatform ||
             (firstFaction == Faction.Walls || secondFaction == Faction.Walls);
 
-        var velocity = this.GetBottomBody().GetVelocity();
+        var velocity = this.GetBottomBody().LinearVelocity;
 
         // Keeps the highest downward speed seen during contacts. It is never reset here.
         if (velocity.Y > this.MaxHeight)
@@ -458,11 +460,11 @@ public sealed class Actor : MovingObject
                 // Only one side is moved. If both are drop platforms, only the first sinks.
                 // Example: speed 2 at dropSpeed 4 sinks 8 display units, converted to simulation
                 // units.
-                first.GetParentBody().SetPosition(new Vector2(first.GetParentBody().GetPosition().X, first.GetParentBody().GetPosition().Y + Coords.ToSimulation(velocity.Y * this.dropSpeed)));
+                first.GetBody().SetPosition(new Vector2(first.GetBody().GetPosition().X, first.GetBody().GetPosition().Y + Coords.ToSimulation(velocity.Y * this.dropSpeed)));
             }
             else if (secondFaction == Faction.DropPlatform || secondFaction == Faction.ScreenDropPlatform)
             {
-                second.GetParentBody().SetPosition(new Vector2(second.GetParentBody().GetPosition().X, second.GetParentBody().GetPosition().Y + Coords.ToSimulation(velocity.Y * this.dropSpeed)));
+                second.GetBody().SetPosition(new Vector2(second.GetBody().GetPosition().X, second.GetBody().GetPosition().Y + Coords.ToSimulation(velocity.Y * this.dropSpeed)));
             }
 
             if (firstFaction == Faction.ScreenDropPlatform || secondFaction == Faction.ScreenDropPlatform)

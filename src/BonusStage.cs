@@ -21,9 +21,9 @@ public sealed class BonusStage : Level
         Player = new Actor(World, this, new Vector2(74f, 405f));
        
         Curtain = new StateMachine(new Point(74, 450), this);
-        Sign = new Signpost(new Point(250, 105), this);
+        Sign = new ViewportTracker(new Point(250, 105), this);
 
-        Sign.AddMessage(new Dialogue(200, Localizer.LookupString(159072775)));
+        Sign.AddChild(new Dialogue(200, Localizer.LookupString(159072775)));
 
         // Only 0 is special here; every other instruction value shows the objective line.
         if (instruction == 0)
@@ -74,7 +74,7 @@ public sealed class BonusStage : Level
         Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
         
-        GetCamera().CenterOn(new Vector2(250f, 250f));
+        GetCamera().SetCenter(new Vector2(250f, 250f));
         Controller.SetEnabled(false);
     }
 

@@ -12,9 +12,9 @@ public sealed class BridgeLevel : Level
     {
         Player = new Actor(World, this, new Vector2(74, 405));
         Curtain = new StateMachine(new Point(50,450), this);
-        Sign = new Signpost(new Point(450,450), this);        
+        Sign = new ViewportTracker(new Point(450,450), this);        
 
-        Sign.AddConfirmDialog(new Dialogue(150, Localizer.LookupString(159076781)));
+        Sign.AddChild(new Dialogue(150, Localizer.LookupString(159076781)));
         Dialogues.Add(new Dialogue(150, Localizer.LookupString(159076836)));
 
         // This goes into Pickups, while IntroLevel puts its DropPlatformActor into Hazards.
@@ -24,11 +24,11 @@ public sealed class BridgeLevel : Level
         Hazards.Add(new ScreenRelativeMover(World, new Vector2(50, 250), new Vector2(20, 20), 5));
         // The cannon is given this level as well as the world.
         Hazards.Add(new Cannon(World, new Vector2(250,300), new Vector2(20,20),5,10, this));
-        Player.AddHazard(Sign);
+        Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);        
 
-        GetCamera().SetBoundaries(new Vector2(250, 250));
-        Controller.SetBool(false);
+        GetCamera().SetCenter(new Vector2(250, 250));
+        Controller.SetEnabled(false);
     }
 
     public override void Update(GameTime gameTime, InputState inputState)

@@ -16,9 +16,9 @@ public sealed class CaveLevel : Level
         //create player at spawnpoint
         Player = new Actor(World, this, new Vector2(51, 200));        
         Curtain = new StateMachine(new Point(51, 305), this);
-        Sign = new Signpost(new Point(450,450), this);
+        Sign = new ViewportTracker(new Point(450,450), this);
 
-        Sign.AddConfirmDialog(new Dialogue(100, Localizer.LookupString(159076471)));
+        Sign.AddChild(new Dialogue(100, Localizer.LookupString(159076471)));
         
         // Rounds 0, 1 and 2 have scripted lines, with round 1 being a single closing line. Round 3
         // onward uses PickLine.
@@ -51,12 +51,12 @@ public sealed class CaveLevel : Level
         Hazards.Add(new MovingPlatform(World, new Vector2(120, 365), new Vector2(20, 20), 3, Player.GetHalfLength()));
         Hazards.Add(new MovingPlatform(World, new Vector2(50, 315), new Vector2(20, 20), 5, Player.GetHalfLength()));
         Entities.Add(new SpinnerEnemy(World, this, new Vector2(250, 250), PathBuilder.SizeUp(425, 225, 1)));
-        Player.AddHazard(Sign);
+        Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
         
 
-        GetCamera().SetBoundaries(new Vector2(250, 250));
-        Controller.SetBool(false);
+        GetCamera().SetCenter(new Vector2(250, 250));
+        Controller.SetEnabled(false);
     }
 
     public override void Update(GameTime gameTime, InputState inputState)

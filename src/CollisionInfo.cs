@@ -242,9 +242,9 @@ public sealed partial class CollisionInfo
         if (!sensor)
         {
             // Runs on every update of a non-sensor contact, touching or not.
-            if (contactManager.PreSolve != null)
+            if (contactManager.Collided != null)
             {
-                contactManager.PreSolve.Invoke(this, ref oldManifold);
+                contactManager.Collided.Invoke(this, ref oldManifold);
             }
         }
     }

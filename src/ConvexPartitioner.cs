@@ -59,7 +59,7 @@ public static class ConvexPartitioner
                 {
                     if (ConvexPartitioner.Left(ConvexPartitioner.At(i - 1, vertices), ConvexPartitioner.At(i, vertices), ConvexPartitioner.At(j, vertices)) && ConvexPartitioner.RightOn(ConvexPartitioner.At(i - 1, vertices), ConvexPartitioner.At(i, vertices), ConvexPartitioner.At(j - 1, vertices)))
                     {
-                        intersection = LineIntersector.bun(ConvexPartitioner.At(i - 1, vertices), ConvexPartitioner.At(i, vertices), ConvexPartitioner.At(j, vertices), ConvexPartitioner.At(j - 1, vertices));
+                        intersection = LineIntersector.LineIntersection(ConvexPartitioner.At(i - 1, vertices), ConvexPartitioner.At(i, vertices), ConvexPartitioner.At(j, vertices), ConvexPartitioner.At(j - 1, vertices));
                         if (ConvexPartitioner.Right(ConvexPartitioner.At(i + 1, vertices), ConvexPartitioner.At(i, vertices), intersection))
                         {
                             distance = ConvexPartitioner.SquareDistance(ConvexPartitioner.At(i, vertices), intersection);
@@ -74,7 +74,7 @@ public static class ConvexPartitioner
 
                     if (ConvexPartitioner.Left(ConvexPartitioner.At(i + 1, vertices), ConvexPartitioner.At(i, vertices), ConvexPartitioner.At(j + 1, vertices)) && ConvexPartitioner.RightOn(ConvexPartitioner.At(i + 1, vertices), ConvexPartitioner.At(i, vertices), ConvexPartitioner.At(j, vertices)))
                     {
-                        intersection = LineIntersector.bun(ConvexPartitioner.At(i + 1, vertices), ConvexPartitioner.At(i, vertices), ConvexPartitioner.At(j, vertices), ConvexPartitioner.At(j + 1, vertices));
+                        intersection = LineIntersector.LineIntersection(ConvexPartitioner.At(i + 1, vertices), ConvexPartitioner.At(i, vertices), ConvexPartitioner.At(j, vertices), ConvexPartitioner.At(j + 1, vertices));
                         if (ConvexPartitioner.Left(ConvexPartitioner.At(i - 1, vertices), ConvexPartitioner.At(i, vertices), intersection))
                         {
                             distance = ConvexPartitioner.SquareDistance(ConvexPartitioner.At(i, vertices), intersection);
@@ -154,9 +154,9 @@ public static class ConvexPartitioner
             }
         }
 
-        // A convex polygon with more than cnp vertices is halved, and both halves share vertices 0
+        // A convex polygon with more than MaxPolygonVertices vertices is halved, and both halves share vertices 0
         // and Count/2. With 10 vertices, the halves are 0–5 and 5–9 plus 0.
-        if (vertices.Count > EngineFlags.cnp)
+        if (vertices.Count > EngineFlags.MaxPolygonVertices)
         {
             lowerPolygon = ConvexPartitioner.Copy(0, vertices.Count / 2, vertices);
             upperPolygon = ConvexPartitioner.Copy(vertices.Count / 2, 0, vertices);
@@ -220,7 +220,7 @@ public static class ConvexPartitioner
         for (int k = 0; k < vertices.Count; k++)
         {
             Vector2 intersection;
-            if ((k + 1) % vertices.Count != i && k != i && (k + 1) % vertices.Count != j && k != j && LineIntersector.buo(ConvexPartitioner.At(i, vertices), ConvexPartitioner.At(j, vertices), ConvexPartitioner.At(k, vertices), ConvexPartitioner.At(k + 1, vertices), out intersection))
+            if ((k + 1) % vertices.Count != i && k != i && (k + 1) % vertices.Count != j && k != j && LineIntersector.TryLineIntersectionCopy(ConvexPartitioner.At(i, vertices), ConvexPartitioner.At(j, vertices), ConvexPartitioner.At(k, vertices), ConvexPartitioner.At(k + 1, vertices), out intersection))
             {
                 return false;
             }

@@ -36,7 +36,7 @@ public sealed class DialogueBuilder
 
     public DialogueBuilder(Level level)
     {
-        this.usedKeys = KeyUtil.ctw();
+        this.usedKeys = KeyUtil.GetBoundKeys();
         this.current = default(Dialogue);
         this.level = level;
         this.lines = new List<string>();
@@ -76,21 +76,21 @@ public sealed class DialogueBuilder
         this.current = dialogue;
         this.keyHandled = false;
         this.pressedKey = Keys.None;
-        if (dialogue.btv)
+        if (dialogue.HasKind)
         {
             this.waitingForKey = true;
-            this.inputMode = dialogue.btw;
+            this.inputMode = dialogue.Kind;
         }
         else
         {
             this.waitingForKey = false;
         }
-        this.lineHeight = this.GetFont().MeasureString(dialogue.cyg()).Y;
-        this.scaledLineHeight = this.GetFont().MeasureString(dialogue.cyg()).Y * Textures.azg.byn;
+        this.lineHeight = this.GetFont().MeasureString(dialogue.GetText()).Y;
+        this.scaledLineHeight = this.GetFont().MeasureString(dialogue.GetText()).Y * Textures.azg.byn;
         // The width comes from the dialogue, and WrapText needs it to work out how many characters
         // fit on a line. The height of 10 is only a placeholder until WrapText sizes the box to
         // the real text.
-        bounds = new Rectangle(0, 0, dialogue.bty(), 10);
+        bounds = new Rectangle(0, 0, dialogue.GetId(), 10);
         this.lineIndex = 0;
         this.charIndex = 0;
         this.charDelay = 20;
@@ -100,16 +100,16 @@ public sealed class DialogueBuilder
         // lines would remain.
         this.lines.Clear();
         this.shownLines.Clear();
-        this.WrapText(dialogue.cyg());
+        this.WrapText(dialogue.GetText());
         this.elapsed = TimeSpan.Zero;
-        if (dialogue.btt)
+        if (dialogue.IsFlagged)
         {
             level.ChangeState(LevelMode.Dialogue);
         }
 
-        if (dialogue.btx() != -1)
+        if (dialogue.GetLevel() != -1)
         {
-            level.GetPlayer().bmk(dialogue.btx());
+            level.GetPlayer().SetAnimationIndex(dialogue.GetLevel());
         }
 
         // Placement needs the box size that WrapText just set, so it has to come after that call.
@@ -117,12 +117,12 @@ public sealed class DialogueBuilder
         // display's right edge. For example, with the player at X 400, a frame width of 32, a box
         // 200 wide and a display 600 wide, the right edge would reach 616, so X becomes 384 - 200
         // = 184.
-        Vector2 playerPosition = Coords.ama(level.GetPlayer().cty().cre());
+        Vector2 playerPosition = Coords.ToDisplay(level.GetPlayer().GetTopBody().GetPosition());
         int left = (int)(playerPosition.X - SpriteAnimations.FrameWidth / 2);
         int right = (int)(playerPosition.X + SpriteAnimations.FrameWidth / 2);
         int top = (int)(playerPosition.Y - SpriteAnimations.FrameHeight / 2);
         this.position.X = right;
-        if (right + bounds.Width > Display.axt.Width)
+        if (right + bounds.Width > Display.Viewport.Width)
         {
             this.position.X = left - bounds.Width;
         }
@@ -153,7 +153,7 @@ public sealed class DialogueBuilder
 
     public SpriteFont GetFont()
     {
-        return Textures.azc[Textures.azg.byh];
+        return Textures.Fonts[Textures.azg.Name];
     }
 
     /// <summary>
@@ -166,7 +166,7 @@ public sealed class DialogueBuilder
         int right = (int)(anchor.X + SpriteAnimations.FrameWidth / 2);
         int top = (int)(anchor.Y - SpriteAnimations.FrameHeight / 2);
         this.target.X = right;
-        if (right + bounds.Width > Display.axt.Width)
+        if (right + bounds.Width > Display.Viewport.Width)
         {
             this.target.X = left - bounds.Width;
         }
@@ -201,8 +201,8 @@ public sealed class DialogueBuilder
             spriteBatch.DrawString(this.GetFont(), line, bottomLeft, Color.White);
             spriteBatch.DrawString(this.GetFont(), line, topRight, Color.White);
             spriteBatch.DrawString(this.GetFont(), line, topLeft, Color.White);
-            spriteBatch.DrawString(this.GetFont(), line, shadowPosition, Textures.azg.byk);
-            spriteBatch.DrawString(this.GetFont(), line, textPosition, Textures.azg.byi);
+            spriteBatch.DrawString(this.GetFont(), line, shadowPosition, Textures.azg.ShadowColor);
+            spriteBatch.DrawString(this.GetFont(), line, textPosition, Textures.azg.TextColor);
             textPosition.Y += this.lineHeight;
             shadowPosition.Y += this.lineHeight;
             bottomLeft.Y += this.lineHeight;
@@ -236,7 +236,7 @@ public sealed class DialogueBuilder
         // Only a frame with exactly one key down is taken as the answer to a key prompt.
         if (this.waitingForKey)
         {
-            List<Keys> keys = input.ctd();
+            List<Keys> keys = input.PressedKeys();
             if (keys.Count == 1)
             {
                 // The two inserts put the notice first and the prompt again behind it. A key that
@@ -251,7 +251,7 @@ public sealed class DialogueBuilder
                 }
                 else
                 {
-                    KeyUtil.aoi(this.inputMode, keys[0]);
+                    KeyUtil.SetPrimaryBinding(this.inputMode, keys[0]);
                     this.usedKeys.Add(keys[0]);
                     isIdle = true;
                 }
@@ -416,22 +416,22 @@ public sealed class DialogueBuilder
     {
         int choice = 0;
         bool repeated = false;
-        if (levelId != Debug.bbc)
+        if (levelId != Debug.LastLevel)
         {
-            Debug.bbb = EventKind.None;
-            Debug.bbc = levelId;
+            Debug.LastEvent = EventKind.None;
+            Debug.LastLevel = levelId;
         }
         else
         {
-            repeated = Debug.bbb == kind;
-            Debug.bbb = kind;
+            repeated = Debug.LastEvent == kind;
+            Debug.LastEvent = kind;
         }
 
         // When the same kind of event repeats, there is a one-in-two chance of a repeat remark
         // chosen from seven.
-        if (repeated && Debug.bax.Next(0, 2) == 0)
+        if (repeated && Debug.Random.Next(0, 2) == 0)
         {
-            choice = Debug.bax.Next(0, 7);
+            choice = Debug.Random.Next(0, 7);
             int repeatChoice = choice;
             switch (repeatChoice)
             {
@@ -458,7 +458,7 @@ public sealed class DialogueBuilder
             {
                 // Only values 0 to 3 have their own remark, so the shared default line comes up 2
                 // times in 6.
-                choice = Debug.bax.Next(0, 6);
+                choice = Debug.Random.Next(0, 6);
                 int stuckChoice = choice;
                 switch (stuckChoice)
                 {
@@ -479,7 +479,7 @@ public sealed class DialogueBuilder
             {
                 // Values 2, 4 and 11 fall through to the shared default line, which gives it 3
                 // chances in 12.
-                choice = Debug.bax.Next(0, 12);
+                choice = Debug.Random.Next(0, 12);
                 int diedChoice = choice;
                 switch (diedChoice)
                 {
@@ -508,7 +508,7 @@ public sealed class DialogueBuilder
 
             case EventKind.Hurt:
             {
-                choice = Debug.bax.Next(0, 6);
+                choice = Debug.Random.Next(0, 6);
                 int hurtChoice = choice;
                 switch (hurtChoice)
                 {
@@ -529,7 +529,7 @@ public sealed class DialogueBuilder
 
             case EventKind.Fell:
             {
-                choice = Debug.bax.Next(0, 6);
+                choice = Debug.Random.Next(0, 6);
                 int fellChoice = choice;
                 switch (fellChoice)
                 {

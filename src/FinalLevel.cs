@@ -18,9 +18,9 @@ public sealed class FinalLevel : Level
         //create player at spawnpoint
         Player = new Actor(World, this, new Vector2(140, 405));
         Curtain = new StateMachine(new Point(140,450), this);
-        Sign = new Signpost(new Point(250,140), this);
+        Sign = new ViewportTracker(new Point(250,140), this);
 
-        Sign.AddConfirmDialog(new Dialogue(200, Localizer.LookupString(159077755)));
+        Sign.AddChild(new Dialogue(200, Localizer.LookupString(159077755)));
 
         if (round == 0)
         {
@@ -36,8 +36,8 @@ public sealed class FinalLevel : Level
             Dialogues.Add(new Dialogue(150, Localizer.LookupString(159077581), true));
             // Round 1 copies the save and player count into static Debug fields, which keep them
             // after this level is gone.
-            Debug.save = Save;
-            Debug.playerCount = p;
+            Debug.LastEvent = Save;
+            Debug.LastLevel = p;
         }
         else
         {
@@ -70,12 +70,12 @@ public sealed class FinalLevel : Level
         Entities.Add(new SpinnerEnemy(World, this, new Vector2(150, 200), PathBuilder.SizeUp(65, 185, 2)));
         Entities.Add(new SpinnerEnemy(World, this, new Vector2(350, 200), PathBuilder.SizeUp(435, 315, 2)));    
         Entities.Add(new SpinnerEnemy(World, this, new Vector2(250, 300), PathBuilder.SizeUp(150, 350, 1)));
-        Player.AddHazard(Sign);
+        Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
 
 
-        GetCamera().SetBoundaries(new Vector2(250, 250));
-        Controller.SetBool(false);
+        GetCamera().SetCenter(new Vector2(250, 250));
+        Controller.SetEnabled(false);
 
         // This static flag outlives the level. In this class only ResetEntities clears it.
         KeyUtil.useAlternate = true;

@@ -46,19 +46,19 @@ public sealed class FixedRevoluteJoint : Joint
 
     public FixedRevoluteJoint(Body body, Vector2 anchorPoint, Vector2 localAnchorB) : base(body)
     {
-        baq(FarseerPhysics.Dynamics.Joints.JointType.FixedRevolute);
+        SetJointType(FarseerPhysics.Dynamics.Joints.JointType.FixedRevolute);
         SetAnchorPoint(anchorPoint);
         this.localAnchorB = localAnchorB;
-        // The reference is the negated value of cwb().crn() at construction, and GetJointAngle
+        // The reference is the negated value of the body angle at construction, and GetJointAngle
         // measures from this reference.
-        SetReferenceAngle(-cwb().crn());
+        SetReferenceAngle(-GetBodyA().GetRotation());
         impulse = Vector3.Zero;
         limitState = LimitState.Inactive;
     }
 
-    public override Vector2 GetWorldAnchorA()
+    public override Vector2 WorldAnchorA
     {
-        return cwb().crc(GetAnchorPoint());
+        get { return GetBodyA().GetWorldPoint(GetAnchorPoint()); }
     }
 
     public override Vector2 GetLocalAnchorB()
@@ -93,12 +93,12 @@ public sealed class FixedRevoluteJoint : Joint
 
     public float GetJointAngle()
     {
-        return cwb().acy.cmc - GetReferenceAngle();
+        return 0 - GetBodyA().Sweep.Angle - GetReferenceAngle();
     }
 
     public float GetBodyAngularVelocity()
     {
-        return cwb().aco;
+        return GetBodyA().AngularVelocity;
     }
 
     public bool IsLimitEnabled()
@@ -108,7 +108,7 @@ public sealed class FixedRevoluteJoint : Joint
 
     public void SetLimitEnabled(bool value)
     {
-        cwe();
+        WakeBodies();
         limitEnabled = value;
     }
 
@@ -119,7 +119,7 @@ public sealed class FixedRevoluteJoint : Joint
 
     public void SetLowerLimit(float value)
     {
-        cwe();
+        WakeBodies();
         lowerLimit = value;
     }
 
@@ -130,7 +130,7 @@ public sealed class FixedRevoluteJoint : Joint
 
     public void SetUpperLimit(float value)
     {
-        cwe();
+        WakeBodies();
         upperLimit = value;
     }
 
@@ -141,13 +141,13 @@ public sealed class FixedRevoluteJoint : Joint
 
     public void SetMotorEnabled(bool value)
     {
-        cwe();
+        WakeBodies();
         motorEnabled = value;
     }
 
     public void SetMotorTarget(float value)
     {
-        cwe();
+        WakeBodies();
         motorTarget = value;
     }
 
@@ -158,7 +158,7 @@ public sealed class FixedRevoluteJoint : Joint
 
     public void SetMaxMotorTorque(float value)
     {
-        cwe();
+        WakeBodies();
         maxMotorTorque = value;
     }
 
@@ -174,16 +174,16 @@ public sealed class FixedRevoluteJoint : Joint
 
     public void SetMotorImpulse(float value)
     {
-        cwe();
+        WakeBodies();
         motorImpulse = value;
     }
 
-    public override Vector2 GetLinearImpulse(float value)
+    public override Vector2 GetReactionForce(float value)
     {
         return value * new Vector2(impulse.X, impulse.Y);
     }
 
-    public override float GetAngularImpulse(float value)
+    public override float GetReactionTorque(float value)
     {
         return value * impulse.Z;
     }
@@ -194,24 +194,24 @@ public sealed class FixedRevoluteJoint : Joint
     /// </summary>
     internal override void InitializeVelocityConstraints(ref SolverData data)
     {
-        Body body = cwb();
+        Body body = GetBodyA();
         BodyState state;
-        body.adn(out state);
-        Vector2 anchorA = MathUtils.buw(ref state.td, GetAnchorPoint() - body.crl());
+        body.GetTransform(out state);
+        Vector2 anchorA = MathUtils.Multiply(ref state.Rotation, GetAnchorPoint() - body.GetLocalCenter());
         Vector2 anchorB = localAnchorB;
-        float invMass = body.acu;
-        float invInertia = body.act;
+        float invMass = body.InverseMass;
+        float invInertia = body.InverseInertia;
         // The fixed side adds no inverse mass or inertia, so its terms are zero. The matrix is
         // symmetric, so the off-diagonal entries are copied across below.
-        mass.buy.X = invMass + 0 + anchorA.Y * anchorA.Y * invInertia + anchorB.Y * anchorB.Y * 0;
-        mass.buz.X = -anchorA.Y * anchorA.X * invInertia - anchorB.Y * anchorB.X * 0;
-        mass.bva.X = -anchorA.Y * invInertia - anchorB.Y * 0;
-        mass.buy.Y = mass.buz.X;
-        mass.buz.Y = invMass + 0 + anchorA.X * anchorA.X * invInertia + anchorB.X * anchorB.X * 0;
-        mass.bva.Y = anchorA.X * invInertia + anchorB.X * 0;
-        mass.buy.Z = mass.bva.X;
-        mass.buz.Z = mass.bva.Y;
-        mass.bva.Z = invInertia + 0;
+        mass.Col1.X = invMass + 0 + anchorA.Y * anchorA.Y * invInertia + anchorB.Y * anchorB.Y * 0;
+        mass.Col2.X = -anchorA.Y * anchorA.X * invInertia - anchorB.Y * anchorB.X * 0;
+        mass.Col3.X = -anchorA.Y * invInertia - anchorB.Y * 0;
+        mass.Col1.Y = mass.Col2.X;
+        mass.Col2.Y = invMass + 0 + anchorA.X * anchorA.X * invInertia + anchorB.X * anchorB.X * 0;
+        mass.Col3.Y = anchorA.X * invInertia + anchorB.X * 0;
+        mass.Col1.Z = mass.Col3.X;
+        mass.Col2.Z = mass.Col3.Y;
+        mass.Col3.Z = invInertia + 0;
         motorMass = invInertia + 0;
         // When invInertia is 0 the body cannot turn, and motorMass stays 0 instead of dividing by
         // zero.
@@ -225,7 +225,7 @@ public sealed class FixedRevoluteJoint : Joint
         }
         if (limitEnabled)
         {
-            float jointAngle = 0 - body.acy.cmc - GetReferenceAngle();
+            float jointAngle = 0 - body.Sweep.Angle - GetReferenceAngle();
             // Limits closer together than 0.06981317 are treated as one fixed angle and solved as
             // a two-sided constraint.
             if (Math.Abs(upperLimit - lowerLimit) < 0.06981317f)
@@ -260,15 +260,15 @@ public sealed class FixedRevoluteJoint : Joint
         {
             limitState = LimitState.Inactive;
         }
-        // Warm start: the stored impulses are scaled by data.cka and applied before solving.
+        // Warm start: the stored impulses are scaled by data.DtRatio and applied before solving.
         // Otherwise they are discarded.
-        if (EngineFlags.cnn)
+        if (EngineFlags.EnableWarmstarting)
         {
-            impulse *= data.cka;
-            motorImpulse *= data.cka;
+            impulse *= data.DtRatio;
+            motorImpulse *= data.DtRatio;
             Vector2 linearImpulse = new Vector2(impulse.X, impulse.Y);
-            body.acv -= invMass * linearImpulse;
-            body.aco -= invInertia * (MathUtils.buw(anchorA, linearImpulse)  + motorImpulse + impulse.Z);
+            body.LinearVelocity -= invMass * linearImpulse;
+            body.AngularVelocity -= invInertia * (MathUtils.Cross(anchorA, linearImpulse)  + motorImpulse + impulse.Z);
         }
         else
         {
@@ -279,13 +279,13 @@ public sealed class FixedRevoluteJoint : Joint
 
     internal override void SolveVelocityConstraints(ref SolverData data)
     {
-        Body body = cwb();
-        Vector2 velocity = body.acv;
-        float angularVelocity = body.aco;
+        Body body = GetBodyA();
+        Vector2 velocity = body.LinearVelocity;
+        float angularVelocity = body.AngularVelocity;
 
         Vector2 origin = Vector2.Zero;
-        float invMass = body.acu;
-        float invInertia = body.act;
+        float invMass = body.InverseMass;
+        float invInertia = body.InverseInertia;
         // With equal limits the angle is locked, so the motor would only fight the limit.
         if (motorEnabled && limitState != LimitState.Equal)
         {
@@ -295,21 +295,21 @@ public sealed class FixedRevoluteJoint : Joint
             // The clamp is applied to the accumulated impulse, and only its change is applied. For
             // example, with max 5, old 4 and raw step 3, the total becomes 5 and the applied step
             // is 1.
-            float maxImpulse = data.cjz * maxMotorTorque;
-            motorImpulse = MathUtils.buw(motorImpulse + motorStep, -maxImpulse, maxImpulse);
+            float maxImpulse = data.Dt * maxMotorTorque;
+            motorImpulse = MathUtils.Clamp(motorImpulse + motorStep, -maxImpulse, maxImpulse);
             motorStep = motorImpulse - oldImpulse;
             angularVelocity -= invInertia * motorStep;
         }
         if (limitEnabled && limitState != LimitState.Inactive)
         {
             BodyState state;
-            body.adn(out state);
-            Vector2 anchorA = MathUtils.buw(ref state.td, GetAnchorPoint() - body.crl());
+            body.GetTransform(out state);
+            Vector2 anchorA = MathUtils.Multiply(ref state.Rotation, GetAnchorPoint() - body.GetLocalCenter());
             Vector2 anchorB = localAnchorB;
-            Vector2 error = origin + MathUtils.buw(0, anchorB) - velocity - MathUtils.buw(angularVelocity, anchorA);
+            Vector2 error = origin + MathUtils.Cross(0, anchorB) - velocity - MathUtils.Cross(angularVelocity, anchorA);
             float angularError = 0 - angularVelocity;
             Vector3 fullError = new Vector3(error.X, error.Y, angularError);
-            Vector3 step = mass.bvb(-fullError);
+            Vector3 step = mass.Solve(-fullError);
             float lowerImpulse;
             Vector2 lowerStep;
             float upperImpulse;
@@ -328,13 +328,17 @@ public sealed class FixedRevoluteJoint : Joint
                 // solved.
                 if (lowerImpulse < 0)
                 {
-                    lowerStep = mass.bvb(-error);
+                    lowerStep = mass.Solve(-error);
                     step.X = lowerStep.X;
                     step.Y = lowerStep.Y;
                     step.Z = -impulse.Z;
                     impulse.X += lowerStep.X;
                     impulse.Y += lowerStep.Y;
                     impulse.Z = 0;
+                }
+                else
+                {
+                    impulse += step;
                 }
             }
             else if (limitState == LimitState.AtUpper)
@@ -344,7 +348,7 @@ public sealed class FixedRevoluteJoint : Joint
                 // not become positive.
                 if (upperImpulse > 0)
                 {
-                    upperStep = mass.bvb(-error);
+                    upperStep = mass.Solve(-error);
                     step.X = upperStep.X;
                     step.Y = upperStep.Y;
                     step.Z = -impulse.Z;
@@ -352,32 +356,36 @@ public sealed class FixedRevoluteJoint : Joint
                     impulse.Y += upperStep.Y;
                     impulse.Z = 0;
                 }
+                else
+                {
+                    impulse += step;
+                }
             }
             Vector2 linearStep = new Vector2(step.X, step.Y);
             velocity -= invMass * linearStep;
-            angularVelocity -= invInertia * (MathUtils.buw(anchorA, linearStep) + step.Z);
+            angularVelocity -= invInertia * (MathUtils.Cross(anchorA, linearStep) + step.Z);
         }
         else
         {
             BodyState state;
-            body.adn(out state);
-            Vector2 anchorA = MathUtils.buw(ref state.td, GetAnchorPoint() - body.crl());
+            body.GetTransform(out state);
+            Vector2 anchorA = MathUtils.Multiply(ref state.Rotation, GetAnchorPoint() - body.GetLocalCenter());
             Vector2 anchorB = localAnchorB;
-            Vector2 error = origin + MathUtils.buw(0, anchorB) - velocity - MathUtils.buw(angularVelocity, anchorA);
+            Vector2 error = origin + MathUtils.Cross(0, anchorB) - velocity - MathUtils.Cross(angularVelocity, anchorA);
             // With no active limit, only the point constraint is solved and impulse.Z is left
             // untouched.
-            Vector2 step = mass.bvb(-error);
+            Vector2 step = mass.Solve(-error);
             ref Vector3 impulseForX = ref impulse;
             impulseForX.X += step.X;
             ref Vector3 impulseForY = ref impulse;
             impulseForY.Y += step.Y;
             velocity -= invMass * step;
-            angularVelocity -= invInertia * MathUtils.buw(anchorA, step);
+            angularVelocity -= invInertia * MathUtils.Cross(anchorA, step);
         }
         // Velocities are kept in locals and written back once, so every step above sees the same
         // updated values.
-        body.acv = velocity;
-        body.aco = angularVelocity;
+        body.LinearVelocity = velocity;
+        body.AngularVelocity = angularVelocity;
     }
 
     /// <summary>
@@ -386,18 +394,18 @@ public sealed class FixedRevoluteJoint : Joint
     /// </summary>
     internal override bool SolvePositionConstraints()
     {
-        Body body = cwb();
+        Body body = GetBodyA();
         float angularError = 0;
         float linearError, angle, limitImpulse, clampedError, lowerError, upperError;
         if (limitEnabled && limitState != LimitState.Inactive)
         {
-            angle = 0 - body.acy.cmc - GetReferenceAngle();
+            angle = 0 - body.Sweep.Angle - GetReferenceAngle();
             limitImpulse = 0;
             if (limitState == LimitState.Equal)
             {
                 // The correction for each pass is capped at ±0.13962634 so that a large error
                 // cannot make the body jump.
-                clampedError = MathUtils.buw(angle - lowerLimit, -0.13962634f, 0.13962634f);
+                clampedError = MathUtils.Clamp(angle - lowerLimit, -0.13962634f, 0.13962634f);
                 limitImpulse = -motorMass * clampedError;
                 angularError = Math.Abs(clampedError);
             }
@@ -408,7 +416,7 @@ public sealed class FixedRevoluteJoint : Joint
                 // Adding 0.034906585 leaves that much overshoot uncorrected, and the clamp to
                 // [-0.13962634, 0] only pushes back. For example, an error of -0.1 gives a
                 // correction of -0.065.
-                lowerError = MathUtils.buw(lowerError + 0.034906585f, -0.13962634f, 0);
+                lowerError = MathUtils.Clamp(lowerError + 0.034906585f, -0.13962634f, 0);
                 limitImpulse = -motorMass * lowerError;
             }
             else if (limitState == LimitState.AtUpper)
@@ -417,21 +425,21 @@ public sealed class FixedRevoluteJoint : Joint
                 angularError = upperError;
                 // This mirrors the lower case: the slack is subtracted and the result is clamped
                 // to [0, 0.13962634].
-                upperError = MathUtils.buw(upperError - 0.034906585f, 0, 0.13962634f);
+                upperError = MathUtils.Clamp(upperError - 0.034906585f, 0, 0.13962634f);
                 limitImpulse = -motorMass * upperError;
             }
-            ref BodyPosition limitSweep = ref body.acy;
-            limitSweep.cmc -= body.act * limitImpulse;
-            body.crm();
+            ref BodyPosition limitSweep = ref body.Sweep;
+            limitSweep.Angle -= body.InverseInertia * limitImpulse;
+            body.SynchronizeTransform();
         }
         BodyState state;
-        body.adn(out state);
-        Vector2 anchorA = MathUtils.buw(ref state.td, GetAnchorPoint() - body.crl());
+        body.GetTransform(out state);
+        Vector2 anchorA = MathUtils.Multiply(ref state.Rotation, GetAnchorPoint() - body.GetLocalCenter());
         Vector2 anchorB = localAnchorB;
-        Vector2 positionError = Vector2.Zero + anchorB - body.acy.cmf - anchorA;
+        Vector2 positionError = Vector2.Zero + anchorB - body.Sweep.Center - anchorA;
         linearError = positionError.Length();
-        float invMass = body.acu;
-        float invInertia = body.act;
+        float invMass = body.InverseMass;
+        float invInertia = body.InverseInertia;
         Vector2 direction;
         float totalMass, inverseTotalMass;
         Vector2 correction;
@@ -444,24 +452,24 @@ public sealed class FixedRevoluteJoint : Joint
             totalMass = invMass + 0;
             inverseTotalMass = 1 / totalMass;
             correction = inverseTotalMass * -positionError;
-            ref BodyPosition correctionSweep = ref body.acy;
-            correctionSweep.cmf -= 0.5F * invMass * correction;
-            positionError = Vector2.Zero + anchorB - body.acy.cmf - anchorA;
+            ref BodyPosition correctionSweep = ref body.Sweep;
+            correctionSweep.Center -= 0.5F * invMass * correction;
+            positionError = Vector2.Zero + anchorB - body.Sweep.Center - anchorA;
         }
         Scalar massPart = new Scalar(new Vector2(invMass + 0, 0), new Vector2(0, invMass + 0));
         Scalar inertiaPartA = new Scalar(new Vector2(invInertia * anchorA.Y * anchorA.Y, -invInertia * anchorA.X * anchorA.Y), new Vector2(-invInertia * anchorA.X * anchorA.Y, invInertia * anchorA.X * anchorA.X));
         Scalar inertiaPartB = new Scalar(new Vector2(0 * anchorB.Y * anchorB.Y, -0 * anchorB.X * anchorB.Y), new Vector2(-0 * anchorB.X * anchorB.Y, 0 * anchorB.X * anchorB.X));
         Scalar partialMatrix;
-        Scalar.buu(ref massPart, ref inertiaPartA, out partialMatrix);
+        Scalar.Add(ref massPart, ref inertiaPartA, out partialMatrix);
         Scalar effectiveMatrix;
 
-        Scalar.buu(ref partialMatrix, ref inertiaPartB, out effectiveMatrix);
-        Vector2 linearImpulse = effectiveMatrix.buu(-positionError);
-        ref BodyPosition linearSweep = ref body.acy;
-        linearSweep.cmf -= body.acu * linearImpulse;
-        ref BodyPosition angularSweep = ref body.acy;
-        angularSweep.cmc -= body.act * MathUtils.buw(anchorA, linearImpulse);
-        body.crm();
+        Scalar.Add(ref partialMatrix, ref inertiaPartB, out effectiveMatrix);
+        Vector2 linearImpulse = effectiveMatrix.Solve(-positionError);
+        ref BodyPosition linearSweep = ref body.Sweep;
+        linearSweep.Center -= body.InverseMass * linearImpulse;
+        ref BodyPosition angularSweep = ref body.Sweep;
+        angularSweep.Angle -= body.InverseInertia * MathUtils.Cross(anchorA, linearImpulse);
+        body.SynchronizeTransform();
         // angularError stays 0 when no limit is active, so only the linear error decides.
         return linearError <= 0.005F && angularError <= 0.034906585f;
     }

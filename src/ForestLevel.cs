@@ -14,9 +14,9 @@ public sealed class ForestLevel : Level
         //create player at spawnpoint
         Player = new Actor(World, this, new Vector2(51,200));        
         Curtain = new StateMachine(new Point(51, 305), this);
-        Sign = new Signpost(new Point(450,450), this);        
+        Sign = new ViewportTracker(new Point(450,450), this);        
 
-        Sign.AddConfirmDialog(new Dialogue(100, Localizer.LookupString(159076804)));
+        Sign.AddChild(new Dialogue(100, Localizer.LookupString(159076804)));
         if (round == 0)
         {
             Dialogues.Add(new Dialogue(100, Localizer.LookupString(159076731)));
@@ -52,14 +52,14 @@ public sealed class ForestLevel : Level
         Hazards.Add(new MovingPlatform(World, new Vector2(120, 365), new Vector2(20, 20), 3, Player.GetHalfLength()));
         Hazards.Add(new MovingPlatform(World, new Vector2(50, 315), new Vector2(20, 20), 5, Player.GetHalfLength()));
         Entities.Add(new SpinnerEnemy(World, this, new Vector2(250,250), PathBuilder.SizeUp(425, 225, 1)));
-        Player.AddHazard(Sign);
+        Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
         
 
-        GetCamera().SetBoundaries(new Vector2(250, 250));
+        GetCamera().SetCenter(new Vector2(250, 250));
         // Only this stage sets BlocksJump, and nothing in this class turns it off again.
         Features.BlocksJump = true;
-        Controller.SetBool(false);
+        Controller.SetEnabled(false);
     }
 
     public override void Update(GameTime gameTime, InputState inputState)

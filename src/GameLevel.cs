@@ -18,9 +18,9 @@ public sealed class GameLevel : Level
     {
         this.Player = new Actor(this.World, this, new Vector2(250f, 50f));
         this.Curtain = new StateMachine(new Point(250, 105), this);
-        this.Sign = new Signpost(new Point(250, 450), this);
+        this.Sign = new ViewportTracker(new Point(250, 450), this);
         this.Player.SetDropSpeed(6);
-        this.Sign.SetMessage(new Dialogue(100, Localizer.LookupString(159077387)));
+        this.Sign.AddChild(new Dialogue(100, Localizer.LookupString(159077387)));
         // A first attempt gets its own fixed line. Later attempts draw a line from the save for
         // this level number.
         if (attempts == 0)
@@ -58,7 +58,7 @@ public sealed class GameLevel : Level
         this.Hazards.Add(new Bonus(this.World, new Vector2(280f, 115f), new Vector2(20f, 20f), 16));
         this.Player.AddTrigger(this.Sign);
         this.Player.AddHazard(this.Curtain);
-        this.GetCamera().LookAt(new Vector2(250f, 250f));
+        this.GetCamera().SetCenter(new Vector2(250f, 250f));
         this.Controller.SetEnabled(false);
     }
     public override void LoadContent()

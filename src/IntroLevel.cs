@@ -17,9 +17,9 @@ public sealed class IntroLevel : Level
         // calls below all use it.
         Player = new Actor(World, this, new Vector2(250, 80));
         Curtain = new StateMachine(new Point(250,170), this);
-        Sign = new Signpost(new Point(250,320), this);
+        Sign = new ViewportTracker(new Point(250,320), this);
 
-        Sign.AddConfirmDialog(new Dialogue(200, Localizer.LookupString(159077162)));
+        Sign.AddChild(new Dialogue(200, Localizer.LookupString(159077162)));
         if (round == 0)
         {
             Dialogues.Add(new Dialogue(200, Localizer.LookupString(159077240), true));
@@ -71,11 +71,11 @@ public sealed class IntroLevel : Level
         Hazards.Add(new MovingPlatform(World, new Vector2(350, 280), new Vector2(20, 20), 5, Player.GetHalfLength()));
         Hazards.Add(new MovingPlatform(World, new Vector2(150, 280), new Vector2(20, 20), 5, Player.GetHalfLength()));
         // Sign and Curtain join the player's hazard list only after both have been built.
-        Player.AddHazard(Sign);
+        Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
 
-        GetCamera().SetBoundaries(new Vector2(250, 250));
-        Controller.SetBool(false);
+        GetCamera().SetCenter(new Vector2(250, 250));
+        Controller.SetEnabled(false);
     }
 
     public override void Update(GameTime gameTime, InputState inputState)

@@ -33,7 +33,7 @@ using FarseerPhysics.Dynamics.Joints;
 		/// The base gets jointA's bodies. The switches below then reassign BodyA and BodyB to the
 		/// bodies the gear actually drives.
 		/// </summary>
-		public GearJoint(Joint jointA, Joint jointB, float gearRatio) : base(jointA.BodyA(), jointA.BodyB())
+		public GearJoint(Joint jointA, Joint jointB, float gearRatio) : base(jointA.GetBodyA(), jointA.GetBodyB())
 		{
 						SetJointType(JointType.Gear);
 						Joint1(jointA);
@@ -49,27 +49,27 @@ using FarseerPhysics.Dynamics.Joints;
 										// A two-body revolute or prismatic joint drives its second
 										// body. A fixed joint has only BodyA, so the fixed cases
 										// use that body instead.
-										BodyA(jointA.BodyB());
+										SetBodyA(jointA.GetBodyB());
 										revolute1 = (RevoluteJoint)jointA;
-										LocalAnchor1(revolute1.LocalAnchorA);
+										LocalAnchor1(revolute1.GetLocalAnchorB());
 										coordinateA = revolute1.GetJointAngle();
 										break;
 						case JointType.Prismatic:
-										BodyA(jointA.BodyB());
+										SetBodyA(jointA.GetBodyB());
 										prismatic1 = (PrismaticJoint)jointA;
-										LocalAnchor1(prismatic1.LocalAnchorA);
+										LocalAnchor1(prismatic1.GetLocalAnchorB());
 										coordinateA = prismatic1.GetTranslation();
 										break;
 						case JointType.FixedRevolute:
-										BodyA(jointA.BodyA());
+										SetBodyA(jointA.GetBodyA());
 										fixedRevolute1 = (FixedRevoluteJoint)jointA;
-										LocalAnchor1(fixedRevolute1.GetLocalAnchor());
+										LocalAnchor1(fixedRevolute1.GetAnchorPoint());
 										coordinateA = fixedRevolute1.GetJointAngle();
 										break;
 						case JointType.FixedPrismatic:
-										BodyA(jointA.BodyA());
+										SetBodyA(jointA.GetBodyA());
 										fixedPrismatic1 = (LimitedPrismaticJoint)jointA;
-										LocalAnchor1(fixedPrismatic1.GetLocalAnchorA());
+										LocalAnchor1(fixedPrismatic1.GetLocalAnchorB());
 										coordinateA = fixedPrismatic1.GetTranslation();
 										break;
 						}
@@ -77,27 +77,27 @@ using FarseerPhysics.Dynamics.Joints;
 						switch (typeB)
 						{
 						case JointType.Revolute:
-										BodyB(jointB.BodyB());
+										SetBodyB(jointB.GetBodyB());
 										revolute2 = (RevoluteJoint)jointB;
-										LocalAnchor2(revolute2.LocalAnchorA);
+										LocalAnchor2(revolute2.GetLocalAnchorB());
 										coordinateB = revolute2.GetJointAngle();
 										break;
 						case JointType.Prismatic:
-										BodyB(jointB.BodyB());
+										SetBodyB(jointB.GetBodyB());
 										prismatic2 = (PrismaticJoint)jointB;
-										LocalAnchor2(prismatic2.LocalAnchorA);
+										LocalAnchor2(prismatic2.GetLocalAnchorB());
 										coordinateB = prismatic2.GetTranslation();
 										break;
 						case JointType.FixedRevolute:
-										BodyB(jointB.BodyA());
+										SetBodyB(jointB.GetBodyA());
 										fixedRevolute2 = (FixedRevoluteJoint)jointB;
-										LocalAnchor2(fixedRevolute2.GetLocalAnchor());
+										LocalAnchor2(fixedRevolute2.GetAnchorPoint());
 										coordinateB = fixedRevolute2.GetJointAngle();
 										break;
 						case JointType.FixedPrismatic:
-										BodyB(jointB.BodyA());
+										SetBodyB(jointB.GetBodyA());
 										fixedPrismatic2 = (LimitedPrismaticJoint)jointB;
-										LocalAnchor2(fixedPrismatic2.GetLocalAnchorA());
+										LocalAnchor2(fixedPrismatic2.GetLocalAnchorB());
 										coordinateB = fixedPrismatic2.GetTranslation();
 										break;
 						}
@@ -114,7 +114,7 @@ using FarseerPhysics.Dynamics.Joints;
 		{
 			get
 			{
-				return BodyA().GetWorldPoint(LocalAnchor1());
+				return GetBodyA().GetWorldPoint(LocalAnchor1());
 			}
 			set
 			{
@@ -125,7 +125,7 @@ using FarseerPhysics.Dynamics.Joints;
 		{
 			get
 			{
-				return BodyB().GetWorldPoint(LocalAnchor2());
+				return GetBodyB().GetWorldPoint(LocalAnchor2());
 			}
 		}
 
@@ -142,7 +142,7 @@ using FarseerPhysics.Dynamics.Joints;
 		#endregion
 
 		#region Methods
-		public override Vector2 ReactionForce(float invDt)
+		public override Vector2 GetReactionForce(float invDt)
 		{
 						// Only the second body's linear term is used. Dividing the impulse by the
 						// step time (multiplying by invDt) turns it into a force.
@@ -150,13 +150,13 @@ using FarseerPhysics.Dynamics.Joints;
 						return invDt * force;
 		}
 
-		public override float ReactionTorque(float invDt)
+		public override float GetReactionTorque(float invDt)
 		{
 						BodyState state;
-						BodyB().GetBodyState(out state);
+						GetBodyB().GetTransform(out state);
 						// r is the anchor's offset from the center of mass, rotated into world
 						// space.
-						Vector2 r = MathUtils.Mul(ref state.Transform.Rotation, (LocalAnchor2() - BodyB().LocalCenter()));
+						Vector2 r = MathUtils.Multiply(ref state.Rotation, (LocalAnchor2() - GetBodyB().GetLocalCenter()));
 						Vector2 force = impulse * jacobian.linearJacobian2;
 						// The reported torque is the angular impulse minus the torque the linear
 						// impulse already produces about the center.
@@ -164,17 +164,18 @@ using FarseerPhysics.Dynamics.Joints;
 						return invDt * torque;
 		}
 
-		internal override void InitVelocityConstraints(ref SolverData data)
+		internal override void InitializeVelocityConstraints(ref SolverData data)
 		{
-						Body bodyA = BodyA();
-						Body bodyB = BodyB();
+						Body bodyA = GetBodyA();
+						Body bodyB = GetBodyB();
 						float inverseMass = 0.0F;
 						jacobian.Clear();
-						// A revolute side adds only an angular term of -1. A prismatic side adds
+						// A revolute side adds only an angular term of -1 (+1 for a fixed revolute,
+						// whose joint angle falls as its body turns). A prismatic side adds
 						// -axis as the linear term and -(r × axis) as the angular term.
 						if (revolute1 != null || fixedRevolute1 != null)
 						{
-										jacobian.angularJacobian1 = -1.0F;
+										jacobian.angularJacobian1 = revolute1 != null ? -1.0F : 1.0F;
 										inverseMass += bodyA.InverseInertia;
 						}
 						else
@@ -190,8 +191,8 @@ using FarseerPhysics.Dynamics.Joints;
 										}
 
 										BodyState stateA;
-										bodyA.GetBodyState(out stateA);
-										Vector2 rA = MathUtils.Mul(ref stateA.Transform.Rotation, (LocalAnchor1() - bodyA.LocalCenter()));
+										bodyA.GetTransform(out stateA);
+										Vector2 rA = MathUtils.Multiply(ref stateA.Rotation, (LocalAnchor1() - bodyA.GetLocalCenter()));
 										float crossA = MathUtils.Cross(rA, axisA);
 										jacobian.linearJacobian1 = -axisA;
 										jacobian.angularJacobian1 = -crossA;
@@ -203,7 +204,7 @@ using FarseerPhysics.Dynamics.Joints;
 										// The second side repeats the first with every Jacobian
 										// term scaled by Ratio. That makes the effective-mass
 										// terms scale by Ratio squared.
-										jacobian.angularJacobian2 = -Ratio();
+										jacobian.angularJacobian2 = revolute2 != null ? -Ratio() : Ratio();
 										inverseMass += Ratio() * Ratio() * bodyB.InverseInertia;
 						}
 						else
@@ -219,8 +220,8 @@ using FarseerPhysics.Dynamics.Joints;
 										}
 
 										BodyState stateB;
-										bodyB.GetBodyState(out stateB);
-										Vector2 rB = MathUtils.Mul(ref stateB.Transform.Rotation, (LocalAnchor2() - bodyB.LocalCenter()));
+										bodyB.GetTransform(out stateB);
+										Vector2 rB = MathUtils.Multiply(ref stateB.Rotation, (LocalAnchor2() - bodyB.GetLocalCenter()));
 										float crossB = MathUtils.Cross(rB, axisB);
 										jacobian.linearJacobian2 = -Ratio() * axisB;
 										jacobian.angularJacobian2 = -Ratio() * crossB;
@@ -232,7 +233,7 @@ using FarseerPhysics.Dynamics.Joints;
 						// Warm starting reapplies last step's accumulated impulse before
 						// iterating. With warm starting off, the impulse is reset so stale impulse
 						// cannot leak into this step.
-						if (EngineFlags.WarmStarting)
+						if (EngineFlags.EnableWarmstarting)
 						{
 										bodyA.LinearVelocity += bodyA.InverseMass * impulse * jacobian.linearJacobian1;
 										bodyA.AngularVelocity += bodyA.InverseInertia * impulse * jacobian.angularJacobian1;
@@ -247,8 +248,8 @@ using FarseerPhysics.Dynamics.Joints;
 
 		internal override void SolveVelocityConstraints(ref SolverData data)
 		{
-						Body bodyA = BodyA();
-						Body bodyB = BodyB();
+						Body bodyA = GetBodyA();
+						Body bodyB = GetBodyB();
 						// cdot is the rate at which the constraint drifts. lambda cancels it, and
 						// the running total in impulse feeds ReactionForce and ReactionTorque.
 						float cdot = jacobian.Compute(bodyA.LinearVelocity, bodyA.AngularVelocity, bodyB.LinearVelocity, bodyB.AngularVelocity);
@@ -262,8 +263,8 @@ using FarseerPhysics.Dynamics.Joints;
 
 		internal override bool SolvePositionConstraints()
 		{
-						Body bodyA = BodyA();
-						Body bodyB = BodyB();
+						Body bodyA = GetBodyA();
+						Body bodyB = GetBodyB();
 						float coordinateA = 0.0F;
 						float coordinateB = 0.0F;
 						if (revolute1 != null)
@@ -323,10 +324,10 @@ using FarseerPhysics.Dynamics.Joints;
 						// positions.
 						float error = constant - (coordinateA + Ratio() * coordinateB);
 						float lambda = mass * -error;
-						bodyA.Position.Center += bodyA.InverseMass * lambda * jacobian.linearJacobian1;
-						bodyA.Position.Angle += bodyA.InverseInertia * lambda * jacobian.angularJacobian1;
-						bodyB.Position.Center += bodyB.InverseMass * lambda * jacobian.linearJacobian2;
-						bodyB.Position.Angle += bodyB.InverseInertia * lambda * jacobian.angularJacobian2;
+						bodyA.Sweep.Center += bodyA.InverseMass * lambda * jacobian.linearJacobian1;
+						bodyA.Sweep.Angle += bodyA.InverseInertia * lambda * jacobian.angularJacobian1;
+						bodyB.Sweep.Center += bodyB.InverseMass * lambda * jacobian.linearJacobian2;
+						bodyB.Sweep.Angle += bodyB.InverseInertia * lambda * jacobian.angularJacobian2;
 						// The transforms are resynced after moving center and angle, so later
 						// reads of the joint coordinates see the corrected pose.
 						bodyA.SynchronizeTransform();
@@ -1118,12 +1119,11 @@ using FarseerPhysics.Dynamics.Joints;
 			}
 		}
 
-		public int SelectedIndex() {return selectedIndex;}
 		/// <summary>
 		/// The value must be between 0 and the option count minus one, because SelectedText indexes
 		/// the list directly.
 		/// </summary>
-		public void SelectedIndex(int value) {selectedIndex = value;}
+		public int SelectedIndex {get {return selectedIndex;} set {selectedIndex = value;}}
 
 		#region Methods
 		public string SelectedText()

@@ -241,7 +241,7 @@ public abstract class Level
             case LevelMode.Intro:
                 this.elapsed += gameTime.ElapsedGameTime;
                 this.finishPending = false;
-                if (input.IsAnyKeyPressed() || input.IsClicked() || this.elapsed > this.introTimeout)
+                if (input.IsAnyKeyPressed() || input.IsMouseClicked() || this.elapsed > this.introTimeout)
                 {
                     this.ChangeState(LevelMode.Opening);
                 }
@@ -285,7 +285,7 @@ public abstract class Level
                     hazard.Update(gameTime, input);
                 }
                 this.Controller.Update(gameTime);
-                if (this.Player.IsFinished())
+                if (this.Player.IsCrashed())
                 {
                     this.ChangeState(LevelMode.Closing);
                 }
@@ -350,10 +350,10 @@ public abstract class Level
         // world.
         if (this.pendingChange && this.Player != null)
         {
-            this.Fade = new Flash(this.World, Coords.ToDisplay(this.Player.GetBody().GetPosition()), 1);
+            this.Fade = new Flash(this.World, Coords.ToDisplay(this.Player.GetTopBody().GetPosition()), 1);
             for (int i = 0; i < 1; i++)
             {
-                Display.Sparks.Trigger(Coords.ToDisplay(this.Player.GetBody().GetPosition()));
+                Display.Sparks.Trigger(Coords.ToDisplay(this.Player.GetTopBody().GetPosition()));
             }
             this.messageBox.Show();
             // The state changes while Player is still set, so SetMode reaches the player before it
@@ -385,7 +385,7 @@ public abstract class Level
         this.GetCamera().Refresh();
         // The camera is centred again on the larger bounds, so 600x600 centres on (300, 300).
         this.GameCamera.SetCenter(new Vector2((float)this.ScreenBounds.Center.X, (float)this.ScreenBounds.Center.Y));
-        this.Controller.Expand(amount);
+        this.Controller.ResetBody(amount);
     }
 
     public virtual void Draw(GameTime gameTime, SpriteBatch spriteBatch)
@@ -500,15 +500,15 @@ public abstract class Level
         {
             foreach (Dialogue dialogue in this.Dialogues)
             {
-                this.Player.QueueDialogue(dialogue);
+                this.Player.ApplyEffect(dialogue);
             }
         }
     }
 
     protected void HandleCollision(CollisionInfo info, ref ContactInfo contact)
     {
-        Collider first = info.First;
-        Collider second = info.Second;
+        Collider first = info.FixtureA;
+        Collider second = info.FixtureB;
         // Contacts are filtered only when both bodies carry a Faction in their user data.
         if (first.GetBody().GetUserData() == null || second.GetBody().GetUserData() == null)
         {
@@ -537,11 +537,11 @@ public abstract class Level
                 wheelPosition = Coords.ToDisplay(second.GetBody().GetPosition());
                 platformTop = Coords.ToDisplay(first.GetBody().GetPosition().Y) + 10f;
             }
-            this.Player.GetHeight();
+            this.Player.GetHalfLength();
             // The wheel is let through while it is below the platform top minus the player height
             // and 10. With the platform at y 100 the top is 110, and with height 30 the cut-off is
             // 70, so wheels lower than 70 on screen (greater y) pass through.
-            if (wheelPosition.Y > platformTop - this.Player.GetHeight() - 10d)
+            if (wheelPosition.Y > platformTop - this.Player.GetHalfLength() - 10d)
             {
                 info.SetEnabled(false);
             }

@@ -6,7 +6,7 @@ using System;
 public sealed class LevelBuilder
 {
     private Random m_Rand = new Random();
-    private Track[] m_Tracks;
+    private Track[] m_Tracks = new Track[15];
     private FeatureFlags m_Flags;
 
     /// <summary>

@@ -49,9 +49,9 @@ public sealed class LevelController
 
         // Corners go around the rectangle in order. X and Y are used as they are, while Width and
         // Height go through PhysicsToWorld.
-        vertices.Add(new Vector2(rectangleBound.X, Coords.PhysicsToWorld(rectangleBound.Height)));
-        vertices.Add(new Vector2(Coords.PhysicsToWorld(rectangleBound.Width), Coords.PhysicsToWorld(rectangleBound.Height)));
-        vertices.Add(new Vector2(Coords.PhysicsToWorld(rectangleBound.Width), rectangleBound.Y));
+        vertices.Add(new Vector2(rectangleBound.X, Coords.ToSimulation(rectangleBound.Height)));
+        vertices.Add(new Vector2(Coords.ToSimulation(rectangleBound.Width), Coords.ToSimulation(rectangleBound.Height)));
+        vertices.Add(new Vector2(Coords.ToSimulation(rectangleBound.Width), rectangleBound.Y));
         vertices.Add(new Vector2(rectangleBound.X, rectangleBound.Y));
 
         Tower = BodyFactory.CreateBody(world, vertices);
@@ -111,16 +111,16 @@ public sealed class LevelController
             // Use the position of whichever body is not the wall.
             if (ObjectB == Faction.Walls)
             {
-                hitPos = Coords.ToDisplayUnits(fixtureA.GetBody().GetPosition());
+                hitPos = Coords.ToDisplay(fixtureA.GetBody().GetPosition());
             }
             else
             {
-                hitPos = Coords.ToDisplayUnits(fixtureB.GetBody().GetPosition());
+                hitPos = Coords.ToDisplay(fixtureB.GetBody().GetPosition());
             }
 
             // Only hits right of the screen's middle count. Checker must have been set through
             // SetBounceListener before such a hit.
-            if (hitPos.X > Display.Bounds.Width / 2 && schuift)
+            if (hitPos.X > Display.Viewport.Width / 2 && schuift)
             {
                 Checker.SetBraking(true);
                 TowerArea.ExpandBounds(new Vector2(4, 0));

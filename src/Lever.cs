@@ -49,14 +49,14 @@ public abstract class Lever {
         stateMachine.avi();
         level.LoadContent();
         Audio2.xs(FrameFlag.GAME_BUTTON, false);
-        level.GetPlayer().cua();
+        level.GetPlayer().DisableEffects();
         // Dialogues added with AddChild go to the player in the order they were added, after
         // cxb(), and only when there is at least one.
         if(toCall.Count > 0)
         {
-            level.GetPlayer().cxb();
+            level.GetPlayer().RefreshView();
             for(int i=0;i < toCall.Count;i++)
-                level.GetPlayer().bmj(toCall[i]);
+                level.GetPlayer().ApplyEffect(toCall[i]);
 
         }
 
@@ -71,8 +71,8 @@ public abstract class Lever {
         } else {
             sourceRectangle = new Rectangle(5 * SpriteAnimations.FrameWidth, 3 * SpriteAnimations.FrameHeight, SpriteAnimations.FrameWidth, SpriteAnimations.FrameHeight);
         }
-        spritebatch.Draw(Textures.aye, bounds, sourceRectangle, Color.White);
-        if (Debug.bay) {
+        spritebatch.Draw(Textures.SpriteSheet, bounds, sourceRectangle, Color.White);
+        if (Debug.Enabled) {
             spritebatch.Draw(Textures.ayc, rightZone, Color.Green);
             spritebatch.Draw(Textures.ayc, src, Color.Red);
         }
@@ -83,14 +83,14 @@ public abstract class Lever {
             return;
         // The player's position goes through Coords.ama before the zone tests, so the zones and
         // the player are compared in the same units.
-        Point playerPoint = new Point((int)Coords.ama(level.GetPlayer().cty().cre().X), (int)Coords.ama(level.GetPlayer().cty().cre().Y));
+        Point playerPoint = new Point((int)Coords.ToDisplay(level.GetPlayer().GetTopBody().GetPosition().X), (int)Coords.ToDisplay(level.GetPlayer().GetTopBody().GetPosition().Y));
         // The right zone triggers only when aoz() is true and the left zone only when it is false,
         // so which side works depends on that state.
-        if (rightZone.Contains(playerPoint) && level.GetPlayer().aoz()) {
+        if (rightZone.Contains(playerPoint) && level.GetPlayer().IsFinished()) {
             Activate();
             return;
         }
-        if (src.Contains(playerPoint) && !level.GetPlayer().aoz()) {
+        if (src.Contains(playerPoint) && !level.GetPlayer().IsFinished()) {
             Activate();
         }
     }

@@ -71,7 +71,7 @@ public sealed class LimitedPrismaticJoint : Joint
         this.localYAxis = MathUtils.Cross(1f, this.localXAxis);
         // The body's angle at construction is the reference. The position solver drives the angle
         // back to it, so the body slides without turning.
-        this.referenceAngle = this.GetBodyB().GetAngle();
+        this.referenceAngle = this.GetBodyB().GetRotation();
         this.limitState = LimitState.Inactive;
     }
 
@@ -85,12 +85,12 @@ public sealed class LimitedPrismaticJoint : Joint
         this.localAnchorA = anchor;
     }
 
-    public Vector2 GetLocalAnchorB()
+    public override Vector2 GetLocalAnchorB()
     {
         return this.localAnchorB;
     }
 
-    public void SetLocalAnchorB(Vector2 anchor)
+    public override void SetLocalAnchorB(Vector2 anchor)
     {
         this.localAnchorB = anchor;
     }
@@ -99,7 +99,7 @@ public sealed class LimitedPrismaticJoint : Joint
     /// The fixed side has no body transform, so this anchor is stored and returned in world
     /// coordinates.
     /// </summary>
-    public override Vector2 AnchorA
+    public override Vector2 WorldAnchorA
     {
         get
         {
@@ -110,7 +110,7 @@ public sealed class LimitedPrismaticJoint : Joint
         }
     }
 
-    public override Vector2 AnchorB
+    public override Vector2 WorldAnchorB
     {
         get
         {
@@ -242,6 +242,11 @@ public sealed class LimitedPrismaticJoint : Joint
         this.maxMotorForce = value;
     }
 
+    public float GetMaxMotorImpulse()
+    {
+        return this.maxMotorForce;
+    }
+
     // 获取/设置动力冲量
     public float GetMotorImpulse()
     {
@@ -279,7 +284,7 @@ public sealed class LimitedPrismaticJoint : Joint
     }
 
     // 初始化约束求解
-    internal override void InitializeSolver(ref SolverData data)
+    internal override void InitializeVelocityConstraints(ref SolverData data)
     {
         // 受约束的动体
         Body body = this.GetBodyB();
@@ -302,8 +307,8 @@ public sealed class LimitedPrismaticJoint : Joint
         this.InvMassA = 0f;
         this.InvIA = 0f;
 
-        this.InvMassB = body.InvMass;
-        this.InvIB = body.InvInertia;
+        this.InvMassB = body.InverseMass;
+        this.InvIB = body.InverseInertia;
 
         // 平移方向
         this.axis = this.localXAxis;
@@ -420,7 +425,7 @@ public sealed class LimitedPrismaticJoint : Joint
     }
 
     // 每次迭代求解速度约束
-    internal override void SolveVelocity(ref SolverData data)
+    internal override void SolveVelocityConstraints(ref SolverData data)
     {
         Body body = this.GetBodyB();
 
@@ -511,7 +516,7 @@ public sealed class LimitedPrismaticJoint : Joint
         body.AngularVelocity = wB;
     }
 
-    internal override bool SolvePosition()
+    internal override bool SolvePositionConstraints()
     {
         // 受约束的动体
         Body body = this.GetBodyB();
@@ -544,10 +549,10 @@ public sealed class LimitedPrismaticJoint : Joint
             // 判断是否越过上下界
             if (Math.Abs(this.upperTranslation - this.lowerTranslation) < 0.01f)
             {
-                // Each pass moves at most 0.2, so a translation of 0.5 is corrected by 0.2 this
+                // Each pass moves at most 0.2, so an offset of 0.5 from the bound is corrected by 0.2 this
                 // pass.
-                limitCorrection = MathUtils.Clamp(translation, -0.2f, 0.2f);
-                linearError = Math.Abs(translation);
+                limitCorrection = MathUtils.Clamp(translation - this.lowerTranslation, -0.2f, 0.2f);
+                linearError = Math.Abs(translation - this.lowerTranslation);
                 active = true;
             }
             else if (translation <= this.lowerTranslation)

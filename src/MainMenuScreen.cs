@@ -78,7 +78,7 @@ public sealed class MainMenuScreen
         string hint = Localizer.Get(159057154) + Environment.NewLine + Localizer.Get(159057272) + Environment.NewLine + Localizer.Get(159057262);
         // The hint is measured in its own font so that its bottom-right corner sits at (500, 448).
         // A 120 by 60 hint gets its top-left corner at (380, 388).
-        Vector2 hintSize = Textures.SpriteFonts[Textures.HintFont.Index].MeasureString(hint);
+        Vector2 hintSize = Textures.Fonts[Textures.HintFont.Name].MeasureString(hint);
         this.hintLabel = new TextLabel(Textures.HintFont, new Point(500 - (int)hintSize.X, 448 - (int)hintSize.Y), hint);
 
         // 菜单按钮
@@ -166,7 +166,7 @@ public sealed class MainMenuScreen
         {
             case 0: // 开始游戏
                 this.screenManager.SetLevelMode(LevelMode.Play);
-                this.screenManager.GetPlayer().PlayAnimation(AnimationKey.Start);
+                this.screenManager.GetPlayer().SetAnimation(AnimationKey.Start);
                 this.screenManager.ChangeScreen(ScreenFactory.Game);
                 // The menu is locked after the switch to the game screen is requested.
                 this.menu.SetLocked(true);
@@ -195,5 +195,6 @@ public sealed class MainMenuScreen
         this.titleLabel.Draw(spriteBatch, this.alpha);
         this.menu.Draw(spriteBatch, this.alpha);
         this.subtitleLabel.Draw(spriteBatch, this.alpha);
+        this.hintLabel.Draw(spriteBatch, this.alpha);
     }
 }

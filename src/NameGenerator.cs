@@ -1001,6 +1001,6 @@ public static class NameGenerator
         // call chooses the left word. ToLower uses the current culture, so the same entry can
         // lowercase differently on different machines. Only the two words are lowercased, and the
         // separator from Localizer.air(159080850) is inserted as returned.
-        return (NameGenerator.Words[Debug.bax.Next(0, NameGenerator.Words.Count)].ToLower() + Localizer.air(159080850) + NameGenerator.Words[Debug.bax.Next(0, NameGenerator.Words.Count)].ToLower());
+        return (NameGenerator.Words[Debug.Random.Next(0, NameGenerator.Words.Count)].ToLower() + Localizer.air(159080850) + NameGenerator.Words[Debug.Random.Next(0, NameGenerator.Words.Count)].ToLower());
     }
 }

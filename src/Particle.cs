@@ -60,20 +60,20 @@ public sealed class Particle
                     // The trigger flag is never cleared, so the actions are queued at most once.
                     // cxb runs before the actions are queued, in the order they were added.
                     this.triggered = true;
-                    this.actor.cxb();
+                    this.actor.RefreshView();
                     foreach (Dialogue action in this.actions)
                     {
-                        this.actor.bmj(action);
+                        this.actor.ApplyEffect(action);
                     }
                 }
             }
             else if (this.area.Contains(new Point((int) playerPosition.X, (int) playerPosition.Y)))
             {
                 this.triggered = true;
-                this.actor.cxb();
+                this.actor.RefreshView();
                 foreach (Dialogue action in this.actions)
                 {
-                    this.actor.bmj(action);
+                    this.actor.ApplyEffect(action);
                 }
             }
         }

@@ -26,8 +26,8 @@ internal class SpriteActor
     /// </summary>
     public void Draw(SpriteBatch spriteBatch)
     {
-        spriteBatch.Draw(Textures.spriteSheet, Coords.ToPixels(armPart.GetPosition()), armSource, Color.White, armPart.GetRotation(), new Vector2(armSource.Width / 2, armSource.Height / 2), 1f, SpriteEffects.None, 0f);
-        spriteBatch.Draw(Textures.spriteSheet, Coords.ToPixels(bodyPart.GetPosition()), bodySource, Color.White, bodyPart.GetRotation(), new Vector2(bodySource.Width / 2, bodySource.Height / 2), 1f, SpriteEffects.None, 0f);
+        spriteBatch.Draw(Textures.SpriteSheet, Coords.ToDisplay(armPart.GetPosition()), armSource, Color.White, armPart.GetRotation(), new Vector2(armSource.Width / 2, armSource.Height / 2), 1f, SpriteEffects.None, 0f);
+        spriteBatch.Draw(Textures.SpriteSheet, Coords.ToDisplay(bodyPart.GetPosition()), bodySource, Color.White, bodyPart.GetRotation(), new Vector2(bodySource.Width / 2, bodySource.Height / 2), 1f, SpriteEffects.None, 0f);
     }
 
     /// <summary>
@@ -35,7 +35,7 @@ internal class SpriteActor
     /// </summary>
     public void SetPose(Vector2 position, float rotation)
     {
-        bodyPart.MoveTo(position);
+        bodyPart.SetPosition(position);
         bodyPart.SetRotation(rotation);
     }
 }
@@ -104,6 +104,16 @@ public static class KeyUtil
         bindings.Add(InputMode.Spawn_Death, Microsoft.Xna.Framework.Input.Keys.F12);
         bindings.Add(InputMode.UI_UseItem, Microsoft.Xna.Framework.Input.Keys.End);
         bindings.Add(InputMode.UI_DropItem, Microsoft.Xna.Framework.Input.Keys.Back);
+        // A new save slot plays with the arrow keys: Left and Right move, Up jumps, Down uses.
+        // The alternate set starts equal to the primary one.
+        SetPrimaryBinding(InputMode.Left, Microsoft.Xna.Framework.Input.Keys.Left);
+        SetPrimaryBinding(InputMode.Right, Microsoft.Xna.Framework.Input.Keys.Right);
+        SetPrimaryBinding(InputMode.Jump, Microsoft.Xna.Framework.Input.Keys.Up);
+        SetPrimaryBinding(InputMode.Use, Microsoft.Xna.Framework.Input.Keys.Down);
+        foreach (InputMode action in primaryKeys.Keys)
+        {
+            SetSecondaryBinding(action, primaryKeys[action]);
+        }
     }
     public static void SetBinding(InputMode mode, Microsoft.Xna.Framework.Input.Keys key)
     {
@@ -176,7 +186,7 @@ public static class KeyUtil
         while (n > 1)
         {
             n--;
-            int k = Debug.random.Next(n + 1);
+            int k = Debug.Random.Next(n + 1);
             InputMode value = actions[k];
             actions[k] = actions[n];
             actions[n] = value;

@@ -160,19 +160,20 @@ public static partial class PolygonCutter
                     {
                         // The vertices are body-local, so the old position and rotation put the
                         // piece where the body was. The copied velocities keep it moving.
+                        // It is made dynamic first, because a static body keeps no velocity.
                         Body body = BodyFactory.CreatePolygon(context, polygon, cut.Shapes[i].GetShape().GetDensity(), cut.Shapes[i].GetBody().GetPosition());
-                        body.SetRotation(cut.Shapes[i].GetBody().GetRotation());
-                        body.SetLinearVelocity(cut.Shapes[i].GetBody().GetLinearVelocity());
-                        body.SetAngularVelocity(cut.Shapes[i].GetBody().GetAngularVelocity());
                         body.SetBodyType(BodyType.Dynamic);
+                        body.SetRotation(cut.Shapes[i].GetBody().GetRotation());
+                        body.LinearVelocity = cut.Shapes[i].GetBody().LinearVelocity;
+                        body.AngularVelocity = cut.Shapes[i].GetBody().AngularVelocity;
                     }
                     if (PolygonCutter.IsValidPolygon(polygon2))
                     {
                         Body body2 = BodyFactory.CreatePolygon(context, polygon2, cut.Shapes[i].GetShape().GetDensity(), cut.Shapes[i].GetBody().GetPosition());
-                        body2.SetRotation(cut.Shapes[i].GetBody().GetRotation());
-                        body2.SetLinearVelocity(cut.Shapes[i].GetBody().GetLinearVelocity());
-                        body2.SetAngularVelocity(cut.Shapes[i].GetBody().GetAngularVelocity());
                         body2.SetBodyType(BodyType.Dynamic);
+                        body2.SetRotation(cut.Shapes[i].GetBody().GetRotation());
+                        body2.LinearVelocity = cut.Shapes[i].GetBody().LinearVelocity;
+                        body2.AngularVelocity = cut.Shapes[i].GetBody().AngularVelocity;
                     }
                     // The body is removed even when a piece fails validation, and that piece is
                     // lost.

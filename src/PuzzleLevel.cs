@@ -17,12 +17,12 @@ public sealed class PuzzleLevel : Level
         //create player at spawnpoint
         Player = new Actor(World, this, new Vector2(75,405));        
         Curtain = new StateMachine(new Point(75,450), this);
-        Sign = new Signpost(new Point(250,105), this);
+        Sign = new ViewportTracker(new Point(250,105), this);
         // Built unconditionally, so Update and Draw use it without a null check.
         holdBack = new MessageBox(new Rectangle(125, 200, 250, 100), Localizer.LookupString(159078039), Localizer.LookupString(159078132) + Environment.NewLine + Localizer.LookupString(159078127));
 
         
-        Sign.AddConfirmDialog(new Dialogue(200, Localizer.LookupString(159078084)));
+        Sign.AddChild(new Dialogue(200, Localizer.LookupString(159078084)));
         Dialogues.Add(new Dialogue(150, Localizer.LookupString(159077923)));
         Dialogues.Add(new Dialogue(150, Localizer.LookupString(159078013)));
         Dialogues.Add(new Dialogue(150, Localizer.LookupString(159077961)));
@@ -57,11 +57,11 @@ public sealed class PuzzleLevel : Level
         Entities.Add(new SpinnerEnemy(World, this, new Vector2(250, 250), PathBuilder.SizeUp(175, 325, 1)));
         Entities.Add(new SpinnerEnemy(World, this, new Vector2(250, 150), PathBuilder.SizeUp(325, 175, 1)));
 
-        Player.AddHazard(Sign);
+        Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
         
-        GetCamera().SetBoundaries(new Vector2(250, 250));
-        Controller.SetBool(false);
+        GetCamera().SetCenter(new Vector2(250, 250));
+        Controller.SetEnabled(false);
     }
     public override void ChangeState(LevelMode mode)
     {

@@ -21,9 +21,9 @@ public sealed class PuzzleStage : Level
         Player = new Actor(World, this, new Vector2(51f, 200f));
 
         Curtain = new StateMachine(new Point(51, 305), this);
-        Sign = new Signpost(new Point(440, 305), this);
+        Sign = new ViewportTracker(new Point(440, 305), this);
 
-        Sign.AddMessage(new Dialogue(200, Localizer.LookupString(159073178)));
+        Sign.AddChild(new Dialogue(200, Localizer.LookupString(159073178)));
 
         // Instruction 0 shows the instructions, 1 shows two dialogues and records Save and
         // levelIndex on Debug, and any other value shows an objective line picked from Save and
@@ -70,7 +70,7 @@ public sealed class PuzzleStage : Level
         Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
 
-        GetCamera().CenterOn(new Vector2(250f, 250f));
+        GetCamera().SetCenter(new Vector2(250f, 250f));
         // Input stays off after construction; nothing in this class turns it back on.
         Controller.SetEnabled(false);
     }

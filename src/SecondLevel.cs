@@ -24,46 +24,46 @@ public sealed class SecondLevel : Level
         }
         else
         {
-            this.Dialogues.Add(DialogueBuilder.Build(this.Save, levelIndex));
+            this.Dialogues.Add(DialogueBuilder.PickLine(this.Save, levelIndex));
         }
 
         if (stageNumber == 0)
         {
             // Repeats its three reminder lines to the player on a 20-second period.
             Particle reminder = new Particle(this.Player, TimeSpan.FromSeconds(20));
-            reminder.AddDialogue(new Dialogue(150, Localizer.GetString(159084177)));
-            reminder.AddDialogue(new Dialogue(150, Localizer.GetString(159084243)));
-            reminder.AddDialogue(new Dialogue(150, Localizer.GetString(159084050)));
-            this.Player.AddParticle(reminder);
-            this.Sign = new Signpost(new Point(450, 450), this);
+            reminder.AddAction(new Dialogue(150, Localizer.GetString(159084177)));
+            reminder.AddAction(new Dialogue(150, Localizer.GetString(159084243)));
+            reminder.AddAction(new Dialogue(150, Localizer.GetString(159084050)));
+            this.Player.AddEffect(reminder);
+            this.Sign = new ViewportTracker(new Point(450, 450), this);
             this.Hazards.Add(new Cannon(this.World, new Vector2(450, 440), new Vector2(20, 20), 5, 10, this));
         }
         else if (stageNumber == 1)
         {
             Particle reminder = new Particle(this.Player, TimeSpan.FromSeconds(20));
-            reminder.AddDialogue(new Dialogue(150, Localizer.GetString(159084177)));
-            reminder.AddDialogue(new Dialogue(150, Localizer.GetString(159084243)));
-            reminder.AddDialogue(new Dialogue(150, Localizer.GetString(159084050)));
-            this.Player.AddParticle(reminder);
-            this.Sign = new Signpost(new Point(450, 450), this);
+            reminder.AddAction(new Dialogue(150, Localizer.GetString(159084177)));
+            reminder.AddAction(new Dialogue(150, Localizer.GetString(159084243)));
+            reminder.AddAction(new Dialogue(150, Localizer.GetString(159084050)));
+            this.Player.AddEffect(reminder);
+            this.Sign = new ViewportTracker(new Point(450, 450), this);
             this.Hazards.Add(new Cannon(this.World, new Vector2(450, 380), new Vector2(20, 20), 5, 10, this));
         }
         else
         {
-            this.Sign = new Signpost(new Point(250, 370), this);
-            this.Hazards.Add(new MovingPlatform(this.World, new Vector2(325, 420), new Vector2(20, 20), 5, this.Player.GetHeight()));
-            this.Hazards.Add(new MovingPlatform(this.World, new Vector2(175, 420), new Vector2(20, 20), 5, this.Player.GetHeight()));
-            this.Hazards.Add(new MovingPlatform(this.World, new Vector2(250, 380), new Vector2(20, 20), 5, this.Player.GetHeight()));
+            this.Sign = new ViewportTracker(new Point(250, 370), this);
+            this.Hazards.Add(new MovingPlatform(this.World, new Vector2(325, 420), new Vector2(20, 20), 5, this.Player.GetHalfLength()));
+            this.Hazards.Add(new MovingPlatform(this.World, new Vector2(175, 420), new Vector2(20, 20), 5, this.Player.GetHalfLength()));
+            this.Hazards.Add(new MovingPlatform(this.World, new Vector2(250, 380), new Vector2(20, 20), 5, this.Player.GetHalfLength()));
             this.Hazards.Add(new Cannon(this.World, new Vector2(250, 360), new Vector2(20, 20), 5, 10, this));
         }
 
         this.Pickups.Add(new Bonus(this.World, new Vector2(250, 475), new Vector2(50, 50), 10));
         // The sign's dialogue is added after the branch because every stage creates a Signpost.
         this.Sign.AddChild(new Dialogue(150, Localizer.GetString(159084140)));
-        this.Player.Attach(this.Sign);
-        this.Player.Attach(this.Curtain);
+        this.Player.AddTrigger(this.Sign);
+        this.Player.AddHazard(this.Curtain);
         this.GetCamera().SetCenter(new Vector2(250, 250));
-        this.Controller.Setup(false);
+        this.Controller.SetEnabled(false);
     }
 
     public override void Update(GameTime gameTime, InputState input)

@@ -12,20 +12,20 @@ internal sealed class Seesaw : SpriteActor
         base(context, new Rectangle(49, 10, 19, 9), new Rectangle(50, 20, 27, 10), entrypoint)
     {
         Polygon2 polygonA = new Polygon2(0.2f);
-        polygonA.SetAsBox(Coords.ToUnits(bodySource.Width / 2), Coords.ToUnits(bodySource.Height / 3));
+        polygonA.SetAsBox(Coords.ToSimulation(bodySource.Width / 2), Coords.ToSimulation(bodySource.Height / 3));
         bodyPart = BodyFactory.CreateBody(context);
         bodyPart.SetBodyType(BodyType.Dynamic);
-        bodyPart.SetPosition(Coords.ToUnits(entrypoint));
+        bodyPart.SetPosition(Coords.ToSimulation(entrypoint));
         bodyPart.SetShape(polygonA);
 
         Polygon2 polygonB = new Polygon2(0.2f);
-        polygonB.SetAsBox(Coords.ToUnits(armSource.Width / 4), Coords.ToUnits(armSource.Height / 5));
+        polygonB.SetAsBox(Coords.ToSimulation(armSource.Width / 4), Coords.ToSimulation(armSource.Height / 5));
         armPart = BodyFactory.CreateBody(context);
         armPart.SetBodyType(BodyType.Dynamic);
-        armPart.SetPosition(bodyPart.GetPosition() + new Vector2(Coords.ToUnits(bodySource.Width / 2 + armSource.Width / 2), 0));
+        armPart.SetPosition(bodyPart.GetPosition() + new Vector2(Coords.ToSimulation(bodySource.Width / 2 + armSource.Width / 2), 0));
         armPart.SetShape(polygonB);
 
-        RevoluteJoint joint = new RevoluteJoint(bodyPart, armPart, new Vector2(Coords.ToUnits(bodySource.Width / 2), Coords.ToUnits(0.5f)), new Vector2(Coords.ToUnits(-armSource.Width / 2 + 3), 0));
+        RevoluteJoint joint = new RevoluteJoint(bodyPart, armPart, new Vector2(Coords.ToSimulation(bodySource.Width / 2), Coords.ToSimulation(0.5f)), new Vector2(Coords.ToSimulation(-armSource.Width / 2 + 3), 0));
         context.AddJoint(joint);
 
     }

@@ -32,7 +32,7 @@ internal sealed class SignPost : StateMachine
     {
         this.targetIndex = aColumn;
         this.text = text;
-        var wTextSize = Textures.azc[FontKey.Menu].MeasureString(text);
+        var wTextSize = Textures.Fonts[FontKey.Menu].MeasureString(text);
         // Centres the text over avc and puts its bottom 5 pixels above avc's top edge; e.g. text
         // 40 wide with avc.Center.X 100 gives X 80.
         this.textPosition = new Vector2(this.avc.Center.X - (wTextSize.X / 2), this.avc.Y - 5 - (int) wTextSize.Y);
@@ -52,13 +52,13 @@ internal sealed class SignPost : StateMachine
     /// </summary>
     /// <param name="aMouse">The actor.</param>
     /// <returns><c>true</c> if the actor touched the sign, <c>false</c> otherwise.</returns>
-    public override bool __nc188443b2c4f8ddebe76f8cd( Actor aMouse )
+    public override bool HandleCollisionWith( Actor aMouse )
     {
         if (this.avh)
         {
             // The top body's position is converted with Coords.ama and truncated to int before the
             // hit test against avd.
-            var wMousePoint = new Point((int) Coords.ama(aMouse.GetTopBody().cre().X), (int) Coords.ama(aMouse.GetTopBody().cre().Y));
+            var wMousePoint = new Point((int) Coords.ToDisplay(aMouse.GetTopBody().GetPosition().X), (int) Coords.ToDisplay(aMouse.GetTopBody().GetPosition().Y));
             if (this.avd.Contains(wMousePoint))
             {
                 // The selection changes only while avh is set and the point lies inside avd.
@@ -74,22 +74,22 @@ internal sealed class SignPost : StateMachine
     /// Draws the specified w sprite batch.
     /// </summary>
     /// <param name="aSpriteBatch">The w sprite batch.</param>
-    public override void __nc188443b2c4f8ddebe76f8cd( SpriteBatch aSpriteBatch )
+    public override void Draw( SpriteBatch aSpriteBatch )
     {
         // Base drawing comes first so the label is drawn over it.
-        base.__nc188443b2c4f8ddebe76f8cd(aSpriteBatch);
+        base.Draw(aSpriteBatch);
         if (this.avh)
         {
             // The light gray copy, one pixel up and left, goes first so the red text covers it and
             // it shows as an outline.
-            aSpriteBatch.DrawString(Textures.azc[FontKey.Menu], this.text, new Vector2(this.textPosition.X - 1, this.textPosition.Y - 1), Color.LightGray);
-            aSpriteBatch.DrawString(Textures.azc[FontKey.Menu], this.text, this.textPosition, Color.Red);
+            aSpriteBatch.DrawString(Textures.Fonts[FontKey.Menu], this.text, new Vector2(this.textPosition.X - 1, this.textPosition.Y - 1), Color.LightGray);
+            aSpriteBatch.DrawString(Textures.Fonts[FontKey.Menu], this.text, this.textPosition, Color.Red);
         }
         else
         {
-            aSpriteBatch.DrawString(Textures.azc[FontKey.Menu], this.text, new Vector2(this.textPosition.X - 1, this.textPosition.Y - 1), Color.LightGray);
+            aSpriteBatch.DrawString(Textures.Fonts[FontKey.Menu], this.text, new Vector2(this.textPosition.X - 1, this.textPosition.Y - 1), Color.LightGray);
             // Without avh the same label is drawn in a darker red.
-            aSpriteBatch.DrawString(Textures.azc[FontKey.Menu], this.text, this.textPosition, Color.DarkRed);
+            aSpriteBatch.DrawString(Textures.Fonts[FontKey.Menu], this.text, this.textPosition, Color.DarkRed);
         }
     }
 }

@@ -25,13 +25,15 @@ public sealed class SpinnerEnemy : MovingObject
         anim = SpriteAnimations.BuildShortAnimations();
         senseSys = osys;
         player = leve.GetPlayer();
-        aoz(1.0f, new Vector2(0f, -0.4f));
-        aoz(1.2f, 1.5f, 3f, 10f);
+        SetForce(1.0f, new Vector2(0f, -0.4f));
+        SetSpring(1.2f, 1.5f, 3f, 10f);
+        // The motor stays off until the brain first turns it, so the spinner waits where it starts.
+        hinge.SetMotorSpeed(0f);
         alarmSituation = false;
-        aol.avw().adn(Faction.Enemy);
-        aom.avw().adn(Faction.Enemy);
-        aol.avw().adn(new Callback(OnContact));
-        aom.avw().adn(new Callback(OnContact));
+        topBody.GetBody().SetUserData(Faction.Enemy);
+        bottomBody.GetBody().SetUserData(Faction.Enemy);
+        topBody.GetBody().AddCollisionHandler(new Callback(OnContact));
+        bottomBody.GetBody().AddCollisionHandler(new Callback(OnContact));
         motionBeep = Audio2.xs(FrameFlag.GAME_ENEMY_DETECT);
         motionBeep.IsLooped = true;
     }
@@ -59,9 +61,9 @@ public sealed class SpinnerEnemy : MovingObject
     {
         alarmSituation = alarm;
         if (alarmSituation)
-            anim.vk(AnimationKey.Alarm1);
+            anim.Play(AnimationKey.Alarm1);
         else
-            anim.vk(AnimationKey.Normal1);
+            anim.Play(AnimationKey.Normal1);
     }
 
     public void ReleaseSound()
@@ -77,14 +79,14 @@ public sealed class SpinnerEnemy : MovingObject
 
     public override void Update(GameTime time, InputState c)
     {
-        anim.vk(time);
+        anim.Update(time);
 
         if (alarmSituation)
         {
 
             // In alarm, a player within 100 units while Features.agi is positive calms the enemy,
             // and this frame skips the brain.
-            if (Features.agi > 0f && Vector2.Distance(aol.cvt(), Coords.ama(player.cty().cre())) < 100f)
+            if (Features.agi > 0f && Vector2.Distance(topBody.GetPosition(), Coords.ToDisplay(player.GetTopBody().GetPosition())) < 100f)
             {
                 SetWaiting(false);
                 return;
@@ -96,22 +98,22 @@ public sealed class SpinnerEnemy : MovingObject
             // contact harmless.
             if (Features.agl && Features.agj == 0)
             {
-                this.aon.byc(0f);
-                anim.vk(AnimationKey.Alarm1);
+                this.hinge.SetMotorSpeed(0f);
+                anim.Play(AnimationKey.Alarm1);
                 return;
             }
-            Direction move_angular = senseSys.__ne259d5310309d15228339f31(time, Coords.ama(aom.avw().cre()));
+            Direction move_angular = senseSys.PerformAction(time, Coords.ToDisplay(bottomBody.GetBody().GetPosition()));
             if (move_angular == Direction.NONE)
             {
-                aon.byc(0f);
-                anim.vk(AnimationKey.Normal1);
+                hinge.SetMotorSpeed(0f);
+                anim.Play(AnimationKey.Normal1);
                 if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Playing)
                     motionBeep.Stop();
             }
             else if (move_angular == Direction.STAYING)
             {
-                aon.byc(0f);
-                anim.vk(AnimationKey.Alarm1);
+                hinge.SetMotorSpeed(0f);
+                anim.Play(AnimationKey.Alarm1);
                 if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Playing)
                     motionBeep.Stop();
             }
@@ -119,9 +121,9 @@ public sealed class SpinnerEnemy : MovingObject
             {
                 // Both spin branches scale the same rate by 2π and differ only in sign; aos
                 // mirrors the sprite to match the direction.
-                aon.byc(aot * MathHelper.TwoPi);
-                anim.vk(AnimationKey.Spin1);
-                aos = false;
+                hinge.SetMotorSpeed(damping * MathHelper.TwoPi);
+                anim.Play(AnimationKey.Spin1);
+                isFinished = false;
 
                 // Play only from Stopped, so a loop already running is not restarted each frame.
                 if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Stopped)
@@ -129,9 +131,9 @@ public sealed class SpinnerEnemy : MovingObject
             }
             else if (move_angular == Direction.MovementLeft)
             {
-                aon.byc(-MathHelper.TwoPi * aot);
-                anim.vk(AnimationKey.Spin1);
-                aos = true;
+                hinge.SetMotorSpeed(-MathHelper.TwoPi * damping);
+                anim.Play(AnimationKey.Spin1);
+                isFinished = true;
                 if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Stopped)
                     motionBeep.Play();
             }
@@ -141,13 +143,13 @@ public sealed class SpinnerEnemy : MovingObject
     public override void Draw(SpriteBatch batchdraw)
     {
         Rectangle sourceRec = Rectangle.Empty;
-        sourceRec = new Rectangle((int)(aol.cvt().X - (aol.avx().X / 2f) - aow.X), (int)(aol.cvt().Y - (aol.avx().Y / 2f) - aow.Y + 2f), (int)aou.X, (int)aou.Y);
-        anim.vk(batchdraw, sourceRec, 0f, aos, Color.White);
-        if (Debug.bay)
+        sourceRec = new Rectangle((int)(topBody.GetPosition().X - (topBody.GetSize().X / 2f) - restPoint.X), (int)(topBody.GetPosition().Y - (topBody.GetSize().Y / 2f) - restPoint.Y + 2f), (int)anchorOffset.X, (int)anchorOffset.Y);
+        anim.Draw(batchdraw, sourceRec, 0f, isFinished, Color.White);
+        if (Debug.Enabled)
         {
-            foreach (Particle dyn in aoy)
+            foreach (Particle dyn in effects)
             {
-                dyn.aqy(batchdraw);
+                dyn.Draw(batchdraw);
             }
         }
     }
@@ -156,14 +158,14 @@ public sealed class SpinnerEnemy : MovingObject
     public bool OnContact(Collider theOtherGuy, Collider thisGuy, CollisionInfo type)
     {
         // Contacts with an untagged collider, or after the mission is completed, are ignored.
-        if (theOtherGuy.cvf().cqz() == null || thisGuy.cvf().cqz() == null || level.GetState() == LevelMode.Mission_Completed)
+        if (theOtherGuy.GetBody().GetUserData() == null || thisGuy.GetBody().GetUserData() == null || level.GetState() == LevelMode.Mission_Completed)
         {
             return true;
         }
 
         //determine first objects:
-        Faction c1obj_type = (Faction)theOtherGuy.cvf().cqz();
-        Faction c2obj_type = (Faction)thisGuy.cvf().cqz();
+        Faction c1obj_type = (Faction)theOtherGuy.GetBody().GetUserData();
+        Faction c2obj_type = (Faction)thisGuy.GetBody().GetUserData();
 
         //check now what is colliding:
         bool c1is_player = (c1obj_type == Faction.Player || c1obj_type == Faction.PlayerWheel || c2obj_type == Faction.Player || c2obj_type == Faction.PlayerWheel);
@@ -173,7 +175,7 @@ public sealed class SpinnerEnemy : MovingObject
         {
             // Alarm1 is the harmless state; both standing still and calming set it, so only
             // Normal1 or Spin1 can end the round.
-            if (c1is_enemy && anim.vj != AnimationKey.Alarm1)
+            if (c1is_enemy && anim.Current != AnimationKey.Alarm1)
             {
                 level.ScheduleLevelChange(3, EventKind.Killed);
             }

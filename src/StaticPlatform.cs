@@ -17,6 +17,6 @@ public sealed class StaticPlatform : Hazard
     {
         // A static body never moves; the SolidPlatform faction is set once the base constructor
         // has built it.
-        this.avw().adn(Faction.SolidPlatform);
+        this.GetBody().SetUserData(Faction.SolidPlatform);
     }
 }

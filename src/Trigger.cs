@@ -53,7 +53,7 @@ public sealed class Trigger
         if (this.isMain && !this.level.IsReadyTimeElapsed() && this.level.GetPlayer() != null)
         {
             // The bottom body is tested, so the zone reacts to the player's lower part.
-            var wMousePoint = new Point((int) Coords.ama(this.level.GetPlayer().GetBottomBody().cre().X), (int) Coords.ama(this.level.GetPlayer().GetBottomBody().cre().Y));
+            var wMousePoint = new Point((int) Coords.ToDisplay(this.level.GetPlayer().GetBottomBody().GetPosition().X), (int) Coords.ToDisplay(this.level.GetPlayer().GetBottomBody().GetPosition().Y));
             if (this.triggerArea.Contains(wMousePoint))
             {
                 this.level.ScheduleLevelChange(1, EventKind.HELP);
@@ -69,6 +69,6 @@ public sealed class Trigger
     {
         // The sprite frame at column 10, row 5 of the sheet is stretched over the whole
         // instructions rectangle, not just the trigger area.
-        spriteBatch.Draw(Textures.aye, this.instructionsBounds, new Rectangle(10 * SpriteAnimations.FrameWidth, 5 * SpriteAnimations.FrameHeight, SpriteAnimations.FrameWidth, SpriteAnimations.FrameHeight), Color.White);
+        spriteBatch.Draw(Textures.SpriteSheet, this.instructionsBounds, new Rectangle(10 * SpriteAnimations.FrameWidth, 5 * SpriteAnimations.FrameHeight, SpriteAnimations.FrameWidth, SpriteAnimations.FrameHeight), Color.White);
     }
 }

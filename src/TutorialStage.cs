@@ -21,10 +21,10 @@ public sealed class TutorialStage : Level
         Player = new Actor(World, this, new Vector2(51f, 200f));
         
         Curtain = new StateMachine(new Point(51, 305), this);
-        Sign = new Signpost(new Point(440, 305), this);
+        Sign = new ViewportTracker(new Point(440, 305), this);
 
-        Sign.AddMessage(new Dialogue(150, Localizer.LookupString(159073101)));
-        Sign.AddMessage(new Dialogue(150, Localizer.LookupString(159073014)));
+        Sign.AddChild(new Dialogue(150, Localizer.LookupString(159073101)));
+        Sign.AddChild(new Dialogue(150, Localizer.LookupString(159073014)));
 
         // Only 0 shows the instructions; every other value shows the objective line.
         if (instruction == 0)
@@ -72,7 +72,7 @@ public sealed class TutorialStage : Level
         Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
 
-        GetCamera().CenterOn(new Vector2(250f, 250f));
+        GetCamera().SetCenter(new Vector2(250f, 250f));
         // Input stays off after construction; nothing in this class turns it back on.
         Controller.SetEnabled(false);
     }

@@ -6,24 +6,23 @@ using Microsoft.Xna.Framework.Graphics;
 /// <summary>
 /// Base class for items placed on a menu screen.
 /// </summary>
-public abstract class IMenuItem
+public abstract class MenuItem
 {
     #region Fields
     protected Rectangle bounds;
     protected MenuScreen level;
     protected bool isSelected = false;
     protected bool isMarkedForRemoval;
+    protected Vector2 textPosition;
     #endregion
     #region Abstract Methods
-    public abstract bool IsActive();
+    public abstract bool IsButton { get; }
 
-    public abstract bool IsVisible();
+    public abstract bool CanSelect { get; }
 
-    public abstract bool IsSolid();
+    public abstract bool IsClicked { get; }
 
-    public abstract bool IsInteractive();
-
-    public abstract void SetActive(bool value);
+    public abstract bool IsHighlighted { get; set; }
 
     /// <summary>
     /// Applications should override this method to perform any logic needed.
@@ -39,12 +38,12 @@ public abstract class IMenuItem
     #endregion
 
     #region Constructors
-    public IMenuItem(MenuScreen screen, Rectangle bounds)
+    public MenuItem(MenuScreen screen, Rectangle bounds)
     {
         this.bounds = bounds;
         level = screen;
     }
-    public IMenuItem(MenuScreen screen)
+    public MenuItem(MenuScreen screen)
     {
         level = screen;
         // Bounds start empty, so centering before SetBounds positions the item as if it had zero
@@ -79,18 +78,18 @@ public abstract class IMenuItem
     /// Gets the screen this item belongs to.
     /// </summary>
     /// <returns>Screen passed to the item in its constructor.</returns>
-    public MenuScreen GetLevel() { return level; }
+    public MenuScreen Theme() { return level; }
 
     /// <summary>
     /// Gets the item's bounding Rectangle.
     /// </summary>
-    public Rectangle GetBounds() { return bounds; }
+    public Rectangle Bounds() { return bounds; }
 
     /// <summary>
     /// Sets the item's bounding Rectangle.
     /// </summary>
     /// <param name="value"></param>
-    public void SetBounds(Rectangle value)
+    public void Bounds(Rectangle value)
     {
         bounds = value;
     }
@@ -103,7 +102,7 @@ public abstract class IMenuItem
     /// <summary>
     /// Gets the item's height in pixels.
     /// </summary>
-    public int GetHeight() { return bounds.Height; }
+    public int Height() { return bounds.Height; }
 
     /// <summary>
     /// Gets the item's right bounds in pixels.
@@ -128,7 +127,7 @@ public abstract class IMenuItem
     /// <summary>
     /// Gets the item's X and Y position in a 2D Vector.
     /// </summary>
-    public Vector2 GetPosition() { return new Vector2(bounds.X, bounds.Y); }
+    public Vector2 Position() { return new Vector2(bounds.X, bounds.Y); }
 
     /// <summary>
     /// Gets the Point value at the center of the item.
@@ -145,17 +144,17 @@ public abstract class IMenuItem
     }
 
     ///Sets the center y position of the item.
-    public virtual void SetCenterY(int value)
+    public virtual void SetCenteredY(int value)
     {
         // Integer division rounds the half-height down. For example, height 5 centered at 10 gives
         // top 8.
-        SetPosition(new Point(bounds.X, value - this.GetHeight() / 2));
+        SetPosition(new Point(bounds.X, value - this.Height() / 2));
     }
 
     /// <summary>
     /// Sets the center X position of the item.
     /// </summary>
-    public void SetCenterX(int value)
+    public void SetCenteredX(int value)
     {
         SetPosition(new Point(value - this.GetWidth() / 2, bounds.Y));
     }
@@ -167,19 +166,41 @@ public abstract class IMenuItem
     {
         // Y is set before X. Both go through SetPosition, so an override of it sees two separate
         // moves.
-        SetCenterY(y);
-        SetCenterX(x);
+        SetCenteredY(y);
+        SetCenteredX(x);
     }
 
     /// <summary>
     /// Sets the item's center from a point.
     /// </summary>
-    public void SetCenterFromPoint(Point value) { SetCenterY(value.Y); SetCenterX(value.X); }
+    public void SetCenterFromPoint(Point value) { SetCenteredY(value.Y); SetCenteredX(value.X); }
 
     /// <summary>
     /// Centers the item on the given rectangle.
     /// </summary>
-    public void SetCenterFromRectangle(Rectangle value) { SetCenterY(value.Y + (value.Height / 2)); SetCenterX(value.X + (value.Width / 2)); }
+    public void SetCenterFromRectangle(Rectangle value) { SetCenteredY(value.Y + (value.Height / 2)); SetCenteredX(value.X + (value.Width / 2)); }
+
+    /// <summary>
+    /// A disabled item ignores the mouse and draws only its shadow.
+    /// </summary>
+    public bool IsDisabled { get; set; }
+
+    /// <summary>
+    /// The font of the item's style.
+    /// </summary>
+    public SpriteFont Font() { return Textures.Fonts[level.Name]; }
+
+    /// <summary>
+    /// Where the item's text is drawn.
+    /// </summary>
+    public Vector2 TextPosition() { return textPosition; }
+
+    public void TextPosition(Vector2 value) { textPosition = value; }
+
+    /// <summary>
+    /// Where the text's shadow is drawn: one pixel right of and below the text.
+    /// </summary>
+    public Vector2 ShadowPosition() { return textPosition + Vector2.One; }
 
     #endregion
 }

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+
+/// <summary>
+/// Plays the game's sound cues, keyed by FrameFlag, and the crash sound, at the volume set in
+/// Features. The sounds are WAV files copied into the content folder.
+/// </summary>
+public static class Audio2
+{
+    private static Dictionary<FrameFlag, SoundEffect> cues = new Dictionary<FrameFlag, SoundEffect>();
+    private static SoundEffect crash;
+
+    public static void Load(string contentRoot)
+    {
+        cues[FrameFlag.Talk] = LoadSound(contentRoot, "Talk");
+        cues[FrameFlag.GAME_BUTTON] = LoadSound(contentRoot, "Button");
+        cues[FrameFlag.GAME_ENEMY_DETECT] = LoadSound(contentRoot, "EnemyDetect");
+        crash = LoadSound(contentRoot, "Crash");
+    }
+
+    private static SoundEffect LoadSound(string contentRoot, string name)
+    {
+        using Stream stream = TitleContainer.OpenStream(Path.Combine(contentRoot, "Sounds", name + ".wav"));
+        return SoundEffect.FromStream(stream);
+    }
+
+    /// <summary>
+    /// A new, stopped instance of the cue's sound, for a caller that loops, plays and stops it.
+    /// </summary>
+    public static SoundEffectInstance xs(FrameFlag cue)
+    {
+        return GetCue(cue).CreateInstance();
+    }
+
+    /// <summary>
+    /// Plays the cue's sound without keeping hold of it; looped keeps it repeating.
+    /// </summary>
+    public static void xs(FrameFlag cue, bool looped)
+    {
+        if (looped)
+        {
+            SoundEffectInstance instance = GetCue(cue).CreateInstance();
+            instance.IsLooped = true;
+            instance.Play();
+            return;
+        }
+        GetCue(cue).Play();
+    }
+
+    /// <summary>
+    /// The crash sound.
+    /// </summary>
+    public static void Play()
+    {
+        crash.Play();
+    }
+
+    /// <summary>
+    /// Sets the volume of every sound from Features.SoundVolume. Nothing in the game plays music,
+    /// so MusicVolume has nothing to apply to.
+    /// </summary>
+    public static void ApplyVolume()
+    {
+        SoundEffect.MasterVolume = Math.Clamp(Features.SoundVolume, 0f, 1f);
+    }
+
+    private static SoundEffect GetCue(FrameFlag cue)
+    {
+        SoundEffect sound;
+        if (!cues.TryGetValue(cue, out sound))
+        {
+            throw new ArgumentOutOfRangeException(nameof(cue), cue, null);
+        }
+        return sound;
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Kind of a physics controller.
+/// </summary>
+public enum EntityKind
+{
+    Field,
+    Force
+}

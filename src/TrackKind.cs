@@ -1,0 +1,8 @@
+/// <summary>
+/// Kind of a note track.
+/// </summary>
+public enum TrackKind
+{
+    Melody,
+    Rest
+}

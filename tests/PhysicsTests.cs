@@ -1,0 +1,478 @@
+using System;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Xunit;
+
+/// <summary>
+/// The dynamics of the engine: worlds stepped at 60 Hz with the game's gravity, its player pair,
+/// contacts and their callbacks, the present joints and the world file. Simulation units, +Y down,
+/// 100 pixels a unit.
+/// </summary>
+public class PhysicsTests
+{
+    private const float Dt = 1f / 60f;
+
+    /// <summary>
+    /// The player's two bodies and hinge with the player's own numbers (Actor's constructor).
+    /// </summary>
+    private sealed class Walker : MovingObject
+    {
+        public Walker(Context world, Vector2 position)
+            : base(world, 2f, position, new Vector2(44f, 69f), new Vector2(20f, 66f), new Vector2(12f, 0f), 44f)
+        {
+            SetSpring(5f, 1.5f, 0f, 10f);
+        }
+
+        public RevoluteJoint Hinge
+        {
+            get { return hinge; }
+        }
+
+        public override void Update(GameTime gameTime, InputState inputState)
+        {
+        }
+
+        public override void Draw(SpriteBatch spriteBatch)
+        {
+        }
+    }
+
+    private static void Run(Context world, float seconds)
+    {
+        for (int i = 0; i < (int)Math.Round(seconds / Dt); i++)
+        {
+            world.Step(Dt);
+        }
+    }
+
+    /// <summary>
+    /// A static floor whose top is at y = 4 (400 px).
+    /// </summary>
+    private static Body Floor(Context world)
+    {
+        PhysicsBox floor = new PhysicsBox(world, new Vector2(500f, 20f), 1f, BodyType.Static);
+        floor.SetPosition(new Vector2(250f, 410f));
+        return floor.GetBody();
+    }
+
+    private static Body Crate(Context world, Vector2 positionPx)
+    {
+        PhysicsBox crate = new PhysicsBox(world, new Vector2(40f, 40f), 1f, BodyType.Dynamic);
+        crate.SetPosition(positionPx);
+        return crate.GetBody();
+    }
+
+    private static Body Box(Context world, Vector2 position, float halfWidth, float halfHeight)
+    {
+        Body body = BodyFactory.CreateBody(world);
+        Polygon2 shape = new Polygon2(1f);
+        shape.SetAsBox(halfWidth, halfHeight);
+        body.SetShape(shape);
+        body.SetBodyType(BodyType.Dynamic);
+        body.SetPosition(position);
+        return body;
+    }
+
+    [Fact]
+    public void ABoxFallsAndComesToRestOnAFloorAndOnTheWallChain()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Floor(world);
+        Body onFloor = Crate(world, new Vector2(150f, 300f));
+        Polygon room = new Polygon { new Vector2(0f, 5f), new Vector2(5f, 5f), new Vector2(5f, 0f), new Vector2(0f, 0f) };
+        BodyFactory.CreateBody(world, room);
+        Body onWall = Crate(world, new Vector2(250f, 450f));
+        Run(world, 3f);
+        Assert.InRange(onFloor.GetPosition().Y, 3.78f, 3.8f);
+        Assert.InRange(onWall.GetPosition().Y, 4.78f, 4.8f);
+        for (int i = 0; i < 60; i++)
+        {
+            world.Step(Dt);
+            Assert.True(Math.Abs(onFloor.LinearVelocity.Y) < 0.005f && Math.Abs(onWall.LinearVelocity.Y) < 0.005f);
+        }
+        Assert.Equal(0f, onFloor.GetRotation(), 3);
+    }
+
+    [Fact]
+    public void TheMotorHingeRollsThePlayersWheelAtAboutAHundredPixelsASecond()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Floor(world);
+        Walker walker = new Walker(world, new Vector2(100f, 340f));
+        Run(world, 1f);
+        Assert.True(Math.Abs(walker.GetBottomBody().LinearVelocity.Y) < 0.005f);
+        walker.Hinge.SetMotorSpeed(MathHelper.TwoPi * 1.5f);
+        Run(world, 1f);
+        float start = walker.GetBottomBody().GetPosition().X;
+        Run(world, 1f);
+        Assert.InRange(Coords.ToDisplay(walker.GetBottomBody().GetPosition().X - start), 90f, 110f);
+        Assert.Equal(0f, walker.GetTopBody().GetRotation(), 2);
+        walker.Hinge.SetMotorSpeed(-MathHelper.TwoPi * 1.5f);
+        Run(world, 1f);
+        Assert.InRange(walker.GetBottomBody().LinearVelocity.X, -1.1f, -0.9f);
+    }
+
+    [Fact]
+    public void TheJumpImpulseLiftsThePlayerAboutFiftyPixels()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Floor(world);
+        Walker walker = new Walker(world, new Vector2(100f, 340f));
+        Run(world, 1f);
+        float ground = walker.GetBottomBody().GetPosition().Y;
+        float highest = ground;
+        Vector2 jump = new Vector2(0f, -0.4f);
+        walker.GetTopBody().ApplyForce(ref jump);
+        for (int i = 0; i < 60; i++)
+        {
+            world.Step(Dt);
+            highest = Math.Min(highest, walker.GetBottomBody().GetPosition().Y);
+        }
+        Assert.InRange(Coords.ToDisplay(ground - highest), 45f, 55f);
+    }
+
+    [Theory]
+    [InlineData(50f, false)]
+    [InlineData(75f, false)]
+    [InlineData(90f, true)]
+    public void OnlyAFallOfMoreThanAboutEightyPixelsLandsFasterThanFour(float dropPx, bool deadly)
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Floor(world);
+        // Resting, the wheel's centre is at 388.5 px and the box's 33 px above it.
+        Walker walker = new Walker(world, new Vector2(100f, 355.5f - dropPx));
+        float impact = float.NaN;
+        walker.GetBottomBody().AddCollisionHandler((mine, other, contact) =>
+        {
+            impact = walker.GetBottomBody().LinearVelocity.Y;
+            return true;
+        });
+        Run(world, 1.5f);
+        Assert.Equal(deadly, impact > 4f);
+    }
+
+    [Fact]
+    public void AContactDisabledInPreSolveLetsTheBodyPass()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Body upper = Floor(world);
+        Body lower = Floor(world);
+        lower.SetPosition(new Vector2(2.5f, 5.1f));
+        Body crate = Crate(world, new Vector2(250f, 300f));
+        world.GetContactManager().Collided += (CollisionInfo contact, ref ContactInfo old) =>
+        {
+            if (contact.FixtureA.GetBody() == upper || contact.FixtureB.GetBody() == upper)
+            {
+                contact.SetEnabled(false);
+            }
+        };
+        Run(world, 2f);
+        Assert.InRange(crate.GetPosition().Y, 4.78f, 4.8f);
+    }
+
+    [Fact]
+    public void TheBeginContactCallbackFiresOncePerTouch()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Floor(world);
+        Body crate = Crate(world, new Vector2(250f, 300f));
+        int begins = 0;
+        int ends = 0;
+        crate.AddCollisionHandler((mine, other, contact) =>
+        {
+            Assert.Same(crate, mine.GetBody());
+            begins++;
+            return true;
+        });
+        world.GetContactManager().EndContact = contact => ends++;
+        Run(world, 2f);
+        Assert.Equal(1, begins);
+        Vector2 hop = new Vector2(0f, -0.5f);
+        crate.ApplyForce(hop);
+        Run(world, 2f);
+        Assert.Equal(2, begins);
+        Assert.Equal(1, ends);
+    }
+
+    [Fact]
+    public void ARestingContactCarriesItsImpulseIntoTheNextStep()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Floor(world);
+        Body crate = Crate(world, new Vector2(250f, 300f));
+        CollisionInfo touch = null;
+        crate.AddCollisionHandler((mine, other, contact) =>
+        {
+            touch = contact;
+            return true;
+        });
+        Run(world, 2f);
+        ContactInfo manifold;
+        touch.GetManifold(out manifold);
+        Assert.Equal(2, manifold.pointCount);
+        float total = manifold.points[0].normalImpulse + manifold.points[1].normalImpulse;
+        Assert.Equal(crate.Mass * 9.8f * Dt, total, 3);
+    }
+
+    [Fact]
+    public void FixturesWithoutCommonCategoryBitsDoNotCollide()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Floor(world);
+        Body ghost = Crate(world, new Vector2(150f, 300f));
+        ghost.SetCollisionCategories((SortKey)0);
+        Body solid = Crate(world, new Vector2(350f, 300f));
+        solid.SetCollidesWith(SortKey.All);
+        Run(world, 1.5f);
+        Assert.True(ghost.GetPosition().Y > 4.2f);
+        Assert.InRange(solid.GetPosition().Y, 3.78f, 3.8f);
+    }
+
+    [Fact]
+    public void JoinedBodiesCollideOnlyWhenTheJointAllowsIt()
+    {
+        foreach (bool collide in new[] { false, true })
+        {
+            Context world = new Context(Vector2.Zero);
+            Body a = Box(world, new Vector2(1f, 1f), 0.2f, 0.2f);
+            Body b = Box(world, new Vector2(1.1f, 1f), 0.2f, 0.2f);
+            RevoluteJoint joint = JointFactory.CreateJoint(world, a, b, new Vector2(0.5f, 0f));
+            joint.SetCollideConnected(collide);
+            Run(world, 0.5f);
+            Assert.Equal(collide, Math.Abs(b.GetRotation() - a.GetRotation()) > 0.01f || b.LinearVelocity.Length() > 0.01f);
+        }
+    }
+
+    [Fact]
+    public void ARemovedBodyTakesItsContactsAndJointsWithIt()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Body floor = Floor(world);
+        Body crate = Crate(world, new Vector2(150f, 300f));
+        Body pinned = Box(world, new Vector2(3f, 1f), 0.1f, 0.1f);
+        Body anchor = BodyFactory.CreateBody(world);
+        anchor.SetPosition(new Vector2(3f, 1f));
+        JointFactory.CreateJoint(world, anchor, pinned, Vector2.Zero);
+        Run(world, 1f);
+        Assert.Equal(1f, pinned.GetPosition().Y, 2);
+        world.RemoveBody(floor);
+        world.RemoveBody(anchor);
+        Assert.False(floor.Enabled);
+        Run(world, 0.5f);
+        Assert.True(crate.GetPosition().Y > 4.2f && pinned.GetPosition().Y > 1.9f);
+    }
+
+    [Fact]
+    public void AContactCallbackMayRebuildTheWallsAsTheLevelDoesWhenAFloorSinks()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Polygon room = new Polygon { new Vector2(0f, 5f), new Vector2(5f, 5f), new Vector2(5f, 0f), new Vector2(0f, 0f) };
+        Body walls = BodyFactory.CreateBody(world, room);
+        Body resting = Crate(world, new Vector2(100f, 470f));
+        Run(world, 1f);
+        Floor(world);
+        Body falling = Crate(world, new Vector2(250f, 300f));
+        falling.AddCollisionHandler((mine, other, contact) =>
+        {
+            world.RemoveBody(walls);
+            walls = BodyFactory.CreateBody(world, room);
+            return true;
+        });
+        Run(world, 2f);
+        Assert.Equal(4, world.GetBodies().Count);
+        Assert.InRange(resting.GetPosition().Y, 4.78f, 4.8f);
+        Assert.InRange(falling.GetPosition().Y, 3.78f, 3.8f);
+    }
+
+    [Fact]
+    public void AddingABodyTwiceKeepsItOnceAndAPausedWorldStandsStill()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Body crate = Crate(world, new Vector2(100f, 100f));
+        world.AddBody(crate);
+        Assert.Single(world.GetBodies());
+        Run(world, 1f);
+        Assert.InRange(crate.GetPosition().Y, 5.85f, 6.05f);
+        world.IsRunning = false;
+        Vector2 before = crate.GetPosition();
+        Run(world, 1f);
+        Assert.Equal(before, crate.GetPosition());
+    }
+
+    [Fact]
+    public void APinnedBodySwingsAndStopsAtItsLimits()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Body bar = Box(world, new Vector2(2.5f, 1f), 0.5f, 0.05f);
+        FixedRevoluteJoint pin = new FixedRevoluteJoint(bar, new Vector2(-0.5f, 0f), new Vector2(2f, 1f));
+        pin.SetLowerLimit(-0.5f);
+        pin.SetUpperLimit(0.5f);
+        pin.SetLimitEnabled(true);
+        world.AddJoint(pin);
+        float lowest = 0f;
+        for (int i = 0; i < 180; i++)
+        {
+            world.Step(Dt);
+            lowest = Math.Min(lowest, pin.GetJointAngle());
+            Assert.Equal(0f, (bar.GetWorldPoint(new Vector2(-0.5f, 0f)) - new Vector2(2f, 1f)).Length(), 2);
+        }
+        Assert.InRange(lowest, -0.5f - EngineFlags.AngularSlop * 1.5f, -0.45f);
+        Assert.True(Math.Abs(bar.AngularVelocity) < 0.01f);
+        Assert.Equal(-pin.GetJointAngle(), bar.GetRotation(), 4);
+    }
+
+    [Fact]
+    public void ASliderStopsAtItsLimitsAndStaysOnItsAxis()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Body block = Box(world, new Vector2(1f, 1f), 0.1f, 0.1f);
+        Vector2 axis = Vector2.Normalize(new Vector2(1f, 1f));
+        LimitedPrismaticJoint slider = new LimitedPrismaticJoint(block, new Vector2(1f, 1f), axis);
+        slider.SetLowerLimit(-0.3f);
+        slider.SetUpperLimit(0.3f);
+        slider.SetLimitEnabled(true);
+        world.AddJoint(slider);
+        Run(world, 2f);
+        Assert.InRange(slider.GetTranslation(), 0.29f, 0.31f);
+        Assert.Equal(0f, MathUtils.Cross(axis, block.GetPosition() - new Vector2(1f, 1f)), 3);
+        Assert.Equal(0f, block.GetRotation(), 3);
+    }
+
+    [Fact]
+    public void AGearedPairTurnsByTheRatio()
+    {
+        Context world = new Context(Vector2.Zero);
+        Body first = Box(world, new Vector2(1f, 1f), 0.2f, 0.2f);
+        Body second = Box(world, new Vector2(3f, 1f), 0.2f, 0.2f);
+        FixedRevoluteJoint pinA = new FixedRevoluteJoint(first, Vector2.Zero, new Vector2(1f, 1f));
+        FixedRevoluteJoint pinB = new FixedRevoluteJoint(second, Vector2.Zero, new Vector2(3f, 1f));
+        world.AddJoint(pinA);
+        world.AddJoint(pinB);
+        world.AddJoint(new GearJoint(pinA, pinB, 2f));
+        first.AngularVelocity = 2f;
+        Run(world, 1f);
+        Assert.True(Math.Abs(first.GetRotation()) > 0.5f);
+        Assert.Equal(-first.GetRotation() / 2f, second.GetRotation(), 3);
+        Assert.Equal(0f, pinA.GetJointAngle() + 2f * pinB.GetJointAngle(), 3);
+    }
+
+    [Fact]
+    public void ASavedWorldLoadsBackEqual()
+    {
+        Context world = new Context(new Vector2(0f, 7f));
+        BodyFactory.CreateBody(world, new Polygon { new Vector2(0f, 5f), new Vector2(5f, 5f), new Vector2(5f, 0f), new Vector2(0f, 0f) });
+        Walker walker = new Walker(world, new Vector2(100f, 300f));
+        walker.Hinge.SetMotorSpeed(3f);
+        Body bar = Box(world, new Vector2(2.5f, 1f), 0.5f, 0.05f);
+        FixedRevoluteJoint pin = new FixedRevoluteJoint(bar, new Vector2(-0.5f, 0f), new Vector2(2f, 1f));
+        LimitedPrismaticJoint slider = new LimitedPrismaticJoint(Box(world, new Vector2(4f, 1f), 0.1f, 0.1f), new Vector2(4f, 1f), Vector2.UnitY);
+        world.AddJoint(pin);
+        world.AddJoint(slider);
+        world.AddJoint(new GearJoint(pin, slider, 1f));
+        Run(world, 0.5f);
+        string path = Path.GetTempFileName();
+        try
+        {
+            StateFile.Save(world, path);
+            Context loaded = StateFile.Load(path);
+            Assert.Equal(world.GetBodies().Count, loaded.GetBodies().Count);
+            Assert.Equal(world.GetJoints().Count, loaded.GetJoints().Count);
+            Assert.Equal(world.Gravity, loaded.Gravity);
+            for (int i = 0; i < world.GetBodies().Count; i++)
+            {
+                Body saved = world.GetBodies()[i];
+                Body read = loaded.GetBodies()[i];
+                Assert.Equal(saved.GetPosition(), read.GetPosition());
+                Assert.Equal(saved.LinearVelocity, read.LinearVelocity);
+                Assert.Equal(saved.Mass, read.Mass);
+            }
+            byte[] first = File.ReadAllBytes(path);
+            StateFile.Save(loaded, path);
+            Assert.Equal(first, File.ReadAllBytes(path));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void LoadingIntoAWorldAddsToWhatItHolds()
+    {
+        Context world = new Context(new Vector2(0f, 9.8f));
+        Crate(world, new Vector2(100f, 100f));
+        MemoryStream stream = new MemoryStream();
+        new LevelWriter().Write(world, stream);
+        stream.Position = 0;
+        Context target = new Context(Vector2.Zero);
+        Floor(target);
+        new LevelReader().Read(target, stream);
+        Assert.Equal(2, target.GetBodies().Count);
+        Assert.Equal(world.Gravity, target.Gravity);
+        Assert.Throws<EndOfStreamException>(() => new LevelReader().Read(target, stream));
+    }
+}
+
+/// <summary>
+/// The physics debug view, drawn on the running game's graphics device.
+/// </summary>
+[Collection("Game")]
+public sealed class DebugViewTests
+{
+    private readonly GameFixture fx;
+
+    public DebugViewTests(GameFixture fixture)
+    {
+        fx = fixture;
+    }
+
+    private static bool Lit(Color[] pixels, int x, int y)
+    {
+        // Lines on pixel edges may land one pixel either way.
+        for (int dy = -1; dy <= 1; dy++)
+        {
+            for (int dx = -1; dx <= 1; dx++)
+            {
+                if (pixels[(y + dy) * 100 + x + dx] != Color.Black)
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    [Fact]
+    public void TheDebugViewOutlinesEachFixtureInDisplayPixelsThroughTheCamera()
+    {
+        fx.Run(() =>
+        {
+            GraphicsDevice device = Display.GraphicsDevice;
+            Context world = new Context(Vector2.Zero);
+            PhysicsBox box = new PhysicsBox(world, new Vector2(40f, 20f), 1f, BodyType.Static);
+            box.SetPosition(new Vector2(50f, 50f));
+            DebugRenderer renderer = new DebugRenderer(world);
+            renderer.Initialize(device);
+            Matrix projection = Matrix.CreateOrthographicOffCenter(0f, 100f, 100f, 0f, 0f, 1f);
+            Color[] plain = new Color[100 * 100];
+            Color[] moved = new Color[100 * 100];
+            using (RenderTarget2D target = new RenderTarget2D(device, 100, 100))
+            {
+                foreach (Color[] pixels in new[] { plain, moved })
+                {
+                    Matrix view = pixels == plain ? Matrix.Identity : Matrix.CreateTranslation(20f, 0f, 0f);
+                    device.SetRenderTarget(target);
+                    device.Clear(Color.Black);
+                    renderer.Render(ref projection, ref view);
+                    device.SetRenderTarget(null);
+                    target.GetData(pixels);
+                }
+            }
+            Assert.True(Lit(plain, 50, 40) && Lit(plain, 50, 60) && Lit(plain, 30, 50) && Lit(plain, 70, 50));
+            Assert.False(Lit(plain, 50, 50) || Lit(plain, 20, 50));
+            Assert.True(Lit(moved, 50, 50) && Lit(moved, 90, 50));
+            Assert.False(Lit(moved, 30, 50));
+        });
+    }
+}
