@@ -130,9 +130,7 @@ public sealed class Body
     {
         state.Set(position, angle);
         Sweep.Center = MathUtils.Multiply(ref state, Sweep.LocalCenter);
-        Sweep.Center0 = Sweep.Center;
         Sweep.Angle = angle;
-        Sweep.Angle0 = angle;
     }
 
     public void GetTransform(out BodyState transform)
@@ -327,6 +325,5 @@ public sealed class Body
         }
         Sweep.LocalCenter = localCenter;
         Sweep.Center = MathUtils.Multiply(ref state, localCenter);
-        Sweep.Center0 = Sweep.Center;
     }
 }

@@ -21,23 +21,6 @@ public struct BoundsBox
     }
 
     /// <summary>
-    /// Half the size.
-    /// </summary>
-    public Vector2 Extents
-    {
-        get { return 0.5f * (Max - Min); }
-    }
-
-    /// <summary>
-    /// Makes this the smallest box holding both a and b.
-    /// </summary>
-    public void Combine(ref BoundsBox a, ref BoundsBox b)
-    {
-        Min = Vector2.Min(a.Min, b.Min);
-        Max = Vector2.Max(a.Max, b.Max);
-    }
-
-    /// <summary>
     /// Whether other lies wholly inside this box; shared borders count as inside.
     /// </summary>
     public bool Contains(ref BoundsBox other)

@@ -171,8 +171,6 @@ public sealed class Context
 
         foreach (Body body in bodies)
         {
-            body.Sweep.Center0 = body.Sweep.Center;
-            body.Sweep.Angle0 = body.Sweep.Angle;
             if (body.GetBodyType() == BodyType.Dynamic)
             {
                 body.LinearVelocity += dt * Gravity;

@@ -17,10 +17,6 @@ public static class EngineFlags
     /// Skin around polygons, edges and chains.
     /// </summary>
     public static float PolygonRadius = 2f * LinearSlop;
-    /// <summary>
-    /// Relative speed below which collisions do not bounce.
-    /// </summary>
-    public static float VelocityThreshold = 1f;
     public static float Baumgarte = 0.2f;
     public static float MaxLinearCorrection = 0.2f;
     public static float MaxAngularCorrection = 8f / 180f * MathHelper.Pi;

@@ -24,11 +24,6 @@ public class Polygon : List<Vector2>
         return index + 1 < Count ? index + 1 : 0;
     }
 
-    public int GetPreviousIndex(int index)
-    {
-        return index == 0 ? Count - 1 : index - 1;
-    }
-
     /// <summary>
     /// Signed area: positive when counter-clockwise, negative when clockwise.
     /// </summary>

@@ -28,21 +28,6 @@ public struct Scalar
     }
 
     /// <summary>
-    /// A singular matrix gives the zero matrix.
-    /// </summary>
-    public Scalar GetInverse()
-    {
-        float a = Col1.X, b = Col2.X, c = Col1.Y, d = Col2.Y;
-        float det = a * d - b * c;
-        if (det != 0f)
-        {
-            det = 1f / det;
-        }
-
-        return new Scalar(new Vector2(det * d, -det * c), new Vector2(-det * b, det * a));
-    }
-
-    /// <summary>
     /// Solves A * x = b without forming the inverse. A singular matrix gives zero.
     /// </summary>
     public Vector2 Solve(Vector2 b)
