@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 
 /// <summary>
@@ -38,8 +37,7 @@ public static class Features
     }
 
     /// <summary>
-    /// Reads the saved settings back. A missing or damaged file leaves the current values; values
-    /// out of range are clamped so the options screen can show them.
+    /// Reads the saved settings back; with no file the current values stay.
     /// </summary>
     public static void Load()
     {
@@ -47,23 +45,9 @@ public static class Features
         {
             return;
         }
-        try
-        {
-            using BinaryReader reader = new BinaryReader(File.OpenRead(Storage.GetPath(FileName)));
-            float sound = reader.ReadSingle();
-            float music = reader.ReadSingle();
-            int fontSize = reader.ReadInt32();
-            SoundVolume = Clamp(sound);
-            MusicVolume = Clamp(music);
-            FontSize = Math.Clamp(fontSize, 0, 1);
-        }
-        catch (EndOfStreamException)
-        {
-        }
-    }
-
-    private static float Clamp(float volume)
-    {
-        return float.IsNaN(volume) ? 0f : Math.Clamp(volume, 0f, 1f);
+        using BinaryReader reader = new BinaryReader(File.OpenRead(Storage.GetPath(FileName)));
+        SoundVolume = reader.ReadSingle();
+        MusicVolume = reader.ReadSingle();
+        FontSize = reader.ReadInt32();
     }
 }

@@ -85,7 +85,7 @@ public sealed class FrameTests
     }
 
     [Fact]
-    public void SettingsRoundTripAndOutOfRangeValuesAreClamped()
+    public void SettingsRoundTripAndSelectTheDialogueFont()
     {
         fx.Run(() =>
         {
@@ -99,14 +99,6 @@ public sealed class FrameTests
             Features.Load();
             Assert.Equal((0.3f, 0.7f, 1), (Features.SoundVolume, Features.MusicVolume, Features.FontSize));
             Assert.Same(Textures.Fonts[FontKey.DialogueLarge], Textures.Fonts[Textures.azg.Name]);
-            using (BinaryWriter writer = new BinaryWriter(File.Create(Storage.GetPath(Features.FileName))))
-            {
-                writer.Write(5f);
-                writer.Write(-1f);
-                writer.Write(7);
-            }
-            Features.Load();
-            Assert.Equal((1f, 0f, 1), (Features.SoundVolume, Features.MusicVolume, Features.FontSize));
             Features.FontSize = 0;
         });
     }
