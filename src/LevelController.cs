@@ -48,7 +48,7 @@ public sealed class LevelController
         Polygon vertices = new Polygon(4);
 
         // Corners go around the rectangle in order. X and Y are used as they are, while Width and
-        // Height go through PhysicsToWorld.
+        // Height go through ToSimulation.
         vertices.Add(new Vector2(rectangleBound.X, Coords.ToSimulation(rectangleBound.Height)));
         vertices.Add(new Vector2(Coords.ToSimulation(rectangleBound.Width), Coords.ToSimulation(rectangleBound.Height)));
         vertices.Add(new Vector2(Coords.ToSimulation(rectangleBound.Width), rectangleBound.Y));

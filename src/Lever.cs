@@ -2,7 +2,7 @@ using Microsoft.Xna.Framework;
 
 /// <summary>
 /// Floor lever that switches its StateMachine once, when the player reaches the zone on the side
-/// matching the player's aoz() state.
+/// matching the player's IsFinished() state.
 /// </summary>
 public abstract class Lever {
     protected Rectangle src;
@@ -51,7 +51,7 @@ public abstract class Lever {
         Audio2.xs(FrameFlag.GAME_BUTTON, false);
         level.GetPlayer().DisableEffects();
         // Dialogues added with AddChild go to the player in the order they were added, after
-        // cxb(), and only when there is at least one.
+        // RefreshView(), and only when there is at least one.
         if(toCall.Count > 0)
         {
             level.GetPlayer().RefreshView();
@@ -81,10 +81,10 @@ public abstract class Lever {
         // return if a action was executed
         if (isActivated)
             return;
-        // The player's position goes through Coords.ama before the zone tests, so the zones and
+        // The player's position goes through Coords.ToDisplay before the zone tests, so the zones and
         // the player are compared in the same units.
         Point playerPoint = new Point((int)Coords.ToDisplay(level.GetPlayer().GetTopBody().GetPosition().X), (int)Coords.ToDisplay(level.GetPlayer().GetTopBody().GetPosition().Y));
-        // The right zone triggers only when aoz() is true and the left zone only when it is false,
+        // The right zone triggers only when IsFinished() is true and the left zone only when it is false,
         // so which side works depends on that state.
         if (rightZone.Contains(playerPoint) && level.GetPlayer().IsFinished()) {
             Activate();

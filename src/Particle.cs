@@ -58,7 +58,7 @@ public sealed class Particle
                 if (this.elapsed > this.delay)
                 {
                     // The trigger flag is never cleared, so the actions are queued at most once.
-                    // cxb runs before the actions are queued, in the order they were added.
+                    // RefreshView runs before the actions are queued, in the order they were added.
                     this.triggered = true;
                     this.actor.RefreshView();
                     foreach (Dialogue action in this.actions)

@@ -56,7 +56,7 @@ internal sealed class SignPost : StateMachine
     {
         if (this.avh)
         {
-            // The top body's position is converted with Coords.ama and truncated to int before the
+            // The top body's position is converted with Coords.ToDisplay and truncated to int before the
             // hit test against avd.
             var wMousePoint = new Point((int) Coords.ToDisplay(aMouse.GetTopBody().GetPosition().X), (int) Coords.ToDisplay(aMouse.GetTopBody().GetPosition().Y));
             if (this.avd.Contains(wMousePoint))

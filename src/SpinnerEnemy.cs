@@ -119,7 +119,7 @@ public sealed class SpinnerEnemy : MovingObject
             }
             else if (move_angular == Direction.MovementRight)
             {
-                // Both spin branches scale the same rate by 2π and differ only in sign; aos
+                // Both spin branches scale the same rate by 2π and differ only in sign; isFinished
                 // mirrors the sprite to match the direction.
                 hinge.SetMotorSpeed(damping * MathHelper.TwoPi);
                 anim.Play(AnimationKey.Spin1);
