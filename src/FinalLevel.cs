@@ -78,6 +78,7 @@ public sealed class FinalLevel : Level
         Controller.SetEnabled(false);
 
         // This static flag outlives the level. In this class only ResetEntities clears it.
+        KeyUtil.ShuffleSecondaryKeys();
         KeyUtil.useAlternate = true;
     }
     public override void ChangeState(LevelMode mode)
