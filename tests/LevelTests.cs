@@ -96,7 +96,9 @@ public sealed class LevelTests
     {
         foreach (Type type in new[] { typeof(GameLevel), typeof(IntroLevel), typeof(FirstLevel), typeof(SecondLevel), typeof(ForestLevel), typeof(CaveLevel), typeof(BridgeLevel), typeof(PuzzleLevel), typeof(FinalLevel), typeof(BonusStage), typeof(PuzzleStage), typeof(TutorialStage) })
         {
-            for (int stage = 0; stage < 3; stage++)
+            // Only these three levels lay out their stages differently.
+            int stages = type == typeof(IntroLevel) || type == typeof(FirstLevel) || type == typeof(SecondLevel) ? 3 : 1;
+            for (int stage = 0; stage < stages; stage++)
             {
                 yield return new object[] { type, stage };
             }

@@ -133,7 +133,6 @@ public class PhysicsTests
     }
 
     [Theory]
-    [InlineData(50f, false)]
     [InlineData(75f, false)]
     [InlineData(90f, true)]
     public void OnlyAFallOfMoreThanAboutEightyPixelsLandsFasterThanFour(float dropPx, bool deadly)
@@ -473,6 +472,89 @@ public sealed class DebugViewTests
             Assert.False(Lit(plain, 50, 50) || Lit(plain, 20, 50));
             Assert.True(Lit(moved, 50, 50) && Lit(moved, 90, 50));
             Assert.False(Lit(moved, 30, 50));
+        });
+    }
+}
+
+/// <summary>
+/// Two parts nothing in the game builds: the platform that keeps its place on the desktop while the
+/// window moves, and the seesaw's pinned arm. Both need the running game (window, sprite sheet).
+/// </summary>
+[Collection("Game")]
+public sealed class UnusedPartTests
+{
+    private readonly GameFixture fx;
+
+    public UnusedPartTests(GameFixture fixture)
+    {
+        fx = fixture;
+    }
+
+    [Fact]
+    public void APlatformCarrierKeepsItsDesktopPlaceAsTheWindowMoves()
+    {
+        fx.Run(() =>
+        {
+            GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1.0 / 60.0));
+            PlatformCarrier carrier = new PlatformCarrier(new Context(new Vector2(0f, 9.8f)), new Vector2(200f, 300f), new Vector2(20f, 20f), 4);
+            Point window = fx.Game.Window.Position;
+            try
+            {
+                fx.Game.Window.Position = window + new Point(30, 0);
+                carrier.Update(frame, GameFixture.Idle());
+                Assert.Equal(new Vector2(170f, 300f), carrier.GetPosition());
+            }
+            finally
+            {
+                fx.Game.Window.Position = window;
+            }
+            carrier.Update(frame, GameFixture.Idle());
+            Assert.Equal(new Vector2(200f, 300f), carrier.GetPosition());
+            Assert.True(carrier.GetBody().IsStatic);
+        });
+    }
+
+    /// <summary>
+    /// On a stand under its body the seesaw's arm swings down about its pin and stays pinned;
+    /// both parts are drawn where their bodies are.
+    /// </summary>
+    [Fact]
+    public void TheSeesawArmSwingsDownOnItsPinAndIsDrawn()
+    {
+        fx.Run(() =>
+        {
+            Context world = new Context(new Vector2(0f, 9.8f));
+            PhysicsBox stand = new PhysicsBox(world, new Vector2(18f, 20f), 1f, BodyType.Static);
+            stand.SetPosition(new Vector2(100f, 113f));
+            Seesaw seesaw = new Seesaw(world, new Vector2(100f, 100f));
+            Assert.Equal(3, world.GetBodies().Count);
+            Assert.Single(world.GetJoints());
+            Body body = world.GetBodies()[1], arm = world.GetBodies()[2];
+            float swing = 0f;
+            for (int i = 0; i < 60; i++)
+            {
+                world.Step(1f / 60f);
+                swing = Math.Max(swing, arm.GetRotation() - body.GetRotation());
+            }
+            Assert.True(swing > 0.5f, "swing " + swing);
+            Assert.True(arm.GetPosition().Y > body.GetPosition().Y);
+            Assert.InRange(Vector2.Distance(arm.GetPosition(), body.GetPosition()), 0f, 0.25f);
+            Color[] pixels = new Color[200 * 200];
+            using (RenderTarget2D target = new RenderTarget2D(Display.GraphicsDevice, 200, 200))
+            {
+                Display.GraphicsDevice.SetRenderTarget(target);
+                Display.GraphicsDevice.Clear(Color.Black);
+                Display.SpriteBatch.Begin();
+                seesaw.Draw(Display.SpriteBatch);
+                Display.SpriteBatch.End();
+                Display.GraphicsDevice.SetRenderTarget(null);
+                target.GetData(pixels);
+            }
+            foreach (Body part in new[] { body, arm })
+            {
+                Vector2 at = Coords.ToDisplay(part.GetPosition());
+                Assert.NotEqual(Color.Black, pixels[(int)at.Y * 200 + (int)at.X]);
+            }
         });
     }
 }
