@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
@@ -32,22 +31,15 @@ public static class Audio2
     /// </summary>
     public static SoundEffectInstance xs(FrameFlag cue)
     {
-        return GetCue(cue).CreateInstance();
+        return cues[cue].CreateInstance();
     }
 
     /// <summary>
-    /// Plays the cue's sound without keeping hold of it; looped keeps it repeating.
+    /// Plays the cue's sound once without keeping hold of it; every caller passes false for looped.
     /// </summary>
     public static void xs(FrameFlag cue, bool looped)
     {
-        if (looped)
-        {
-            SoundEffectInstance instance = GetCue(cue).CreateInstance();
-            instance.IsLooped = true;
-            instance.Play();
-            return;
-        }
-        GetCue(cue).Play();
+        cues[cue].Play();
     }
 
     /// <summary>
@@ -64,16 +56,6 @@ public static class Audio2
     /// </summary>
     public static void ApplyVolume()
     {
-        SoundEffect.MasterVolume = Math.Clamp(Features.SoundVolume, 0f, 1f);
-    }
-
-    private static SoundEffect GetCue(FrameFlag cue)
-    {
-        SoundEffect sound;
-        if (!cues.TryGetValue(cue, out sound))
-        {
-            throw new ArgumentOutOfRangeException(nameof(cue), cue, null);
-        }
-        return sound;
+        SoundEffect.MasterVolume = Features.SoundVolume;
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -46,8 +45,6 @@ public static class Display
 
     public static void SetSize(int width, int height)
     {
-        width = Math.Max(width, 1);
-        height = Math.Max(height, 1);
         Viewport current = Viewport;
         if (current.Width == width && current.Height == height)
         {
