@@ -67,9 +67,9 @@ public sealed class FinalLevel : Level
         
         // Mirrored spinners: start x 150 and 350, with bounds 65/435 and 185/315, each pair
         // summing to 500.
-        Entities.Add(new SpinnerEnemy(World, this, new Vector2(150, 200), PathBuilder.SizeUp(65, 185, 2)));
-        Entities.Add(new SpinnerEnemy(World, this, new Vector2(350, 200), PathBuilder.SizeUp(435, 315, 2)));    
-        Entities.Add(new SpinnerEnemy(World, this, new Vector2(250, 300), PathBuilder.SizeUp(150, 350, 1)));
+        Entities.Add(new SpinnerEnemy(World, this, new Vector2(150, 200), PathBuilder.Create(65, 185, 2)));
+        Entities.Add(new SpinnerEnemy(World, this, new Vector2(350, 200), PathBuilder.Create(435, 315, 2)));    
+        Entities.Add(new SpinnerEnemy(World, this, new Vector2(250, 300), PathBuilder.Create(150, 350, 1)));
         Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
 

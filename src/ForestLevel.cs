@@ -51,7 +51,7 @@ public sealed class ForestLevel : Level
         Hazards.Add(new MovingPlatform(World, new Vector2(165, 415), new Vector2(20, 20), 3, Player.GetHalfLength()));
         Hazards.Add(new MovingPlatform(World, new Vector2(120, 365), new Vector2(20, 20), 3, Player.GetHalfLength()));
         Hazards.Add(new MovingPlatform(World, new Vector2(50, 315), new Vector2(20, 20), 5, Player.GetHalfLength()));
-        Entities.Add(new SpinnerEnemy(World, this, new Vector2(250,250), PathBuilder.SizeUp(425, 225, 1)));
+        Entities.Add(new SpinnerEnemy(World, this, new Vector2(250,250), PathBuilder.Create(425, 225, 1)));
         Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
         

@@ -15,9 +15,4 @@ public static class PathBuilder
     {
         return Create(fromX, toX, speed, 0);
     }
-
-    public static EnemyBrain SizeUp(int fromX, int toX, int speed)
-    {
-        return Create(fromX, toX, speed, 0);
-    }
 }

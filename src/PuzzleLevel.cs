@@ -53,9 +53,9 @@ public sealed class PuzzleLevel : Level
         //Set 4
         Hazards.Add(new MovingPlatform(World, new Vector2(250, 115), new Vector2(20, 20), 10, Player.GetHalfLength()));
         
-        // The two spinners take the same SizeUp bounds in opposite order.
-        Entities.Add(new SpinnerEnemy(World, this, new Vector2(250, 250), PathBuilder.SizeUp(175, 325, 1)));
-        Entities.Add(new SpinnerEnemy(World, this, new Vector2(250, 150), PathBuilder.SizeUp(325, 175, 1)));
+        // The two spinners take the same Create bounds in opposite order.
+        Entities.Add(new SpinnerEnemy(World, this, new Vector2(250, 250), PathBuilder.Create(175, 325, 1)));
+        Entities.Add(new SpinnerEnemy(World, this, new Vector2(250, 150), PathBuilder.Create(325, 175, 1)));
 
         Player.AddTrigger(Sign);
         Player.AddHazard(Curtain);
