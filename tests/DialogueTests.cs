@@ -12,25 +12,11 @@ using Xunit;
 /// and the hold box), the retry remarks, and the effect zones debug mode draws.
 /// </summary>
 [Collection("Game")]
-public sealed class DialogueTests
+public sealed class DialogueTests : LevelTestBase
 {
-    private const double Step = 1.0 / 60.0;
-    private readonly GameFixture game;
-    private Keys[] held = new Keys[0];
-
     public DialogueTests(GameFixture game)
+        : base(game)
     {
-        this.game = game;
-    }
-
-    private static Level Make(Type type)
-    {
-        return (Level)Activator.CreateInstance(type, 0, "name", 0, 0, EventKind.None);
-    }
-
-    private static Keys Key(InputMode mode)
-    {
-        return KeyUtil.GetActiveKey(mode);
     }
 
     /// <summary>
@@ -57,9 +43,7 @@ public sealed class DialogueTests
         string last = Showing(level);
         for (int i = 0; i < Math.Round(seconds / Step); i++)
         {
-            level.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(Step)), GameFixture.Input(keys, this.held, Point.Zero, false, false));
-            this.held = keys;
-            FrameworkDispatcher.Update();
+            this.Frame(level, keys);
             string now = Showing(level);
             if (now != null && now != last)
             {
@@ -68,22 +52,6 @@ public sealed class DialogueTests
             last = now;
         }
         return said;
-    }
-
-    private Level Open(Level level)
-    {
-        this.Watch(level, Step, Keys.Enter);
-        this.Watch(level, 1.5);
-        return level;
-    }
-
-    private static void Place(Actor player, Vector2 top)
-    {
-        Vector2 offset = player.GetBottomBody().GetPosition() - player.GetTopBody().GetPosition();
-        player.GetTopBody().SetPosition(Coords.ToSimulation(top));
-        player.GetBottomBody().SetPosition(Coords.ToSimulation(top) + offset);
-        player.GetTopBody().LinearVelocity = player.GetBottomBody().LinearVelocity = Vector2.Zero;
-        player.GetTopBody().AngularVelocity = player.GetBottomBody().AngularVelocity = 0f;
     }
 
     private static Color[] Picture(Level level)

@@ -10,43 +10,11 @@ using Xunit;
 /// and the level objects (door, lever, platforms, spinner, cannon, animations) they rest on.
 /// </summary>
 [Collection("Game")]
-public sealed class LevelTests
+public sealed class LevelTests : LevelTestBase
 {
-    private const double Step = 1.0 / 60.0;
-    private readonly GameFixture game;
-    private Keys[] held = new Keys[0];
-
     public LevelTests(GameFixture game)
+        : base(game)
     {
-        this.game = game;
-    }
-
-    private static Keys Key(InputMode mode)
-    {
-        return KeyUtil.GetActiveKey(mode);
-    }
-
-    /// <summary>
-    /// Steps the level for the given seconds with the keys held (pressed on the first frame).
-    /// </summary>
-    private void Run(Level level, double seconds, params Keys[] keys)
-    {
-        for (int i = 0; i < Math.Round(seconds / Step); i++)
-        {
-            level.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(Step)), GameFixture.Input(keys, this.held, Point.Zero, false, false));
-            this.held = keys;
-            FrameworkDispatcher.Update();
-        }
-    }
-
-    /// <summary>
-    /// Skips the title card with a key and waits for the door to open.
-    /// </summary>
-    private Level Open(Level level)
-    {
-        this.Run(level, Step, Keys.Enter);
-        this.Run(level, 1.5);
-        return level;
     }
 
     /// <summary>
@@ -60,20 +28,6 @@ public sealed class LevelTests
     private static Vector2 Top(Level level)
     {
         return Coords.ToDisplay(level.GetPlayer().GetTopBody().GetPosition());
-    }
-
-    /// <summary>
-    /// Puts the player's upper body at a display point, at rest.
-    /// </summary>
-    private static void Place(Actor player, Vector2 top)
-    {
-        Vector2 offset = player.GetBottomBody().GetPosition() - player.GetTopBody().GetPosition();
-        foreach (Body body in new[] { player.GetTopBody(), player.GetBottomBody() })
-        {
-            body.SetPosition(Coords.ToSimulation(top) + (body == player.GetBottomBody() ? offset : Vector2.Zero));
-            body.LinearVelocity = Vector2.Zero;
-            body.AngularVelocity = 0f;
-        }
     }
 
     /// <summary>
@@ -103,11 +57,6 @@ public sealed class LevelTests
                 yield return new object[] { type, stage };
             }
         }
-    }
-
-    private static Level Make(Type type, int attempt = 0, int stage = 0, EventKind cause = EventKind.None)
-    {
-        return (Level)Activator.CreateInstance(type, 0, "name", attempt, stage, cause);
     }
 
     [Theory]
