@@ -1,12 +1,14 @@
 using Microsoft.Xna.Framework;
 
 /// <summary>
-/// Converts between display pixels and simulation units: 100 pixels are one unit, both with +Y
-/// down.
+/// Converts between display pixels and simulation units, both with +Y down. At 104 pixels a unit
+/// the player's one jump impulse lifts it about 60 pixels, clear of the levels' 50-pixel solid
+/// steps, while only a fall of more than about 85 pixels lands faster than the 4 units a second
+/// that kills.
 /// </summary>
 public static class Coords
 {
-    public const float PixelsPerUnit = 100f;
+    public const float PixelsPerUnit = 104f;
 
     public static Vector2 ToDisplay(Vector2 simulation)
     {

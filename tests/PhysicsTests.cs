@@ -6,8 +6,8 @@ using Xunit;
 
 /// <summary>
 /// The dynamics of the engine: worlds stepped at 60 Hz with the game's gravity, its player pair,
-/// contacts and their callbacks, the present joints and the world file. Simulation units, +Y down,
-/// 100 pixels a unit.
+/// contacts and their callbacks, the present joints and the world file. Simulation units, +Y down;
+/// expectations in pixels go through Coords.
 /// </summary>
 public class PhysicsTests
 {
@@ -56,6 +56,14 @@ public class PhysicsTests
         return floor.GetBody();
     }
 
+    /// <summary>
+    /// The level walls' outline: the 500 px square.
+    /// </summary>
+    private static Polygon Room()
+    {
+        return new Polygon { Coords.ToSimulation(new Vector2(0f, 500f)), Coords.ToSimulation(new Vector2(500f, 500f)), Coords.ToSimulation(new Vector2(500f, 0f)), Vector2.Zero };
+    }
+
     private static Body Crate(Context world, Vector2 positionPx)
     {
         PhysicsBox crate = new PhysicsBox(world, new Vector2(40f, 40f), 1f, BodyType.Dynamic);
@@ -80,12 +88,12 @@ public class PhysicsTests
         Context world = new Context(new Vector2(0f, 9.8f));
         Floor(world);
         Body onFloor = Crate(world, new Vector2(150f, 300f));
-        Polygon room = new Polygon { new Vector2(0f, 5f), new Vector2(5f, 5f), new Vector2(5f, 0f), new Vector2(0f, 0f) };
+        Polygon room = Room();
         BodyFactory.CreateBody(world, room);
         Body onWall = Crate(world, new Vector2(250f, 450f));
         Run(world, 3f);
-        Assert.InRange(onFloor.GetPosition().Y, 3.78f, 3.8f);
-        Assert.InRange(onWall.GetPosition().Y, 4.78f, 4.8f);
+        Assert.InRange(Coords.ToDisplay(onFloor.GetPosition().Y), 377f, 380f);
+        Assert.InRange(Coords.ToDisplay(onWall.GetPosition().Y), 477f, 480f);
         for (int i = 0; i < 60; i++)
         {
             world.Step(Dt);
@@ -114,7 +122,7 @@ public class PhysicsTests
     }
 
     [Fact]
-    public void TheJumpImpulseLiftsThePlayerAboutFiftyPixels()
+    public void TheJumpImpulseLiftsThePlayerClearOfAFiftyPixelStep()
     {
         Context world = new Context(new Vector2(0f, 9.8f));
         Floor(world);
@@ -129,7 +137,7 @@ public class PhysicsTests
             world.Step(Dt);
             highest = Math.Min(highest, walker.GetBottomBody().GetPosition().Y);
         }
-        Assert.InRange(Coords.ToDisplay(ground - highest), 45f, 55f);
+        Assert.InRange(Coords.ToDisplay(ground - highest), 55f, 65f);
     }
 
     [Theory]
@@ -157,7 +165,7 @@ public class PhysicsTests
         Context world = new Context(new Vector2(0f, 9.8f));
         Body upper = Floor(world);
         Body lower = Floor(world);
-        lower.SetPosition(new Vector2(2.5f, 5.1f));
+        lower.SetPosition(Coords.ToSimulation(new Vector2(250f, 510f)));
         Body crate = Crate(world, new Vector2(250f, 300f));
         world.GetContactManager().Collided += (CollisionInfo contact, ref ContactInfo old) =>
         {
@@ -167,7 +175,7 @@ public class PhysicsTests
             }
         };
         Run(world, 2f);
-        Assert.InRange(crate.GetPosition().Y, 4.78f, 4.8f);
+        Assert.InRange(Coords.ToDisplay(crate.GetPosition().Y), 477f, 480f);
     }
 
     [Fact]
@@ -224,8 +232,8 @@ public class PhysicsTests
         Body solid = Crate(world, new Vector2(350f, 300f));
         solid.SetCollidesWith(SortKey.All);
         Run(world, 1.5f);
-        Assert.True(ghost.GetPosition().Y > 4.2f);
-        Assert.InRange(solid.GetPosition().Y, 3.78f, 3.8f);
+        Assert.True(Coords.ToDisplay(ghost.GetPosition().Y) > 420f);
+        Assert.InRange(Coords.ToDisplay(solid.GetPosition().Y), 377f, 380f);
     }
 
     [Fact]
@@ -266,7 +274,7 @@ public class PhysicsTests
     public void AContactCallbackMayRebuildTheWallsAsTheLevelDoesWhenAFloorSinks()
     {
         Context world = new Context(new Vector2(0f, 9.8f));
-        Polygon room = new Polygon { new Vector2(0f, 5f), new Vector2(5f, 5f), new Vector2(5f, 0f), new Vector2(0f, 0f) };
+        Polygon room = Room();
         Body walls = BodyFactory.CreateBody(world, room);
         Body resting = Crate(world, new Vector2(100f, 470f));
         Run(world, 1f);
@@ -280,8 +288,8 @@ public class PhysicsTests
         });
         Run(world, 2f);
         Assert.Equal(4, world.GetBodies().Count);
-        Assert.InRange(resting.GetPosition().Y, 4.78f, 4.8f);
-        Assert.InRange(falling.GetPosition().Y, 3.78f, 3.8f);
+        Assert.InRange(Coords.ToDisplay(resting.GetPosition().Y), 477f, 480f);
+        Assert.InRange(Coords.ToDisplay(falling.GetPosition().Y), 377f, 380f);
     }
 
     [Fact]
