@@ -365,6 +365,32 @@ public class PhysicsTests
     }
 
     [Fact]
+    public void AGearSlidesABoxAlongItsTwoBodySliderAgainstGravity()
+    {
+        Context world = new Context(new Vector2(0f, 10f));
+        Body rail = BodyFactory.CreateBody(world);
+        rail.SetPosition(new Vector2(0f, 2f));
+        Body box = Box(world, new Vector2(0f, 2f), 0.1f, 0.1f);
+        PrismaticJoint slider = new PrismaticJoint(rail, box, Vector2.Zero, Vector2.Zero, new Vector2(1f, 0f));
+        Body wheel = Box(world, new Vector2(3f, 1f), 0.2f, 0.2f);
+        FixedRevoluteJoint pin = new FixedRevoluteJoint(wheel, Vector2.Zero, new Vector2(3f, 1f));
+        pin.SetMotorTarget(2f);
+        pin.SetMaxMotorTorque(1000f);
+        pin.SetMotorEnabled(true);
+        world.AddJoint(slider);
+        world.AddJoint(pin);
+        world.AddJoint(new GearJoint(pin, slider, 0.5f));
+        for (int i = 0; i < 60; i++)
+        {
+            world.Step(Dt);
+            Assert.InRange(box.GetPosition().Y, 1.99f, 2.01f);
+        }
+        Assert.True(Math.Abs(slider.GetTranslation()) > 1f);
+        Assert.Equal(0f, box.GetRotation(), 3);
+        Assert.Equal(0f, pin.GetJointAngle() + 0.5f * slider.GetTranslation(), 3);
+    }
+
+    [Fact]
     public void ASavedWorldLoadsBackEqual()
     {
         Context world = new Context(new Vector2(0f, 7f));
