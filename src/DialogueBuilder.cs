@@ -253,6 +253,7 @@ public sealed class DialogueBuilder
                 {
                     KeyUtil.SetPrimaryBinding(this.inputMode, keys[0]);
                     this.usedKeys.Add(keys[0]);
+                    this.waitingForKey = false;
                     isIdle = true;
                 }
             }

@@ -236,17 +236,22 @@ public sealed class ScreenTests
             try
             {
                 DialogueBuilder prompt = new DialogueBuilder(level);
-                prompt.ShowMessage(new Dialogue(200, Localizer.GetString(1), InputMode.Use));
+                prompt.ShowMessage(new Dialogue(200, Localizer.GetString(1), InputMode.Jump));
                 prompt.Update(time, GameFixture.Press(Keys.Escape));
-                Assert.Equal(Keys.Down, KeyUtil.GetPrimaryKey(InputMode.Use));
+                Assert.Equal(Keys.Up, KeyUtil.GetPrimaryKey(InputMode.Jump));
+                Assert.False(prompt.isIdle);
                 prompt = new DialogueBuilder(level);
-                prompt.ShowMessage(new Dialogue(200, Localizer.GetString(1), InputMode.Use));
+                prompt.ShowMessage(new Dialogue(200, Localizer.GetString(1), InputMode.Jump));
                 prompt.Update(time, GameFixture.Press(Keys.X));
-                Assert.Equal(Keys.X, KeyUtil.GetPrimaryKey(InputMode.Use));
+                prompt.Update(time, GameFixture.Hold(Keys.X));
+                prompt.Update(time, GameFixture.Hold(Keys.X));
+                prompt.Update(time, GameFixture.Press(Keys.Z));
+                Assert.Equal(Keys.X, KeyUtil.GetPrimaryKey(InputMode.Jump));
+                Assert.True(prompt.isIdle);
             }
             finally
             {
-                KeyUtil.SetPrimaryBinding(InputMode.Use, Keys.Down);
+                KeyUtil.SetPrimaryBinding(InputMode.Jump, Keys.Up);
             }
         });
     }
