@@ -111,7 +111,7 @@ public sealed class PrismaticJoint : Joint
         Vector2 rA = MathUtils.Multiply(ref bodyA.state.Rotation, localAnchorA - bodyA.GetLocalCenter());
         Vector2 rB = MathUtils.Multiply(ref bodyB.state.Rotation, localAnchorB - bodyB.GetLocalCenter());
         Vector2 d = bodyB.Sweep.Center + rB - bodyA.Sweep.Center - rA;
-        perp = MathUtils.Multiply(ref bodyA.state.Rotation, MathUtils.Cross(1f, localAxis));
+        perp = MathUtils.Cross(1f, GetAxis());
         s1 = MathUtils.Cross(d + rA, perp);
         s2 = MathUtils.Cross(rB, perp);
         float mA = bodyA.InverseMass, iA = bodyA.InverseInertia;
