@@ -373,10 +373,16 @@ public sealed class DialogueBuilder
 
                 if (word != Localizer.air(159082129) && word != Localizer.air(159082137))
                 {
-                    // Every stored line ends with a space, so lines added at the end of a
-                    // paragraph are never empty.
+                    // Every stored line ends with a space.
                     line += word + ' ';
                 }
+            }
+
+            // A marker word that ends the paragraph leaves the line empty, and Update could never
+            // reveal an empty line, so it takes the same stand-in as a forced break does.
+            if (line == string.Empty)
+            {
+                line = Localizer.air(159080850);
             }
 
             lines.Add(line);

@@ -130,7 +130,8 @@ public sealed class DialogueTests : LevelTestBase
     }
 
     /// <summary>
-    /// The box is sized to the wrapped text; the two markers end a line and are not shown.
+    /// The box is sized to the wrapped text; the two markers end a line and are not shown, and a
+    /// marker at the end of the text still lets the message finish.
     /// </summary>
     [Fact]
     public void LongTextsWrapToTheBoxAndMarkersBreakWithoutShowing()
@@ -146,6 +147,12 @@ public sealed class DialogueTests : LevelTestBase
             box.ShowMessage(new Dialogue(1000, marked));
             Vector2 expected = font.MeasureString(string.Join(Environment.NewLine, new[] { 1, 2, 3 }.Select(i => Localizer.GetString(i) + " ")));
             Assert.Equal(new Point((int)expected.X, (int)expected.Y), box.GetBounds().Size);
+            box.ShowMessage(new Dialogue(1000, Localizer.GetString(1) + " " + Localizer.air(159082129)));
+            for (int i = 0; i < 300 && !box.isIdle; i++)
+            {
+                box.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(Step)), GameFixture.Idle());
+            }
+            Assert.True(box.isIdle);
         });
     }
 
