@@ -40,13 +40,13 @@ public static class GiftWrapHull
             best = -2f;
             for (j = 0; j < vertices.Count; j++)
             {
-                if (j != current)
+                // A point on top of the current one has no direction, so it is never the next
+                // one; this also skips the current point itself.
+                if (vertices[j] != vertices[current])
                 {
                     dx = vertices[j].X - vertices[current].X;
                     dy = vertices[j].Y - vertices[current].Y;
                     length = (float) Math.Sqrt(dx * dx + dy * dy);
-                    // Coincident points would divide by zero, so their length is set to 1.
-                    length = length == 0f ? 1f : length;
                     dx /= length;
                     dy /= length;
                     dot = dx * dirX + dy * dirY;

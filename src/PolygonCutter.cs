@@ -73,7 +73,12 @@ public static partial class PolygonCutter
                     array[lastSide].Add(item);
                 }
             }
-            array[side].Add(polygon[j]);
+            // A corner that the cut passes through is already there as a cut point; twice over,
+            // the offset below would have no edge to move it along.
+            if (polygon[j] != vector && polygon[j] != item)
+            {
+                array[side].Add(polygon[j]);
+            }
             lastSide = side;
         }
         // If a piece's crossing falls on the wrap from the last vertex to the first, no flip is

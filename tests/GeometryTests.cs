@@ -312,6 +312,10 @@ public class GeometryTests
         Assert.Equal(corners.OrderBy(v => v.X).ThenBy(v => v.Y), wrapped.OrderBy(v => v.X).ThenBy(v => v.Y));
         Assert.Equal(4f, Math.Abs(wrapped.GetArea()));
 
+        // A point given twice at a sharp corner is taken once.
+        Polygon doubled = new Polygon { new Vector2(4, 1), new Vector2(0, 2), new Vector2(4, 1), new Vector2(0, 0) };
+        Assert.Equal(new[] { new Vector2(0, 2), new Vector2(4, 1), new Vector2(0, 0) }, GiftWrapHull.ComputeHull(doubled));
+
         // HullBuilder walks a simple outline in order and returns it counter-clockwise.
         Polygon outline = new Polygon { new Vector2(0, 0), new Vector2(2, 0), new Vector2(1, 0.5f), new Vector2(2, 2), new Vector2(0, 2) };
         Polygon built = HullBuilder.BuildHull(outline);
@@ -456,6 +460,14 @@ public class GeometryTests
         Assert.All(bodies, b => Assert.True(b.Mass > 1f));
         // The pieces keep the motion of the body they came from.
         Assert.All(bodies, b => Assert.Equal(new Vector2(1f, 0f), b.LinearVelocity));
+
+        // A cut through two corners gives two halves.
+        world = new Context(Vector2.Zero);
+        body = BodyFactory.CreatePolygon(world, square, 1f, new Vector2(3f, 3f));
+        body.SetBodyType(BodyType.Dynamic);
+        PolygonCutter.CutBodyAlongLine(world, new Vector2(1f, 5f), new Vector2(5f, 1f), 0.05f);
+        Assert.Equal(2, world.GetBodies().Count);
+        Assert.All(world.GetBodies(), b => Assert.InRange(b.Mass, 1.8f, 2f));
     }
 
     [Fact]
