@@ -68,9 +68,9 @@ public sealed class SpinnerEnemy : MovingObject
 
     public void ReleaseSound()
     {
-        // Only a playing instance is disposed; a stopped one stays undisposed, so every later use
-        // checks IsDisposed first.
-        if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Playing)
+        // The instance is disposed whether it is playing or not, so every later use checks
+        // IsDisposed first.
+        if (!motionBeep.IsDisposed)
         {
             motionBeep.Stop();
             motionBeep.Dispose();
@@ -95,11 +95,13 @@ public sealed class SpinnerEnemy : MovingObject
         else
         {
             // While this global condition holds the enemy stands still in Alarm1, which also makes
-            // contact harmless.
+            // contact harmless, and its motor sound stops until it turns again.
             if (Features.agl && Features.agj == 0)
             {
                 this.hinge.SetMotorSpeed(0f);
                 anim.Play(AnimationKey.Alarm1);
+                if (!motionBeep.IsDisposed && motionBeep.State == SoundState.Playing)
+                    motionBeep.Stop();
                 return;
             }
             Direction move_angular = senseSys.PerformAction(time, Coords.ToDisplay(bottomBody.GetBody().GetPosition()));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -255,6 +256,12 @@ public sealed class LevelTests : LevelTestBase
             }
             Assert.InRange(min, 200f, 240f);
             Assert.InRange(max, 410f, 450f);
+            SoundEffectInstance beep = (SoundEffectInstance)typeof(SpinnerEnemy).GetField("motionBeep", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(spinner);
+            Assert.Equal(SoundState.Playing, beep.State);
+            Features.agl = true;
+            this.Run(level, Step);
+            Features.agl = false;
+            Assert.Equal(SoundState.Stopped, beep.State);
             spinner.SetWaiting(true);
             Place(level.GetPlayer(), Coords.ToDisplay(spinner.GetTopBody().GetPosition()));
             this.Run(level, 0.3);
