@@ -45,7 +45,7 @@ public sealed class IntroLevel : Level
             Particle lockBullets = new Particle(new Rectangle(400, 170, 100, 20), Player);
             lockBullets.AddAction(new Dialogue(150, Localizer.LookupString(159077118)));
             Player.AddEffect(lockBullets);
-            lockBullets = new Particle(new Rectangle(400, 220, 120, 20), Player);
+            lockBullets = new Particle(new Rectangle(400, 220, 100, 20), Player);
             lockBullets.AddAction(new Dialogue(150, Localizer.LookupString(159077059)));
             lockBullets.AddAction(new Dialogue(150, Localizer.LookupString(159076883)));
             Player.AddEffect(lockBullets);

@@ -250,11 +250,10 @@ internal sealed class OptionsScreen
     // 关闭菜单时，设定一下常用变量，并保存到文件中
     public void SaveSettings()
     {
-        // An index of 7 becomes 0.7. ApplyVolume runs after the sound volume is stored and before
-        // the music volume is.
+        // An index of 7 becomes 0.7. ApplyVolume runs once both volumes are stored.
         Features.SoundVolume = (float)this.soundSelector.SelectedIndex * 0.1f;
-        Audio2.ApplyVolume();
         Features.MusicVolume = (float)this.musicSelector.SelectedIndex * 0.1f;
+        Audio2.ApplyVolume();
         // When the font size selector is not in the menu, its index still holds the value loaded
         // in the constructor. Saving therefore keeps the stored size unchanged.
         Features.FontSize = this.fontSizeSelector.SelectedIndex;

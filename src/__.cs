@@ -134,6 +134,7 @@ internal sealed class ControlProfile
 	{
 		using BinaryWriter writer = new BinaryWriter(File.OpenWrite(Storage.GetPath(Localizer.LookupString(159082275) + slot + Localizer.LookupString(159082286))));
 		DateTime now = DateTime.Now;
+		savedAt = now;
 		writer.Write(now.Ticks);
 		writer.Write(stage);
 		writer.Write(index);
