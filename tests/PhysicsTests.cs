@@ -327,6 +327,8 @@ public class PhysicsTests
         Assert.InRange(lowest, -0.5f - EngineFlags.AngularSlop * 1.5f, -0.45f);
         Assert.True(Math.Abs(bar.AngularVelocity) < 0.01f);
         Assert.Equal(-pin.GetJointAngle(), bar.GetRotation(), 4);
+        // Resting on the limit, the joint reports the torque of the bar's weight about the pin.
+        Assert.Equal(bar.Mass * 9.8f * 0.5f * (float)Math.Cos(0.5), Math.Abs(pin.GetReactionTorque(1f / Dt)), 1);
     }
 
     [Fact]
@@ -364,14 +366,19 @@ public class PhysicsTests
         Assert.Equal(0f, pinA.GetJointAngle() + 2f * pinB.GetJointAngle(), 3);
     }
 
-    [Fact]
-    public void AGearSlidesABoxAlongItsTwoBodySliderAgainstGravity()
+    /// <summary>
+    /// The gear works the slider from either side: pin angle + 0.5 * translation stays 0.
+    /// </summary>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AGearSlidesABoxAlongItsTwoBodySliderAgainstGravity(bool sliderFirst)
     {
         Context world = new Context(new Vector2(0f, 10f));
         Body rail = BodyFactory.CreateBody(world);
-        rail.SetPosition(new Vector2(0f, 2f));
+        rail.SetPosition(new Vector2(0f, 1.5f));
         Body box = Box(world, new Vector2(0f, 2f), 0.1f, 0.1f);
-        PrismaticJoint slider = new PrismaticJoint(rail, box, Vector2.Zero, Vector2.Zero, new Vector2(1f, 0f));
+        PrismaticJoint slider = new PrismaticJoint(rail, box, new Vector2(0f, 0.5f), Vector2.Zero, new Vector2(1f, 0f));
         Body wheel = Box(world, new Vector2(3f, 1f), 0.2f, 0.2f);
         FixedRevoluteJoint pin = new FixedRevoluteJoint(wheel, Vector2.Zero, new Vector2(3f, 1f));
         pin.SetMotorTarget(2f);
@@ -379,7 +386,7 @@ public class PhysicsTests
         pin.SetMotorEnabled(true);
         world.AddJoint(slider);
         world.AddJoint(pin);
-        world.AddJoint(new GearJoint(pin, slider, 0.5f));
+        world.AddJoint(sliderFirst ? new GearJoint(slider, pin, 2f) : new GearJoint(pin, slider, 0.5f));
         for (int i = 0; i < 60; i++)
         {
             world.Step(Dt);

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -69,6 +71,16 @@ public sealed class ScreenTests
             Assert.Equal(ScreenFactory.MainMenu, Screens.GetCurrentScreen());
             Assert.Equal(new Rectangle(0, 0, 500, 500), Display.Viewport.Bounds);
             Assert.Null(Screens.GetGameScreen());
+            // The hint is drawn in the bottom-right corner, above y 448.
+            Color[] pixels = new Color[500 * 500];
+            using (RenderTarget2D target = new RenderTarget2D(Display.GraphicsDevice, 500, 500))
+            {
+                Display.GraphicsDevice.SetRenderTarget(target);
+                Screens.Draw(new GameTime());
+                Display.GraphicsDevice.SetRenderTarget(null);
+                target.GetData(pixels);
+            }
+            Assert.Contains(Enumerable.Range(400, 48).SelectMany(y => Enumerable.Range(450, 50).Select(x => pixels[y * 500 + x])), c => c != pixels[490 * 500 + 10]);
         });
     }
 
