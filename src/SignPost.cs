@@ -25,17 +25,17 @@ internal sealed class SignPost : StateMachine
     /// Initializes a new instance of the <see cref="SignPost"/> class.
     /// </summary>
     /// <param name="origin">The origin.</param>
-    /// <param name="menu">The level.</param>
-    /// <param name="aColumn">The target index.</param>
+    /// <param name="aLevel">The level.</param>
+    /// <param name="aTargetIndex">The target index.</param>
     /// <param name="text">The text.</param>
-    public SignPost( Point origin, Level menu, int aColumn, string text ) : base(origin, menu)
+    public SignPost( Point origin, Level aLevel, int aTargetIndex, string text ) : base(origin, aLevel)
     {
-        this.targetIndex = aColumn;
+        this.targetIndex = aTargetIndex;
         this.text = text;
         var wTextSize = Textures.Fonts[FontKey.Menu].MeasureString(text);
-        // Centres the text over avc and puts its bottom 5 pixels above avc's top edge; e.g. text
-        // 40 wide with avc.Center.X 100 gives X 80.
-        this.textPosition = new Vector2(this.avc.Center.X - (wTextSize.X / 2), this.avc.Y - 5 - (int) wTextSize.Y);
+        // Centres the text over bounds and puts its bottom 5 pixels above the top edge of bounds; e.g. text
+        // 40 wide with bounds.Center.X 100 gives X 80.
+        this.textPosition = new Vector2(this.bounds.Center.X - (wTextSize.X / 2), this.bounds.Y - 5 - (int) wTextSize.Y);
     }
 
     /// <summary>
@@ -50,19 +50,19 @@ internal sealed class SignPost : StateMachine
     /// <summary>
     /// Evaluates the specified actor.
     /// </summary>
-    /// <param name="aMouse">The actor.</param>
+    /// <param name="aActor">The actor.</param>
     /// <returns><c>true</c> if the actor touched the sign, <c>false</c> otherwise.</returns>
-    public override bool HandleCollisionWith( Actor aMouse )
+    public override bool HandleCollisionWith( Actor aActor )
     {
-        if (this.avh)
+        if (this.isOpen)
         {
             // The top body's position is converted with Coords.ToDisplay and truncated to int before the
-            // hit test against avd.
-            var wMousePoint = new Point((int) Coords.ToDisplay(aMouse.GetTopBody().GetPosition().X), (int) Coords.ToDisplay(aMouse.GetTopBody().GetPosition().Y));
-            if (this.avd.Contains(wMousePoint))
+            // hit test against entryZone.
+            var wActorPoint = new Point((int) Coords.ToDisplay(aActor.GetTopBody().GetPosition().X), (int) Coords.ToDisplay(aActor.GetTopBody().GetPosition().Y));
+            if (this.entryZone.Contains(wActorPoint))
             {
-                // The selection changes only while avh is set and the point lies inside avd.
-                this.avg.SetSelectedIndex(this.targetIndex);
+                // The selection changes only while isOpen is set and the point lies inside entryZone.
+                this.level.SetSelectedIndex(this.targetIndex);
                 return true;
             }
         }
@@ -78,7 +78,7 @@ internal sealed class SignPost : StateMachine
     {
         // Base drawing comes first so the label is drawn over it.
         base.Draw(aSpriteBatch);
-        if (this.avh)
+        if (this.isOpen)
         {
             // The light gray copy, one pixel up and left, goes first so the red text covers it and
             // it shows as an outline.
@@ -88,7 +88,7 @@ internal sealed class SignPost : StateMachine
         else
         {
             aSpriteBatch.DrawString(Textures.Fonts[FontKey.Menu], this.text, new Vector2(this.textPosition.X - 1, this.textPosition.Y - 1), Color.LightGray);
-            // Without avh the same label is drawn in a darker red.
+            // Without isOpen the same label is drawn in a darker red.
             aSpriteBatch.DrawString(Textures.Fonts[FontKey.Menu], this.text, this.textPosition, Color.DarkRed);
         }
     }

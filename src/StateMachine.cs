@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 /// <summary>
 /// The level's door (Level.Curtain), drawn with the trap animations. It opens when the level
-/// opens, so the player appears, and closes behind it; the lever opens it again (avi), and the
+/// opens, so the player appears, and closes behind it; the lever opens it again (Open), and the
 /// player walking into the open door sends the level to Leaving; Closing shuts it.
 /// </summary>
 public class StateMachine
@@ -11,23 +11,23 @@ public class StateMachine
     /// <summary>
     /// Drawn bounds: one sheet cell standing on the bottom centre.
     /// </summary>
-    protected Rectangle avc;
+    protected Rectangle bounds;
     /// <summary>
     /// Entry zone: the middle 20 pixels of the door, which the player's upper body must reach.
     /// </summary>
-    protected Rectangle avd;
-    protected Level avg;
+    protected Rectangle entryZone;
+    protected Level level;
     /// <summary>
     /// Set once the lever has opened the door.
     /// </summary>
-    protected bool avh;
+    protected bool isOpen;
     private AnimationSet animations;
 
     public StateMachine(Point bottomCentre, Level level)
     {
-        this.avc = new Rectangle(bottomCentre.X - SpriteAnimations.FrameWidth / 2, bottomCentre.Y - SpriteAnimations.FrameHeight, SpriteAnimations.FrameWidth, SpriteAnimations.FrameHeight);
-        this.avd = new Rectangle(bottomCentre.X - 10, this.avc.Y, 20, this.avc.Height);
-        this.avg = level;
+        this.bounds = new Rectangle(bottomCentre.X - SpriteAnimations.FrameWidth / 2, bottomCentre.Y - SpriteAnimations.FrameHeight, SpriteAnimations.FrameWidth, SpriteAnimations.FrameHeight);
+        this.entryZone = new Rectangle(bottomCentre.X - 10, this.bounds.Y, 20, this.bounds.Height);
+        this.level = level;
         this.animations = SpriteAnimations.BuildTrapAnimations();
         this.animations.Play(AnimationKey.Idle);
     }
@@ -39,7 +39,7 @@ public class StateMachine
 
     public virtual void Draw(SpriteBatch spriteBatch)
     {
-        this.animations.Draw(spriteBatch, this.avc, 0f, false, Color.White);
+        this.animations.Draw(spriteBatch, this.bounds, 0f, false, Color.White);
     }
 
     /// <summary>
@@ -65,20 +65,20 @@ public class StateMachine
     /// <summary>
     /// Opens the door for the player to leave (the lever calls it).
     /// </summary>
-    public void avi()
+    public void Open()
     {
-        this.avh = true;
+        this.isOpen = true;
         this.animations.Play(AnimationKey.Turn);
     }
 
     public virtual bool HandleCollisionWith(Actor actor)
     {
         Vector2 position = Coords.ToDisplay(actor.GetTopBody().GetPosition());
-        if (!this.avh || !this.avd.Contains((int)position.X, (int)position.Y))
+        if (!this.isOpen || !this.entryZone.Contains((int)position.X, (int)position.Y))
         {
             return false;
         }
-        this.avg.ChangeState(LevelMode.Leaving);
+        this.level.ChangeState(LevelMode.Leaving);
         return true;
     }
 }

@@ -132,7 +132,7 @@ public sealed class LevelTests : LevelTestBase
         this.game.Run(() =>
         {
             Level level = this.Open(Make(typeof(IntroLevel)));
-            level.GetCurtain().avi();
+            level.GetCurtain().Open();
             Place(level.GetPlayer(), new Vector2(250 + from, 126));
             this.Run(level, 0.5);
             Assert.False(level.IsFinishPending());
@@ -230,7 +230,7 @@ public sealed class LevelTests : LevelTestBase
             StateMachine door = (StateMachine)Activator.CreateInstance(typeof(Level).Assembly.GetType("SignPost"), new Point(300, 105), level, 4, "#1");
             Place(level.GetPlayer(), new Vector2(300, 61));
             Assert.False(door.HandleCollisionWith(level.GetPlayer()));
-            door.avi();
+            door.Open();
             Assert.True(door.HandleCollisionWith(level.GetPlayer()));
             Assert.Equal(4, Field<int>(level, "SelectedIndex"));
             Display.SpriteBatch.Begin();
