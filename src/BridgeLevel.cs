@@ -7,8 +7,8 @@ using Microsoft.Xna.Framework.Input;
 /// </summary>
 public sealed class BridgeLevel : Level
 {
-    public BridgeLevel(int p, string seed, int round, int diff, EventKind pg)
-        : base(p, seed, round, diff, pg)
+    public BridgeLevel(int levelIndex, string nameOfLevel, int round, int diff, EventKind save)
+        : base(levelIndex, nameOfLevel, round, diff, save)
     {
         Player = new Actor(World, this, new Vector2(74, 405));
         Curtain = new StateMachine(new Point(50,450), this);

@@ -10,8 +10,8 @@ public sealed class CaveLevel : Level
     /// <summary>
     /// The only stage here that passes the extra 7f to the base constructor.
     /// </summary>
-    public CaveLevel(int p, string seed, int round, int diff, EventKind pg)
-        : base(p, seed, round, diff, 7f, pg)
+    public CaveLevel(int levelIndex, string nameOfLevel, int round, int diff, EventKind save)
+        : base(levelIndex, nameOfLevel, round, diff, 7f, save)
     {
         //create player at spawnpoint
         Player = new Actor(World, this, new Vector2(51, 200));        
@@ -41,7 +41,7 @@ public sealed class CaveLevel : Level
         }
         else
         {
-            Dialogues.Add(DialogueBuilder.PickLine(Save, p));
+            Dialogues.Add(DialogueBuilder.PickLine(Save, levelIndex));
         }
 
         

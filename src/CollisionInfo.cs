@@ -301,10 +301,10 @@ public sealed partial class CollisionInfo
         ShapeType type2 = fixtureB.GetShapeType();
 
         CollisionInfo cont;
-        Queue<CollisionInfo> dik = fixtureA.GetBody().world.contactPool;
-        if (dik.Count > 0)
+        Queue<CollisionInfo> pool = fixtureA.GetBody().world.contactPool;
+        if (pool.Count > 0)
         {
-            cont = dik.Dequeue();
+            cont = pool.Dequeue();
             if ((type1 >= type2 || type1 == ShapeType.Edge && type2 == ShapeType.Polygon) && (type2 != ShapeType.Edge || type1 != ShapeType.Polygon))
             {
                 cont.Initialize(fixtureA, indA, fixtureB, indB);

@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework;
 public struct Dialogue
 {
     private int id;
-    private string mess;
+    private string message;
     public bool IsEnabled;
     public bool IsFlagged;
     private int width;
@@ -16,7 +16,7 @@ public struct Dialogue
 
     public Dialogue(int i, string m)
     {
-        mess = m;
+        message = m;
         id = i;
         IsEnabled = true;
         IsFlagged = false;
@@ -28,7 +28,7 @@ public struct Dialogue
 
     public Dialogue(int i, string m, InputMode s)
     {
-        mess = m;
+        message = m;
         id = i;
         IsEnabled = true;
         IsFlagged = false;
@@ -40,7 +40,7 @@ public struct Dialogue
 
     public Dialogue(int i, string m, bool rotategrad)
     {
-        mess = m;
+        message = m;
         id = i;
         IsEnabled = true;
         IsFlagged = rotategrad;
@@ -51,7 +51,7 @@ public struct Dialogue
 
     public Dialogue(int i, string m, bool rotategrad, int breedte)
     {
-        mess = m;
+        message = m;
         id = i;
         IsEnabled = true;
         IsFlagged = rotategrad;
@@ -62,7 +62,7 @@ public struct Dialogue
 
     public Dialogue(int i, string m, int breedte)
     {
-        mess = m;
+        message = m;
         id = i;
         IsEnabled = true;
         IsFlagged = false;
@@ -83,6 +83,6 @@ public struct Dialogue
 
     public String GetText()
     {
-        return mess;
+        return message;
     }
 }

@@ -12,8 +12,8 @@ public sealed class FinalLevel : Level
     /// Stays null unless round is 0.
     /// </summary>
     MessageBox holdBack;
-    public FinalLevel(int p, string seed, int round, int diff, EventKind pg)
-        : base(p, seed, round, diff, pg)
+    public FinalLevel(int levelIndex, string nameOfLevel, int round, int diff, EventKind save)
+        : base(levelIndex, nameOfLevel, round, diff, save)
     {
         //create player at spawnpoint
         Player = new Actor(World, this, new Vector2(140, 405));
@@ -37,11 +37,11 @@ public sealed class FinalLevel : Level
             // Round 1 copies the save and player count into static Debug fields, which keep them
             // after this level is gone.
             Debug.LastEvent = Save;
-            Debug.LastLevel = p;
+            Debug.LastLevel = levelIndex;
         }
         else
         {
-            Dialogues.Add(DialogueBuilder.PickLine(Save, p));
+            Dialogues.Add(DialogueBuilder.PickLine(Save, levelIndex));
         }
 
         Pickups.Add(new Bonus(World, new Vector2(250, 475), new Vector2(50, 50), 10));

@@ -8,8 +8,8 @@ using System;
 /// </summary>
 public sealed class ForestLevel : Level
 {
-    public ForestLevel(int p, string seed, int round, int diff, EventKind pg)
-        : base(p, seed, round, diff, pg)
+    public ForestLevel(int levelIndex, string nameOfLevel, int round, int diff, EventKind save)
+        : base(levelIndex, nameOfLevel, round, diff, save)
     {
         //create player at spawnpoint
         Player = new Actor(World, this, new Vector2(51,200));        
@@ -32,7 +32,7 @@ public sealed class ForestLevel : Level
         }
         else
         {
-            Dialogues.Add(DialogueBuilder.PickLine(Save, p));
+            Dialogues.Add(DialogueBuilder.PickLine(Save, levelIndex));
         }
 
         // Two timed hints on the player, at 30 and 60 seconds. The variable is reused for the

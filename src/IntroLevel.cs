@@ -10,8 +10,8 @@ using System;
 /// </summary>
 public sealed class IntroLevel : Level
 {
-    public IntroLevel(int p, string seed, int round, int diff, EventKind pg)
-        : base(p, seed, round, diff, pg)
+    public IntroLevel(int levelIndex, string nameOfLevel, int round, int diff, EventKind save)
+        : base(levelIndex, nameOfLevel, round, diff, save)
     {
         // Player must be assigned first, because the hints, GetHalfLength calls and AddHazard
         // calls below all use it.
@@ -26,7 +26,7 @@ public sealed class IntroLevel : Level
         }
         else
         {
-            Dialogues.Add(DialogueBuilder.PickLine(Save, p));
+            Dialogues.Add(DialogueBuilder.PickLine(Save, levelIndex));
         }
 
         // Timed hint on the player with a 10-second span. Its two lines are queued in the order

@@ -11,8 +11,8 @@ public sealed class PuzzleLevel : Level
 {
     MessageBox holdBack;
     Dictionary<InputMode, Keys> victoryWaiters = new Dictionary<InputMode, Keys>();
-    public PuzzleLevel(int p, string seed, int round, int diff, EventKind pg)
-        : base(p, seed, round, diff, pg)
+    public PuzzleLevel(int levelIndex, string nameOfLevel, int round, int diff, EventKind save)
+        : base(levelIndex, nameOfLevel, round, diff, save)
     {
         //create player at spawnpoint
         Player = new Actor(World, this, new Vector2(75,405));        

@@ -18,13 +18,13 @@ public sealed class SpinnerEnemy : MovingObject
     private SoundEffectInstance motionBeep;
     private bool alarmSituation;
 
-    public SpinnerEnemy(Context game, Level leve, Vector2 start, EnemyBrain osys)
+    public SpinnerEnemy(Context game, Level level, Vector2 start, EnemyBrain brain)
         : base(game, 2f, start, new Vector2(44f, 69f), new Vector2(20f, 40f), new Vector2(12f, 22f), 22f)
     {
-        level = leve;
+        this.level = level;
         anim = SpriteAnimations.BuildShortAnimations();
-        senseSys = osys;
-        player = leve.GetPlayer();
+        senseSys = brain;
+        player = level.GetPlayer();
         SetForce(1.0f, new Vector2(0f, -0.4f));
         SetSpring(1.2f, 1.5f, 3f, 10f);
         // The motor stays off until the brain first turns it, so the spinner waits where it starts.
@@ -34,7 +34,7 @@ public sealed class SpinnerEnemy : MovingObject
         bottomBody.GetBody().SetUserData(Faction.Enemy);
         topBody.GetBody().AddCollisionHandler(new Callback(OnContact));
         bottomBody.GetBody().AddCollisionHandler(new Callback(OnContact));
-        motionBeep = Audio2.xs(FrameFlag.GAME_ENEMY_DETECT);
+        motionBeep = Audio2.CreateInstance(FrameFlag.GAME_ENEMY_DETECT);
         motionBeep.IsLooped = true;
     }
 
