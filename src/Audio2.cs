@@ -29,7 +29,7 @@ public static class Audio2
     /// <summary>
     /// A new, stopped instance of the cue's sound, for a caller that loops, plays and stops it.
     /// </summary>
-    public static SoundEffectInstance xs(FrameFlag cue)
+    public static SoundEffectInstance CreateInstance(FrameFlag cue)
     {
         return cues[cue].CreateInstance();
     }
@@ -37,7 +37,7 @@ public static class Audio2
     /// <summary>
     /// Plays the cue's sound once without keeping hold of it; every caller passes false for looped.
     /// </summary>
-    public static void xs(FrameFlag cue, bool looped)
+    public static void Play(FrameFlag cue, bool looped)
     {
         cues[cue].Play();
     }

@@ -39,7 +39,7 @@ public static class ConvexPartitioner
 
     public static List<Polygon> Partition(Polygon vertices)
     {
-        vertices.cxh();
+        vertices.ForceCounterClockWise();
         List<Polygon> list = new List<Polygon>();
         float distance, lowerDistance, upperDistance;
         Vector2 intersection;
@@ -168,10 +168,10 @@ public static class ConvexPartitioner
             list.Add(vertices);
         }
 
-        // Every piece goes through clw, and any piece it leaves empty is dropped.
+        // Every piece goes through CollinearSimplify, and any piece it leaves empty is dropped.
         for (int k = 0; k < list.Count; k++)
         {
-            list[k] = PolygonUtil.clw(list[k], 0f);
+            list[k] = PolygonUtil.CollinearSimplify(list[k], 0f);
         }
 
         {
@@ -245,25 +245,25 @@ public static class ConvexPartitioner
 
     private static bool Left(Vector2 a, Vector2 b, Vector2 c)
     {
-        return MathUtils.buw(ref a, ref b, ref c) > 0f;
+        return MathUtils.Area(ref a, ref b, ref c) > 0f;
     }
 
     /// <summary>
-    /// The "On" forms also accept collinear points, where buw returns zero.
+    /// The "On" forms also accept collinear points, where Area returns zero.
     /// </summary>
     private static bool LeftOn(Vector2 a, Vector2 b, Vector2 c)
     {
-        return MathUtils.buw(ref a, ref b, ref c) >= 0f;
+        return MathUtils.Area(ref a, ref b, ref c) >= 0f;
     }
 
     private static bool Right(Vector2 a, Vector2 b, Vector2 c)
     {
-        return MathUtils.buw(ref a, ref b, ref c) < 0f;
+        return MathUtils.Area(ref a, ref b, ref c) < 0f;
     }
 
     private static bool RightOn(Vector2 a, Vector2 b, Vector2 c)
     {
-        return MathUtils.buw(ref a, ref b, ref c) <= 0f;
+        return MathUtils.Area(ref a, ref b, ref c) <= 0f;
     }
 
     /// <summary>

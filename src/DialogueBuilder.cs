@@ -86,7 +86,7 @@ public sealed class DialogueBuilder
             this.waitingForKey = false;
         }
         this.lineHeight = this.GetFont().MeasureString(dialogue.GetText()).Y;
-        this.scaledLineHeight = this.GetFont().MeasureString(dialogue.GetText()).Y * Textures.azg.byn;
+        this.scaledLineHeight = this.GetFont().MeasureString(dialogue.GetText()).Y * Textures.DialogueFont.LineScale;
         // The width comes from the dialogue, and WrapText needs it to work out how many characters
         // fit on a line. The height of 10 is only a placeholder until WrapText sizes the box to
         // the real text.
@@ -135,7 +135,7 @@ public sealed class DialogueBuilder
             this.position.Y = top;
         }
 
-        Audio2.xs(FrameFlag.Talk, false);
+        Audio2.Play(FrameFlag.Talk, false);
     }
 
     public void Enqueue(Dialogue dialogue)
@@ -153,7 +153,7 @@ public sealed class DialogueBuilder
 
     public SpriteFont GetFont()
     {
-        return Textures.Fonts[Textures.azg.Name];
+        return Textures.Fonts[Textures.DialogueFont.Name];
     }
 
     /// <summary>
@@ -201,8 +201,8 @@ public sealed class DialogueBuilder
             spriteBatch.DrawString(this.GetFont(), line, bottomLeft, Color.White);
             spriteBatch.DrawString(this.GetFont(), line, topRight, Color.White);
             spriteBatch.DrawString(this.GetFont(), line, topLeft, Color.White);
-            spriteBatch.DrawString(this.GetFont(), line, shadowPosition, Textures.azg.ShadowColor);
-            spriteBatch.DrawString(this.GetFont(), line, textPosition, Textures.azg.TextColor);
+            spriteBatch.DrawString(this.GetFont(), line, shadowPosition, Textures.DialogueFont.ShadowColor);
+            spriteBatch.DrawString(this.GetFont(), line, textPosition, Textures.DialogueFont.TextColor);
             textPosition.Y += this.lineHeight;
             shadowPosition.Y += this.lineHeight;
             bottomLeft.Y += this.lineHeight;

@@ -33,6 +33,6 @@ public sealed class Flash
         }
         float t = (float)(this.elapsed.Ticks % Burst.Ticks) / Burst.Ticks;
         int size = (int)(20f + 80f * t);
-        spriteBatch.Draw(Textures.ayc, new Rectangle((int)this.position.X - size / 2, (int)this.position.Y - size / 2, size, size), Color.White * (1f - t));
+        spriteBatch.Draw(Textures.Pixel, new Rectangle((int)this.position.X - size / 2, (int)this.position.Y - size / 2, size, size), Color.White * (1f - t));
     }
 }

@@ -176,7 +176,7 @@ public sealed class GameScreen
         {
             SpriteBatch spriteBatch = Display.SpriteBatch;
             spriteBatch.Begin();
-            spriteBatch.Draw(Textures.ayc, Display.Viewport.Bounds, Color.Black * 0.6f);
+            spriteBatch.Draw(Textures.Pixel, Display.Viewport.Bounds, Color.Black * 0.6f);
             this.pauseMenu.Draw(spriteBatch);
             spriteBatch.End();
         }

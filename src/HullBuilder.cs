@@ -17,7 +17,7 @@ public static class HullBuilder
         Vector2[] deque = new Vector2[vertices.Count + 1];
         int bottom = 3;
         int top = 0;
-        float area = MathUtils.cyp(vertices[0], vertices[1], vertices[2]);
+        float area = MathUtils.Area(vertices[0], vertices[1], vertices[2]);
         int beforeBottom, afterTop, i;
         int start = 3;
         Vector2 point;
@@ -33,7 +33,7 @@ public static class HullBuilder
             while (start < vertices.Count)
             {
                 point = vertices[start];
-                if (MathUtils.buw(ref deque[0], ref deque[1], ref point) != 0f)
+                if (MathUtils.Area(ref deque[0], ref deque[1], ref point) != 0f)
                 {
                     break;
                 }
@@ -65,12 +65,12 @@ public static class HullBuilder
         {
             point = vertices[i];
             // A point left of both end edges is already inside the hull, so it changes nothing.
-            if (MathUtils.buw(ref deque[beforeBottom], ref deque[bottom], ref point) > 0f && MathUtils.buw(ref deque[top], ref deque[afterTop], ref point) > 0f)
+            if (MathUtils.Area(ref deque[beforeBottom], ref deque[bottom], ref point) > 0f && MathUtils.Area(ref deque[top], ref deque[afterTop], ref point) > 0f)
             {
                 continue;
             }
 
-            while (!(MathUtils.buw(ref deque[beforeBottom], ref deque[bottom], ref point) > 0f))
+            while (!(MathUtils.Area(ref deque[beforeBottom], ref deque[bottom], ref point) > 0f))
             {
                 bottom = beforeBottom;
                 beforeBottom = bottom == 0 ? deque.Length - 1 : bottom - 1;
@@ -79,7 +79,7 @@ public static class HullBuilder
             bottom = bottom == deque.Length - 1 ? 0 : bottom + 1;
             beforeBottom = bottom == 0 ? deque.Length - 1 : bottom - 1;
             deque[bottom] = point;
-            while (!(MathUtils.buw(ref deque[top], ref deque[afterTop], ref point) > 0f))
+            while (!(MathUtils.Area(ref deque[top], ref deque[afterTop], ref point) > 0f))
             {
                 top = afterTop;
                 afterTop = top == deque.Length - 1 ? 0 : top + 1;

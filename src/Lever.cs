@@ -46,9 +46,9 @@ public abstract class Lever {
     /// </summary>
     public void Activate() {
         isActivated = true;
-        stateMachine.avi();
+        stateMachine.Open();
         level.LoadContent();
-        Audio2.xs(FrameFlag.GAME_BUTTON, false);
+        Audio2.Play(FrameFlag.GAME_BUTTON, false);
         level.GetPlayer().DisableEffects();
         // Dialogues added with AddChild go to the player in the order they were added, after
         // RefreshView(), and only when there is at least one.
@@ -73,8 +73,8 @@ public abstract class Lever {
         }
         spritebatch.Draw(Textures.SpriteSheet, bounds, sourceRectangle, Color.White);
         if (Debug.Enabled) {
-            spritebatch.Draw(Textures.ayc, rightZone, Color.Green);
-            spritebatch.Draw(Textures.ayc, src, Color.Red);
+            spritebatch.Draw(Textures.Pixel, rightZone, Color.Green);
+            spritebatch.Draw(Textures.Pixel, src, Color.Red);
         }
     }
     public virtual void ProcessInput() {

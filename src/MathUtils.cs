@@ -69,16 +69,16 @@ public static class MathUtils
     /// Twice the signed area of triangle a, b, c: positive when c lies left of the line from a to
     /// b (a counter-clockwise turn in math axes), negative when right, zero when collinear.
     /// </summary>
-    public static float buw(ref Vector2 a, ref Vector2 b, ref Vector2 c)
+    public static float Area(ref Vector2 a, ref Vector2 b, ref Vector2 c)
     {
         return a.X * (b.Y - c.Y) + b.X * (c.Y - a.Y) + c.X * (a.Y - b.Y);
     }
 
     /// <summary>
-    /// buw by value.
+    /// Area with the points passed by value.
     /// </summary>
-    public static float cyp(Vector2 a, Vector2 b, Vector2 c)
+    public static float Area(Vector2 a, Vector2 b, Vector2 c)
     {
-        return buw(ref a, ref b, ref c);
+        return Area(ref a, ref b, ref c);
     }
 }

@@ -13,7 +13,7 @@ public sealed class MenuScreen
     /// <summary>
     /// Line height as a multiple of the font's measured height (used by dialogue boxes).
     /// </summary>
-    public float byn;
+    public float LineScale;
 
     public MenuScreen(FontKey name, Color textColor, Color shadowColor, Color highlightColor, float lineScale)
     {
@@ -21,6 +21,6 @@ public sealed class MenuScreen
         TextColor = textColor;
         ShadowColor = shadowColor;
         HighlightColor = highlightColor;
-        byn = lineScale;
+        LineScale = lineScale;
     }
 }

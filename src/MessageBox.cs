@@ -95,12 +95,12 @@ public sealed class MessageBox
         float left = (float)(holdLeft.TotalSeconds / holdDuration.TotalSeconds);
         Rectangle bar = new Rectangle(bounds.X + 4, bounds.Bottom - 8, (int)((bounds.Width - 8) * left), 4);
         Color color = holdSucceeded ? Textures.MenuFont.HighlightColor : Textures.MenuFont.TextColor;
-        spriteBatch.Draw(Textures.ayc, bar, color);
+        spriteBatch.Draw(Textures.Pixel, bar, color);
     }
 
     private void DrawBox(SpriteBatch spriteBatch, float alpha)
     {
-        spriteBatch.Draw(Textures.ayc, bounds, Color.Black * (0.75f * alpha));
+        spriteBatch.Draw(Textures.Pixel, bounds, Color.Black * (0.75f * alpha));
         SpriteFont titleFont = Textures.Fonts[Textures.MenuFont.Name];
         SpriteFont textFont = Textures.Fonts[Textures.SmallFont.Name];
         Vector2 titleSize = titleFont.MeasureString(title);

@@ -81,6 +81,6 @@ public sealed class Particle
 
     public void Draw(SpriteBatch spriteBatch)
     {
-        spriteBatch.Draw(Textures.ayc, this.area, Color.Purple);
+        spriteBatch.Draw(Textures.Pixel, this.area, Color.Purple);
     }
 }

@@ -68,7 +68,7 @@ public sealed class ParticleEffect
         foreach (Piece piece in pieces)
         {
             Rectangle area = new Rectangle((int)piece.Position.X - 1, (int)piece.Position.Y - 1, 3, 3);
-            spriteBatch.Draw(Textures.ayc, area, color * (1f - piece.Age / lifetime));
+            spriteBatch.Draw(Textures.Pixel, area, color * (1f - piece.Age / lifetime));
         }
         spriteBatch.End();
     }

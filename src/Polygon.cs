@@ -65,7 +65,7 @@ public class Polygon : List<Vector2>
     /// <summary>
     /// Reverses the order when the outline is clockwise.
     /// </summary>
-    public void cxh()
+    public void ForceCounterClockWise()
     {
         if (!IsCounterClockWise())
         {

@@ -28,7 +28,7 @@ public class Polygon2 : Shape
     public void Set(Polygon vertices)
     {
         Vertices = new Polygon(vertices);
-        Vertices.cxh();
+        Vertices.ForceCounterClockWise();
         Normals = new Polygon(Vertices.Count);
         for (int i = 0; i < Vertices.Count; i++)
         {

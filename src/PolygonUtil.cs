@@ -11,7 +11,7 @@ public static class PolygonUtil
     /// duplicates one stays. An outline that is all one line comes back empty; one of fewer than
     /// 3 vertices comes back unchanged.
     /// </summary>
-    public static Polygon clw(Polygon vertices, float tolerance)
+    public static Polygon CollinearSimplify(Polygon vertices, float tolerance)
     {
         if (vertices.Count < 3)
         {
@@ -24,7 +24,7 @@ public static class PolygonUtil
             Vector2 previous = result.Count > 0 ? result[result.Count - 1] : vertices[vertices.Count - 1];
             Vector2 current = vertices[i];
             Vector2 next = vertices[vertices.GetNextIndex(i)];
-            float area = MathUtils.buw(ref previous, ref current, ref next);
+            float area = MathUtils.Area(ref previous, ref current, ref next);
             if (area > tolerance || area < -tolerance)
             {
                 result.Add(current);

@@ -24,13 +24,13 @@ public static class Textures
     /// <summary>
     /// A 1x1 white pixel, tinted to draw solid rectangles.
     /// </summary>
-    public static Texture2D ayc;
+    public static Texture2D Pixel;
     public static Texture2D Placeholder;
 
     /// <summary>
     /// The dialogue style; Features.FontSize chooses its normal or large font.
     /// </summary>
-    public static MenuScreen azg
+    public static MenuScreen DialogueFont
     {
         get { return Features.FontSize == 1 ? largeDialogueFont : dialogueFont; }
     }
@@ -46,7 +46,7 @@ public static class Textures
         Fonts[FontKey.DialogueLarge] = content.Load<SpriteFont>("Fonts/Font18");
         SpriteSheet = content.Load<Texture2D>("Textures/SpriteSheet");
         Background = content.Load<Texture2D>("Textures/Background");
-        ayc = content.Load<Texture2D>("Textures/Pixel");
+        Pixel = content.Load<Texture2D>("Textures/Pixel");
         Placeholder = content.Load<Texture2D>("Textures/Placeholder");
     }
 }

@@ -98,7 +98,7 @@ public sealed class FrameTests
             Features.FontSize = 0;
             Features.Load();
             Assert.Equal((0.3f, 0.7f, 1), (Features.SoundVolume, Features.MusicVolume, Features.FontSize));
-            Assert.Same(Textures.Fonts[FontKey.DialogueLarge], Textures.Fonts[Textures.azg.Name]);
+            Assert.Same(Textures.Fonts[FontKey.DialogueLarge], Textures.Fonts[Textures.DialogueFont.Name]);
             Features.FontSize = 0;
         });
     }

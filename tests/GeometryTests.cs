@@ -255,7 +255,7 @@ public class GeometryTests
     {
         Polygon square = new Polygon { new Vector2(0, 0), new Vector2(0, 2), new Vector2(2, 2), new Vector2(2, 0) };
         Assert.Equal(-4f, square.GetArea());
-        square.cxh();
+        square.ForceCounterClockWise();
         Assert.Equal(4f, square.GetArea());
         Assert.True(square.IsCounterClockWise());
         AssertNear(new Vector2(1f, 1f), square.GetCentroid());
@@ -265,9 +265,9 @@ public class GeometryTests
     public void CollinearSimplifyDropsPointsOnAnEdgeAndKeepsOneOfADuplicate()
     {
         Polygon outline = new Polygon { new Vector2(0, 0), new Vector2(1, 0), new Vector2(2, 0), new Vector2(2, 2), new Vector2(2, 2), new Vector2(0, 2) };
-        Polygon simple = PolygonUtil.clw(outline, 0f);
+        Polygon simple = PolygonUtil.CollinearSimplify(outline, 0f);
         Assert.Equal(new[] { new Vector2(0, 0), new Vector2(2, 0), new Vector2(2, 2), new Vector2(0, 2) }, simple);
-        Assert.Empty(PolygonUtil.clw(new Polygon { new Vector2(0, 0), new Vector2(1, 1), new Vector2(2, 2) }, 0f));
+        Assert.Empty(PolygonUtil.CollinearSimplify(new Polygon { new Vector2(0, 0), new Vector2(1, 1), new Vector2(2, 2) }, 0f));
     }
 
     [Fact]
@@ -283,7 +283,7 @@ public class GeometryTests
         {
             for (int i = 0; i < piece.Count; i++)
             {
-                Assert.True(MathUtils.cyp(piece[i], piece[piece.GetNextIndex(i)], piece[piece.GetNextIndex(piece.GetNextIndex(i))]) > 0f);
+                Assert.True(MathUtils.Area(piece[i], piece[piece.GetNextIndex(i)], piece[piece.GetNextIndex(piece.GetNextIndex(i))]) > 0f);
             }
         }
     }
