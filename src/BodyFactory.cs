@@ -35,7 +35,3 @@ public static class BodyFactory
         return body;
     }
 }
-
-namespace FarseerPhysics.Factories
-{
-}

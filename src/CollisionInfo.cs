@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using FarseerPhysics.Collision.Shapes;
 
 public sealed partial class CollisionInfo
 {

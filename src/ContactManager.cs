@@ -230,7 +230,3 @@ public sealed class ContactManager
         return new BoundsBox(box.Min - margin, box.Max + margin);
     }
 }
-
-namespace FarseerPhysics.Collision.Shapes
-{
-}

@@ -114,7 +114,3 @@ public sealed class DebugRenderer
         lines.Add(new VertexPositionColor(new Vector3(Coords.ToDisplay(end), 0f), color));
     }
 }
-
-namespace FarseerPhysics.DebugView
-{
-}

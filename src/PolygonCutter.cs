@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
 using System;
 using System.Collections.Generic;
-using FarseerPhysics.Collision.Shapes;
-using FarseerPhysics.Dynamics;
 
 public static partial class PolygonCutter
 {

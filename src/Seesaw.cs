@@ -1,4 +1,3 @@
-using FarseerPhysics.Dynamics;
 using Microsoft.Xna.Framework;
 
 internal sealed class Seesaw : SpriteActor
