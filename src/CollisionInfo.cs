@@ -13,7 +13,7 @@ public sealed partial class CollisionInfo
     /// Circle, Edge, Polygon, Chain. The table is symmetric, so the order of the two types in the
     /// lookup does not matter.
     /// </summary>
-    private static ContactType[,] _fDictionary;
+    private static ContactType[,] _registers;
 
     public Collider FixtureA;
     public Collider FixtureB;
@@ -42,11 +42,10 @@ public sealed partial class CollisionInfo
     {
         _tempEdge = new EdgeShape();
 
-        ContactType[,] _dummyArr = { { ContactType.Circle, ContactType.EdgeAndCircle, ContactType.PolygonAndCircle, ContactType.ChainAndCircle },
-                                     { ContactType.EdgeAndCircle, ContactType.NotSupported, ContactType.EdgeAndPolygon, ContactType.NotSupported },
-                                     { ContactType.PolygonAndCircle, ContactType.EdgeAndPolygon, ContactType.Polygon, ContactType.ChainAndPolygon },
-                                     { ContactType.ChainAndCircle, ContactType.NotSupported, ContactType.ChainAndPolygon, ContactType.NotSupported } };
-        _fDictionary = _dummyArr;
+        _registers = new ContactType[,] { { ContactType.Circle, ContactType.EdgeAndCircle, ContactType.PolygonAndCircle, ContactType.ChainAndCircle },
+                                          { ContactType.EdgeAndCircle, ContactType.NotSupported, ContactType.EdgeAndPolygon, ContactType.NotSupported },
+                                          { ContactType.PolygonAndCircle, ContactType.EdgeAndPolygon, ContactType.Polygon, ContactType.ChainAndPolygon },
+                                          { ContactType.ChainAndCircle, ContactType.NotSupported, ContactType.ChainAndPolygon, ContactType.NotSupported } };
     }
 
     public void SetEnabled(bool b)
@@ -118,7 +117,7 @@ public sealed partial class CollisionInfo
 
         bool touching;
         // True when the pair was touching after the previous update.
-        bool needSeparateEvent = (stateFlags & ContactFlags.Touching) == ContactFlags.Touching;
+        bool wasTouching = (stateFlags & ContactFlags.Touching) == ContactFlags.Touching;
 
         bool sensor = FixtureA.IsSensor() || FixtureB.IsSensor();
 
@@ -173,7 +172,7 @@ public sealed partial class CollisionInfo
             }
 
             // Both bodies are woken only when the touching state changes.
-            if (touching != needSeparateEvent)
+            if (touching != wasTouching)
             {
                 bodyA.SetAwake(true);
                 bodyB.SetAwake(true);
@@ -190,7 +189,7 @@ public sealed partial class CollisionInfo
         }
 
         // Begin callbacks fire only on the step that goes from not touching to touching.
-        if (needSeparateEvent == false)
+        if (wasTouching == false)
         {
             if (touching)
             {
@@ -241,9 +240,9 @@ public sealed partial class CollisionInfo
         if (!sensor)
         {
             // Runs on every update of a non-sensor contact, touching or not.
-            if (contactManager.Collided != null)
+            if (contactManager.PreSolve != null)
             {
-                contactManager.Collided.Invoke(this, ref oldManifold);
+                contactManager.PreSolve.Invoke(this, ref oldManifold);
             }
         }
     }
@@ -276,8 +275,8 @@ public sealed partial class CollisionInfo
                 Narrowphase.Collide(ref manifold, _tempEdge, ref xfA, (CircleShape)FixtureB.GetShape(), ref xfB);
                 break;
             case ContactType.ChainAndPolygon:
-                ChainShape chainB = (ChainShape)FixtureA.GetShape();
-                chainB.GetChildEdge(ref _tempEdge, GetChildIndexA());
+                ChainShape chain = (ChainShape)FixtureA.GetShape();
+                chain.GetChildEdge(ref _tempEdge, GetChildIndexA());
                 Narrowphase.Collide(ref manifold, _tempEdge, ref xfA, (Polygon2)FixtureB.GetShape(), ref xfB);
                 break;
             case ContactType.Circle:
@@ -327,7 +326,7 @@ public sealed partial class CollisionInfo
 
         // Looked up with the unswapped types. The table is symmetric, so the result matches the
         // swapped order.
-        cont._type = _fDictionary[(int)type1, (int)type2];
+        cont._type = _registers[(int)type1, (int)type2];
 
         return cont;
     }

@@ -19,7 +19,7 @@ public sealed class ContactManager
     /// The world's pre-solve callback: runs on every update of a non-sensor contact, touching or
     /// not; a handler that calls SetEnabled(false) makes the solver skip the contact this step.
     /// </summary>
-    public CollisionCallback Collided;
+    public CollisionCallback PreSolve;
     /// <summary>
     /// Runs when two fixtures start touching, after their fixture callbacks; its result enables
     /// or disables the contact.

@@ -20,8 +20,7 @@ public sealed class ContactState
 
     public ContactState()
     {
-        // Fills exactly two slots. EngineFlags.MaxManifoldPoints must be at least 2.
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < EngineFlags.MaxManifoldPoints; i++)
         {
             points[i] = new ContactPoint();
         }

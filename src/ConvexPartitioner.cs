@@ -103,7 +103,7 @@ public static class ConvexPartitioner
                     double bestScore = 0d;
                     // If no vertex is visible, the cut falls back to lowerIndex. The index can go
                     // past Count here, but At and Copy wrap it.
-                    double bestIndex = lowerIndex;
+                    int bestIndex = lowerIndex;
                     while (upperIndex < lowerIndex)
                     {
                         upperIndex += vertices.Count;
@@ -142,8 +142,8 @@ public static class ConvexPartitioner
                         }
                     }
 
-                    lowerPolygon = ConvexPartitioner.Copy(i, (int) bestIndex, vertices);
-                    upperPolygon = ConvexPartitioner.Copy((int) bestIndex, i, vertices);
+                    lowerPolygon = ConvexPartitioner.Copy(i, bestIndex, vertices);
+                    upperPolygon = ConvexPartitioner.Copy(bestIndex, i, vertices);
                 }
 
                 list.AddRange(ConvexPartitioner.Partition(lowerPolygon));

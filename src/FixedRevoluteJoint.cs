@@ -178,14 +178,14 @@ public sealed class FixedRevoluteJoint : Joint
         motorImpulse = value;
     }
 
-    public override Vector2 GetReactionForce(float value)
+    public override Vector2 GetReactionForce(float invDt)
     {
-        return value * new Vector2(impulse.X, impulse.Y);
+        return invDt * new Vector2(impulse.X, impulse.Y);
     }
 
-    public override float GetReactionTorque(float value)
+    public override float GetReactionTorque(float invDt)
     {
-        return value * impulse.Z;
+        return invDt * impulse.Z;
     }
 
     /// <summary>
@@ -375,10 +375,8 @@ public sealed class FixedRevoluteJoint : Joint
             // With no active limit, only the point constraint is solved and impulse.Z is left
             // untouched.
             Vector2 step = mass.Solve(-error);
-            ref Vector3 impulseForX = ref impulse;
-            impulseForX.X += step.X;
-            ref Vector3 impulseForY = ref impulse;
-            impulseForY.Y += step.Y;
+            impulse.X += step.X;
+            impulse.Y += step.Y;
             velocity -= invMass * step;
             angularVelocity -= invInertia * MathUtils.Cross(anchorA, step);
         }
@@ -428,8 +426,7 @@ public sealed class FixedRevoluteJoint : Joint
                 upperError = MathUtils.Clamp(upperError - 0.034906585f, 0, 0.13962634f);
                 limitImpulse = -motorMass * upperError;
             }
-            ref BodyPosition limitSweep = ref body.Sweep;
-            limitSweep.Angle -= body.InverseInertia * limitImpulse;
+            body.Sweep.Angle -= body.InverseInertia * limitImpulse;
             body.SynchronizeTransform();
         }
         BodyState state;
@@ -441,7 +438,7 @@ public sealed class FixedRevoluteJoint : Joint
         float invMass = body.InverseMass;
         float invInertia = body.InverseInertia;
         Vector2 direction;
-        float totalMass, inverseTotalMass;
+        float inverseMassSum, pointMass;
         Vector2 correction;
         // 0.0025 is 0.05 squared. A larger error first gets a rough pre-step that moves half the
         // correction, and then the error is measured again.
@@ -449,11 +446,10 @@ public sealed class FixedRevoluteJoint : Joint
         {
             direction = positionError;
             direction.Normalize();
-            totalMass = invMass + 0;
-            inverseTotalMass = 1 / totalMass;
-            correction = inverseTotalMass * -positionError;
-            ref BodyPosition correctionSweep = ref body.Sweep;
-            correctionSweep.Center -= 0.5F * invMass * correction;
+            inverseMassSum = invMass + 0;
+            pointMass = 1 / inverseMassSum;
+            correction = pointMass * -positionError;
+            body.Sweep.Center -= 0.5F * invMass * correction;
             positionError = Vector2.Zero + anchorB - body.Sweep.Center - anchorA;
         }
         Scalar massPart = new Scalar(new Vector2(invMass + 0, 0), new Vector2(0, invMass + 0));
@@ -465,10 +461,8 @@ public sealed class FixedRevoluteJoint : Joint
 
         Scalar.Add(ref partialMatrix, ref inertiaPartB, out effectiveMatrix);
         Vector2 linearImpulse = effectiveMatrix.Solve(-positionError);
-        ref BodyPosition linearSweep = ref body.Sweep;
-        linearSweep.Center -= body.InverseMass * linearImpulse;
-        ref BodyPosition angularSweep = ref body.Sweep;
-        angularSweep.Angle -= body.InverseInertia * MathUtils.Cross(anchorA, linearImpulse);
+        body.Sweep.Center -= body.InverseMass * linearImpulse;
+        body.Sweep.Angle -= body.InverseInertia * MathUtils.Cross(anchorA, linearImpulse);
         body.SynchronizeTransform();
         // angularError stays 0 when no limit is active, so only the linear error decides.
         return linearError <= 0.005F && angularError <= 0.034906585f;

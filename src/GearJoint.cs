@@ -247,7 +247,7 @@ using FarseerPhysics.Dynamics.Joints;
 						Body bodyA = GetBodyA();
 						Body bodyB = GetBodyB();
 						// cdot is the rate at which the constraint drifts. lambda cancels it, and
-						// the running total in impulse feeds ReactionForce and ReactionTorque.
+						// the running total in impulse feeds GetReactionForce and GetReactionTorque.
 						float cdot = jacobian.Compute(bodyA.LinearVelocity, bodyA.AngularVelocity, bodyB.LinearVelocity, bodyB.AngularVelocity);
 						float lambda = mass * -cdot;
 						impulse += lambda;
@@ -316,7 +316,7 @@ using FarseerPhysics.Dynamics.Joints;
 						}
 
 						// The position pass reuses the Jacobian and mass from
-						// InitVelocityConstraints rather than recomputing them at the corrected
+						// InitializeVelocityConstraints rather than recomputing them at the corrected
 						// positions.
 						float error = constant - (coordinateA + Ratio() * coordinateB);
 						float lambda = mass * -error;

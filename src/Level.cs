@@ -76,7 +76,7 @@ public abstract class Level
         this.World = new Context(new Vector2(0f, gravity));
         // Every contact in the world passes through HandleCollision, which is how one-way
         // platforms work.
-        this.World.GetContactManager().Collided += new CollisionCallback(this.HandleCollision);
+        this.World.GetContactManager().PreSolve += new CollisionCallback(this.HandleCollision);
         this.Triggers = new List<Trigger>();
         this.Title = Localizer.GetString(159074426) + (levelIndex + 1).ToString();
         this.subtitle = nameOfLevel;

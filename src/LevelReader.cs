@@ -155,7 +155,7 @@ public sealed class LevelReader
                     slider.SetLocalAnchorB(localAnchor);
                     slider.SetMotorEnabled(reader.ReadBoolean());
                     slider.SetMotorSpeed(reader.ReadSingle());
-                    slider.SetMaxMotorImpulse(reader.ReadSingle());
+                    slider.SetMaxMotorForce(reader.ReadSingle());
                     slider.SetLimitEnabled(reader.ReadBoolean());
                     slider.SetLowerLimit(reader.ReadSingle());
                     slider.SetUpperLimit(reader.ReadSingle());

@@ -126,7 +126,7 @@ public sealed class LevelWriter
                     WriteVector(slider.GetAxis());
                     writer.Write(slider.IsMotorEnabled());
                     writer.Write(slider.GetMotorSpeed());
-                    writer.Write(slider.GetMaxMotorImpulse());
+                    writer.Write(slider.GetMaxMotorForce());
                     writer.Write(slider.IsLimitEnabled());
                     writer.Write(slider.GetLowerLimit());
                     writer.Write(slider.GetUpperLimit());

@@ -136,7 +136,7 @@ public sealed class LimitedPrismaticJoint : Joint
     /// With a zero scalar, both Cross(0, ...) terms are zero vectors. The result therefore reduces
     /// to the velocity of the body anchor along the axis.
     /// </summary>
-    public float GetPositionError()
+    public float GetJointSpeed()
     {
         // 获取动体的变换
         BodyState transform;
@@ -166,11 +166,10 @@ public sealed class LimitedPrismaticJoint : Joint
         // 求动体的角速度
         float wB = GetBodyB().AngularVelocity;
 
-        float result = Vector2.Dot(d, MathUtils.Cross(0f, direction)) + Vector2.Dot(direction,
+        return Vector2.Dot(d, MathUtils.Cross(0f, direction)) + Vector2.Dot(direction,
                 vB + MathUtils.Cross(wB, rB)
                 - vA
                 - MathUtils.Cross(0f, rA));
-        return result;
     }
 
     // 是否有上下两个限制
@@ -236,13 +235,13 @@ public sealed class LimitedPrismaticJoint : Joint
     }
 
     // 设置最大动力
-    public void SetMaxMotorImpulse(float value)
+    public void SetMaxMotorForce(float value)
     {
         this.WakeBodies();
         this.maxMotorForce = value;
     }
 
-    public float GetMaxMotorImpulse()
+    public float GetMaxMotorForce()
     {
         return this.maxMotorForce;
     }

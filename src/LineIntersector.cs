@@ -80,7 +80,7 @@ public static class LineIntersector
 
         // A near-zero denominator means parallel or collinear lines, which count as no
         // intersection.
-        if (Math.Abs(((y22 - y21) * (x12 - x11) - (x22 - x21) * (y12 - y11))) < 1.1920929e-07f)
+        if (Math.Abs(((y22 - y21) * (x12 - x11) - (x22 - x21) * (y12 - y11))) < EngineFlags.Epsilon)
         {
             return false;
         }
@@ -137,7 +137,7 @@ public static class LineIntersector
         float d1 = p2.Y - p1.Y;
 
         float denominator = a1 * b1 - c1 * d1;
-        if (denominator >= -1.1920929e-07f && denominator <= 1.1920929e-07f)
+        if (denominator >= -EngineFlags.Epsilon && denominator <= EngineFlags.Epsilon)
             return false;
 
         float dy = (p1.Y - p3.Y);

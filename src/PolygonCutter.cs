@@ -18,8 +18,8 @@ public static partial class PolygonCutter
     {
         // The cut points are moved into body-local space because the shape's vertices are stored
         // there.
-        Vector2 vector = collider.GetBody().GetLocalPoint(ref entryPoint);
-        Vector2 item = collider.GetBody().GetLocalPoint(ref exitPoint);
+        Vector2 localEntry = collider.GetBody().GetLocalPoint(ref entryPoint);
+        Vector2 localExit = collider.GetBody().GetLocalPoint(ref exitPoint);
         Polygon2 shape = collider.GetShape() as Polygon2;
         if (shape == null)
         {
@@ -35,7 +35,7 @@ public static partial class PolygonCutter
         }
         // This is where each piece's pair of cut points starts. It stays -1 until the pair is
         // inserted.
-        int[] array2 = new int[2]
+        int[] cutStart = new int[2]
         {
             -1,
             -1
@@ -46,7 +46,7 @@ public static partial class PolygonCutter
             int side;
             // Vertices more than float epsilon on the positive side of the perpendicular go to
             // piece 0. Vertices on or near the line, or on the other side, go to piece 1.
-            if (Vector2.Dot(MathUtils.Cross(item - vector, 1f), polygon[j] - vector) > 1.19209E-07f)
+            if (Vector2.Dot(MathUtils.Cross(localExit - localEntry, 1f), polygon[j] - localEntry) > 1.19209E-07f)
             {
                 side = 0;
             }
@@ -60,20 +60,20 @@ public static partial class PolygonCutter
             {
                 if (lastSide == 0)
                 {
-                    array2[0] = array[lastSide].Count;
-                    array[lastSide].Add(item);
-                    array[lastSide].Add(vector);
+                    cutStart[0] = array[lastSide].Count;
+                    array[lastSide].Add(localExit);
+                    array[lastSide].Add(localEntry);
                 }
                 if (lastSide == 1)
                 {
-                    array2[lastSide] = array[lastSide].Count;
-                    array[lastSide].Add(vector);
-                    array[lastSide].Add(item);
+                    cutStart[lastSide] = array[lastSide].Count;
+                    array[lastSide].Add(localEntry);
+                    array[lastSide].Add(localExit);
                 }
             }
             // A corner that the cut passes through is already there as a cut point; twice over,
             // the offset below would have no edge to move it along.
-            if (polygon[j] != vector && polygon[j] != item)
+            if (polygon[j] != localEntry && polygon[j] != localExit)
             {
                 array[side].Add(polygon[j]);
             }
@@ -81,17 +81,17 @@ public static partial class PolygonCutter
         }
         // If a piece's crossing falls on the wrap from the last vertex to the first, no flip is
         // seen, so its pair goes at the end.
-        if (array2[0] == -1)
+        if (cutStart[0] == -1)
         {
-            array2[0] = array[0].Count;
-            array[0].Add(item);
-            array[0].Add(vector);
+            cutStart[0] = array[0].Count;
+            array[0].Add(localExit);
+            array[0].Add(localEntry);
         }
-        if (array2[1] == -1)
+        if (cutStart[1] == -1)
         {
-            array2[1] = array[1].Count;
-            array[1].Add(vector);
-            array[1].Add(item);
+            cutStart[1] = array[1].Count;
+            array[1].Add(localEntry);
+            array[1].Add(localExit);
         }
         // Each cut point is pulled offset units along its neighbouring edge so the pieces don't
         // touch. With offset 0.05, the first point moves 0.05 toward the vertex before it and the
@@ -100,27 +100,27 @@ public static partial class PolygonCutter
         {
             Vector2 value;
             // At index 0, the previous vertex wraps to the last one.
-            if (array2[k] > 0)
+            if (cutStart[k] > 0)
             {
-                value = array[k][array2[k] - 1] - array[k][array2[k]];
+                value = array[k][cutStart[k] - 1] - array[k][cutStart[k]];
             }
             else
             {
                 value = array[k][array[k].Count - 1] - array[k][0];
             }
             value.Normalize();
-            array[k][array2[k]] = array[k][array2[k]] + offset * value;
+            array[k][cutStart[k]] = array[k][cutStart[k]] + offset * value;
             // When the pair ends the list, the next vertex wraps to index 0.
-            if (array2[k] < array[k].Count - 2)
+            if (cutStart[k] < array[k].Count - 2)
             {
-                value = array[k][array2[k] + 2] - array[k][array2[k] + 1];
+                value = array[k][cutStart[k] + 2] - array[k][cutStart[k] + 1];
             }
             else
             {
                 value = array[k][0] - array[k][array[k].Count - 1];
             }
             value.Normalize();
-            array[k][array2[k] + 1] = array[k][array2[k] + 1] + offset * value;
+            array[k][cutStart[k] + 1] = array[k][cutStart[k] + 1] + offset * value;
         }
         first = array[0];
         second = array[1];
@@ -200,45 +200,45 @@ public static partial class PolygonCutter
         for (int i = 0; i < polygon.Count; i++)
         {
             int index = i;
-            int index2;
+            int next;
             if (i + 1 < polygon.Count)
             {
-                index2 = i + 1;
+                next = i + 1;
             }
             else
             {
-                index2 = 0;
+                next = 0;
             }
-            if ((polygon[index2] - polygon[index]).LengthSquared() < 1.42108547E-14f)
+            if ((polygon[next] - polygon[index]).LengthSquared() < 1.42108547E-14f)
             {
                 return false;
             }
         }
         for (int j = 0; j < polygon.Count; j++)
         {
-            int num = j;
-            int num2;
+            int index = j;
+            int next;
             if (j + 1 < polygon.Count)
             {
-                num2 = j + 1;
+                next = j + 1;
             }
             else
             {
-                num2 = 0;
+                next = 0;
             }
-            Vector2 vector = polygon[num2] - polygon[num];
+            Vector2 edge = polygon[next] - polygon[index];
             // Every other vertex must have a cross product of at least zero against each edge.
             // This requires a convex, counter-clockwise outline, and collinear vertices still
             // pass.
             for (int k = 0; k < polygon.Count; k++)
             {
-                if (k != num)
+                if (k != index)
                 {
-                    if (k != num2)
+                    if (k != next)
                     {
-                        Vector2 vector2 = polygon[k] - polygon[num];
-                        float num3 = vector.X * vector2.Y - vector.Y * vector2.X;
-                        if (num3 < 0f)
+                        Vector2 toVertex = polygon[k] - polygon[index];
+                        float cross = edge.X * toVertex.Y - edge.Y * toVertex.X;
+                        if (cross < 0f)
                         {
                             return false;
                         }

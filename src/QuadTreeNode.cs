@@ -137,16 +137,15 @@ public sealed class QuadTreeNode<T0>
 			return false;
 		}
 		Vector2 vector = end - start;
-		Vector2 origin = start;
 		Vector2 normal = new Vector2(0f - vector.Y, vector.X);
 		// A zero-length segment has no normal. The bounding-box overlap above is taken as the
 		// answer.
-		if ((double)normal.Length() == 0.0)
+		if (normal.Length() == 0f)
 		{
 			return true;
 		}
 		normal.Normalize();
-		float offset = Vector2.Dot(origin, normal);
+		float offset = Vector2.Dot(start, normal);
 		Vector2[] corners = bounds.GetCorners();
 		// Separating-axis test against the segment's line. If all four corners lie strictly on one
 		// side, the box misses. A corner exactly on the line gives Sign 0, which counts as a hit.
@@ -185,8 +184,7 @@ public sealed class QuadTreeNode<T0>
 			{
 				continue;
 			}
-			QuadTreeNode<T0>[] children = node.Children;
-			foreach (QuadTreeNode<T0> child in children)
+			foreach (QuadTreeNode<T0> child in node.Children)
 			{
 				stack.Push(child);
 			}
@@ -236,8 +234,7 @@ public sealed class QuadTreeNode<T0>
 			{
 				continue;
 			}
-			QuadTreeNode<T0>[] children = node.Children;
-			foreach (QuadTreeNode<T0> child in children)
+			foreach (QuadTreeNode<T0> child in node.Children)
 			{
 				stack.Push(child);
 			}
@@ -249,8 +246,7 @@ public sealed class QuadTreeNode<T0>
 		items.AddRange(Items);
 		if (HasChildren())
 		{
-			QuadTreeNode<T0>[] children = Children;
-			foreach (QuadTreeNode<T0> child in children)
+			foreach (QuadTreeNode<T0> child in Children)
 			{
 				child.CollectItems(ref items);
 			}

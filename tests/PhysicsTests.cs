@@ -167,7 +167,7 @@ public class PhysicsTests
         Body lower = Floor(world);
         lower.SetPosition(Coords.ToSimulation(new Vector2(250f, 510f)));
         Body crate = Crate(world, new Vector2(250f, 300f));
-        world.GetContactManager().Collided += (CollisionInfo contact, ref ContactInfo old) =>
+        world.GetContactManager().PreSolve += (CollisionInfo contact, ref ContactInfo old) =>
         {
             if (contact.FixtureA.GetBody() == upper || contact.FixtureB.GetBody() == upper)
             {
