@@ -6,79 +6,79 @@ using Microsoft.Xna.Framework;
 /// </summary>
 public struct Dialogue
 {
-    private int id;
+    private int boxWidth;
     private string message;
     public bool IsEnabled;
     public bool IsFlagged;
-    private int width;
+    private int animation;
     public bool HasKind;
     public InputMode Kind;
 
-    public Dialogue(int i, string m)
+    public Dialogue(int width, string text)
     {
-        message = m;
-        id = i;
+        message = text;
+        boxWidth = width;
         IsEnabled = true;
         IsFlagged = false;
-        // -1 marks that no width was passed; GetLevel returns it unchanged.
-        width = -1;
+        // -1 marks that no animation was passed; GetAnimation returns it unchanged.
+        animation = -1;
         HasKind = false;
         Kind = new InputMode();
     }
 
-    public Dialogue(int i, string m, InputMode s)
+    public Dialogue(int width, string text, InputMode kind)
     {
-        message = m;
-        id = i;
+        message = text;
+        boxWidth = width;
         IsEnabled = true;
         IsFlagged = false;
-        width = -1;
+        animation = -1;
         // Only this constructor sets HasKind; the others leave Kind as a default InputMode.
         HasKind = true;
-        Kind = s;
+        Kind = kind;
     }
 
-    public Dialogue(int i, string m, bool rotategrad)
+    public Dialogue(int width, string text, bool flagged)
     {
-        message = m;
-        id = i;
+        message = text;
+        boxWidth = width;
         IsEnabled = true;
-        IsFlagged = rotategrad;
-        width = -1;
+        IsFlagged = flagged;
+        animation = -1;
         HasKind = false;
         Kind = new InputMode();
     }
 
-    public Dialogue(int i, string m, bool rotategrad, int breedte)
+    public Dialogue(int width, string text, bool flagged, int animation)
     {
-        message = m;
-        id = i;
+        message = text;
+        boxWidth = width;
         IsEnabled = true;
-        IsFlagged = rotategrad;
-        width = breedte;
+        IsFlagged = flagged;
+        this.animation = animation;
         HasKind = false;
         Kind = new InputMode();
     }
 
-    public Dialogue(int i, string m, int breedte)
+    public Dialogue(int width, string text, int animation)
     {
-        message = m;
-        id = i;
+        message = text;
+        boxWidth = width;
         IsEnabled = true;
         IsFlagged = false;
-        width = breedte;
+        this.animation = animation;
         HasKind = false;
         Kind = new InputMode();
     }
 
-    public int GetLevel()
+    public int GetAnimation()
     {
-        return width;
+        return animation;
     }
 
-    public int GetId()
+    public int GetWidth()
     {
-        return id;
+        return boxWidth;
     }
 
     public String GetText()

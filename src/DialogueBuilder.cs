@@ -90,7 +90,7 @@ public sealed class DialogueBuilder
         // The width comes from the dialogue, and WrapText needs it to work out how many characters
         // fit on a line. The height of 10 is only a placeholder until WrapText sizes the box to
         // the real text.
-        bounds = new Rectangle(0, 0, dialogue.GetId(), 10);
+        bounds = new Rectangle(0, 0, dialogue.GetWidth(), 10);
         this.lineIndex = 0;
         this.charIndex = 0;
         this.charDelay = 20;
@@ -107,9 +107,9 @@ public sealed class DialogueBuilder
             level.ChangeState(LevelMode.Dialogue);
         }
 
-        if (dialogue.GetLevel() != -1)
+        if (dialogue.GetAnimation() != -1)
         {
-            level.GetPlayer().SetAnimationIndex(dialogue.GetLevel());
+            level.GetPlayer().SetAnimationIndex(dialogue.GetAnimation());
         }
 
         // Placement needs the box size that WrapText just set, so it has to come after that call.
@@ -439,8 +439,7 @@ public sealed class DialogueBuilder
         if (repeated && Debug.Random.Next(0, 2) == 0)
         {
             choice = Debug.Random.Next(0, 7);
-            int repeatChoice = choice;
-            switch (repeatChoice)
+            switch (choice)
             {
                 case 0:
                     return new Dialogue(150, Localizer.air(159082114), true);
@@ -466,8 +465,7 @@ public sealed class DialogueBuilder
                 // Only values 0 to 3 have their own remark, so the shared default line comes up 2
                 // times in 6.
                 choice = Debug.Random.Next(0, 6);
-                int stuckChoice = choice;
-                switch (stuckChoice)
+                switch (choice)
                 {
                     case 0:
                         return new Dialogue(150, Localizer.air(159081802), true);
@@ -487,8 +485,7 @@ public sealed class DialogueBuilder
                 // Values 2, 4 and 11 fall through to the shared default line, which gives it 3
                 // chances in 12.
                 choice = Debug.Random.Next(0, 12);
-                int diedChoice = choice;
-                switch (diedChoice)
+                switch (choice)
                 {
                     case 0:
                         return new Dialogue(150, Localizer.air(159081555), true);
@@ -516,8 +513,7 @@ public sealed class DialogueBuilder
             case EventKind.Hurt:
             {
                 choice = Debug.Random.Next(0, 6);
-                int hurtChoice = choice;
-                switch (hurtChoice)
+                switch (choice)
                 {
                     case 0:
                         return new Dialogue(150, Localizer.air(159083228), true);
@@ -537,8 +533,7 @@ public sealed class DialogueBuilder
             case EventKind.Fell:
             {
                 choice = Debug.Random.Next(0, 6);
-                int fellChoice = choice;
-                switch (fellChoice)
+                switch (choice)
                 {
                     case 0:
                         return new Dialogue(150, Localizer.air(159082951), true);

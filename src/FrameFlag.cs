@@ -1,6 +1,6 @@
 /// <summary>
 /// Event flag carried by an animation key frame; the same values name the sound cues that
-/// Audio2.xs plays.
+/// Audio2.Play plays.
 /// </summary>
 public enum FrameFlag
 {

@@ -10,7 +10,7 @@ public abstract class MenuItem
 {
     #region Fields
     protected Rectangle bounds;
-    protected MenuScreen level;
+    protected MenuScreen style;
     protected bool isSelected = false;
     protected bool isMarkedForRemoval;
     protected Vector2 textPosition;
@@ -34,19 +34,19 @@ public abstract class MenuItem
     /// This is called when the item should draw itself.
     /// </summary>
     /// <param name="spriteBatch">SpriteBatch object used for drawing.</param>
-    public abstract void Draw(SpriteBatch spriteBatch, float flashModifier);
+    public abstract void Draw(SpriteBatch spriteBatch, float alpha);
     #endregion
 
     #region Constructors
     public MenuItem(MenuScreen screen, Rectangle bounds)
     {
         this.bounds = bounds;
-        level = screen;
+        style = screen;
     }
     public MenuItem(MenuScreen screen)
     {
-        level = screen;
-        // Bounds start empty, so centering before SetBounds positions the item as if it had zero
+        style = screen;
+        // Bounds start empty, so centering before Bounds is set positions the item as if it had zero
         // size.
         bounds = Rectangle.Empty;
     }
@@ -78,7 +78,7 @@ public abstract class MenuItem
     /// Gets the screen this item belongs to.
     /// </summary>
     /// <returns>Screen passed to the item in its constructor.</returns>
-    public MenuScreen Theme() { return level; }
+    public MenuScreen Theme() { return style; }
 
     /// <summary>
     /// Gets the item's bounding Rectangle.
@@ -188,7 +188,7 @@ public abstract class MenuItem
     /// <summary>
     /// The font of the item's style.
     /// </summary>
-    public SpriteFont Font() { return Textures.Fonts[level.Name]; }
+    public SpriteFont Font() { return Textures.Fonts[style.Name]; }
 
     /// <summary>
     /// Where the item's text is drawn.

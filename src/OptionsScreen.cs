@@ -251,8 +251,8 @@ internal sealed class OptionsScreen
     public void SaveSettings()
     {
         // An index of 7 becomes 0.7. ApplyVolume runs once both volumes are stored.
-        Features.SoundVolume = (float)this.soundSelector.SelectedIndex * 0.1f;
-        Features.MusicVolume = (float)this.musicSelector.SelectedIndex * 0.1f;
+        Features.SoundVolume = this.soundSelector.SelectedIndex * 0.1f;
+        Features.MusicVolume = this.musicSelector.SelectedIndex * 0.1f;
         Audio2.ApplyVolume();
         // When the font size selector is not in the menu, its index still holds the value loaded
         // in the constructor. Saving therefore keeps the stored size unchanged.

@@ -125,22 +125,22 @@ public static class SpriteAnimations {
 		painting.AddFrame(new KeyFrame(new Rectangle(4*FrameWidth, 1*FrameHeight, FrameWidth, FrameHeight), fiveSec));
 		danceAnimation.AddFrameGroup(AnimationKey.WalkRight, painting);
 
-		AnimationTrack fg = new AnimationTrack(Textures.SpriteSheet);
+		AnimationTrack walk = new AnimationTrack(Textures.SpriteSheet);
 		// This group passes true to AddFrames, unlike the earlier groups in this method, which
 		// pass false.
-		fg.AddFrames(true);
+		walk.AddFrames(true);
 		var shortTime = TimeSpan.FromMilliseconds(100);
 		// Step flags sit on the first cell of each row, at frames 0 and 4. That gives two marks
 		// per 800 ms pass of eight 100 ms frames.
-		fg.AddFrame(new KeyFrame(new Rectangle(1 * FrameWidth, 0 * FrameHeight, FrameWidth, FrameHeight), shortTime, FrameFlag.Step));
-		fg.AddFrame(new KeyFrame(new Rectangle(2 * FrameWidth, 0 * FrameHeight, FrameWidth, FrameHeight), shortTime));
-		fg.AddFrame(new KeyFrame(new Rectangle(3 * FrameWidth, 0 * FrameHeight, FrameWidth, FrameHeight), shortTime));
-		fg.AddFrame(new KeyFrame(new Rectangle(4 * FrameWidth, 0 * FrameHeight, FrameWidth, FrameHeight), shortTime));
-		fg.AddFrame(new KeyFrame(new Rectangle(1 * FrameWidth, 1 * FrameHeight, FrameWidth, FrameHeight), shortTime, FrameFlag.Step));
-		fg.AddFrame(new KeyFrame(new Rectangle(2 * FrameWidth, 1 * FrameHeight, FrameWidth, FrameHeight), shortTime));
-		fg.AddFrame(new KeyFrame(new Rectangle(3 * FrameWidth, 1 * FrameHeight, FrameWidth, FrameHeight), shortTime));
-		fg.AddFrame(new KeyFrame(new Rectangle(4 * FrameWidth, 1 * FrameHeight, FrameWidth, FrameHeight), shortTime));
-		danceAnimation.AddFrameGroup(AnimationKey.WalkLeft, fg);
+		walk.AddFrame(new KeyFrame(new Rectangle(1 * FrameWidth, 0 * FrameHeight, FrameWidth, FrameHeight), shortTime, FrameFlag.Step));
+		walk.AddFrame(new KeyFrame(new Rectangle(2 * FrameWidth, 0 * FrameHeight, FrameWidth, FrameHeight), shortTime));
+		walk.AddFrame(new KeyFrame(new Rectangle(3 * FrameWidth, 0 * FrameHeight, FrameWidth, FrameHeight), shortTime));
+		walk.AddFrame(new KeyFrame(new Rectangle(4 * FrameWidth, 0 * FrameHeight, FrameWidth, FrameHeight), shortTime));
+		walk.AddFrame(new KeyFrame(new Rectangle(1 * FrameWidth, 1 * FrameHeight, FrameWidth, FrameHeight), shortTime, FrameFlag.Step));
+		walk.AddFrame(new KeyFrame(new Rectangle(2 * FrameWidth, 1 * FrameHeight, FrameWidth, FrameHeight), shortTime));
+		walk.AddFrame(new KeyFrame(new Rectangle(3 * FrameWidth, 1 * FrameHeight, FrameWidth, FrameHeight), shortTime));
+		walk.AddFrame(new KeyFrame(new Rectangle(4 * FrameWidth, 1 * FrameHeight, FrameWidth, FrameHeight), shortTime));
+		danceAnimation.AddFrameGroup(AnimationKey.WalkLeft, walk);
 
 
 		AnimationTrack flyBooster = new AnimationTrack(Textures.SpriteSheet);
