@@ -31,14 +31,14 @@ public sealed class Actor : MovingObject
 
     int dropSpeed;
 
-    public float MaxHeight;
+    public float MaxFallSpeed;
 
     /// <summary>
     /// Top body is tagged PlayerBody and bottom body PlayerWheel. Contacts are handled only through
     /// the bottom body's condition.
     /// </summary>
     public Actor(Context context, Level level, Vector2 position)
-        : base(context, 2f, position, new Vector2(44f, 69f), new Vector2(20f, 66f), new Vector2(12f, 0f), 44f)
+        : base(context, 2f, position, new Vector2(SpriteAnimations.FrameWidth, SpriteAnimations.FrameHeight), new Vector2(20f, 66f), new Vector2(12f, 0f), 44f)
     {
         this.triggers = new List<Lever>();
         this.hazards = new List<StateMachine>();
@@ -183,7 +183,7 @@ public sealed class Actor : MovingObject
         this.active = active;
     }
 
-    public void ApplyEffect(Dialogue message)
+    public void QueueDialogue(Dialogue message)
     {
         this.dialogue.Enqueue(message);
     }
@@ -221,9 +221,9 @@ public sealed class Actor : MovingObject
 
         // A near-zero vertical speed ends the jump state and goes back to Idle. Starting a jump
         // needs a stricter 0.005.
-        if (this.isStarted && System.Math.Abs(this.GetBottomBody().LinearVelocity.Y) < 0.05f)
+        if (this.isJumping && System.Math.Abs(this.GetBottomBody().LinearVelocity.Y) < 0.05f)
         {
-            this.isStarted = false;
+            this.isJumping = false;
             this.animations.Play(AnimationKey.Idle);
         }
 
@@ -304,7 +304,7 @@ public sealed class Actor : MovingObject
                     this.hinge.SetMotorSpeed(0.0f);
                     this.braking = false;
                     // During a jump the jump animation is left playing.
-                    if (!this.isStarted)
+                    if (!this.isJumping)
                     {
                         this.animations.Play(AnimationKey.Idle);
                     }
@@ -322,7 +322,7 @@ public sealed class Actor : MovingObject
                     if (input.IsDown(InputMode.Left))
                     {
                         this.hinge.SetMotorSpeed(-MathHelper.TwoPi * this.damping);
-                        if (!this.isStarted)
+                        if (!this.isJumping)
                         {
                             if (this.braking)
                             {
@@ -342,7 +342,7 @@ public sealed class Actor : MovingObject
                     if (input.IsDown(InputMode.Right))
                     {
                         this.hinge.SetMotorSpeed(MathHelper.TwoPi * this.damping);
-                        if (!this.isStarted)
+                        if (!this.isJumping)
                         {
                             if (this.braking)
                             {
@@ -364,11 +364,11 @@ public sealed class Actor : MovingObject
                         this.braking = false;
                         // The horizontal part of the jump force comes from the current motor
                         // speed. Example: speed 6 gives X 0.06.
-                        this.pivotOffset.X = this.hinge.GetMotorSpeed() * .01f;
-                        this.topBody.GetBody().ApplyForce(ref this.pivotOffset);
+                        this.jumpForce.X = this.hinge.GetMotorSpeed() * .01f;
+                        this.topBody.GetBody().ApplyForce(ref this.jumpForce);
                         this.startTime = DateTime.Now;
                         this.animations.Play(AnimationKey.Jump);
-                        this.isStarted = true;
+                        this.isJumping = true;
                     }
                 }
             }
@@ -390,12 +390,12 @@ public sealed class Actor : MovingObject
         if (this.isFinished)
         {
             // Top-left is the body centre minus half its size and restPoint, raised one pixel. The
-            // size comes from anchorOffset.
-            rect = new Rectangle((int)(topBody.GetPosition().X - topBody.GetSize().X / 2f - restPoint.X), (int)(topBody.GetPosition().Y - topBody.GetSize().Y / 2f - restPoint.Y - 1f), (int)anchorOffset.X, (int)anchorOffset.Y);
+            // size comes from spriteSize.
+            rect = new Rectangle((int)(topBody.GetPosition().X - topBody.GetSize().X / 2f - restPoint.X), (int)(topBody.GetPosition().Y - topBody.GetSize().Y / 2f - restPoint.Y - 1f), (int)spriteSize.X, (int)spriteSize.Y);
         }
         else
         {
-            rect = new Rectangle((int)(topBody.GetPosition().X - topBody.GetSize().X / 2f - restPoint.X), (int)(topBody.GetPosition().Y - topBody.GetSize().Y / 2f - restPoint.Y - 1f), (int)anchorOffset.X, (int)anchorOffset.Y);
+            rect = new Rectangle((int)(topBody.GetPosition().X - topBody.GetSize().X / 2f - restPoint.X), (int)(topBody.GetPosition().Y - topBody.GetSize().Y / 2f - restPoint.Y - 1f), (int)spriteSize.X, (int)spriteSize.Y);
         }
 
         this.animations.Draw(spriteBatch, rect, 0.0f, this.isFinished, Color.White);
@@ -438,9 +438,9 @@ public sealed class Actor : MovingObject
         var velocity = this.GetBottomBody().LinearVelocity;
 
         // Keeps the highest downward speed seen during contacts. It is never reset here.
-        if (velocity.Y > this.MaxHeight)
+        if (velocity.Y > this.MaxFallSpeed)
         {
-            this.MaxHeight = velocity.Y;
+            this.MaxFallSpeed = velocity.Y;
         }
 
         if (isPlayer)

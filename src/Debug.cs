@@ -43,7 +43,7 @@ public static class Debug
     /// <summary>
     /// The window's client area on the desktop; X and Y are the window position.
     /// </summary>
-    public static Rectangle GetTextureBounds()
+    public static Rectangle GetWindowBounds()
     {
         if (game == null)
         {

@@ -37,13 +37,13 @@ public sealed class ForestLevel : Level
 
         // Two timed hints on the player, at 30 and 60 seconds. The variable is reused for the
         // second one.
-        Particle molasses = new Particle(Player, TimeSpan.FromSeconds(30));
-        molasses.AddAction(new Dialogue(150, Localizer.LookupString(159076406)));
-        Player.AddEffect(molasses);
+        Particle hint = new Particle(Player, TimeSpan.FromSeconds(30));
+        hint.AddAction(new Dialogue(150, Localizer.LookupString(159076406)));
+        Player.AddEffect(hint);
 
-        molasses = new Particle(Player, TimeSpan.FromSeconds(60));
-        molasses.AddAction(new Dialogue(150, Localizer.LookupString(159076390)));
-        Player.AddEffect(molasses);
+        hint = new Particle(Player, TimeSpan.FromSeconds(60));
+        hint.AddAction(new Dialogue(150, Localizer.LookupString(159076390)));
+        Player.AddEffect(hint);
 
         Pickups.Add(new Bonus(World, new Vector2(250, 475), new Vector2(50, 50), 10));
         // A stair of platforms rising 50 units at a time, from 415 to 315. The top one sits just

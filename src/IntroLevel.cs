@@ -31,10 +31,10 @@ public sealed class IntroLevel : Level
 
         // Timed hint on the player with a 10-second span. Its two lines are queued in the order
         // added.
-        Particle molasses = new Particle(Player, TimeSpan.FromSeconds(10));
-        molasses.AddAction(new Dialogue(150, Localizer.LookupString(159077213)));
-        molasses.AddAction(new Dialogue(150, Localizer.LookupString(159077036)));
-        Player.AddEffect(molasses);
+        Particle timedHint = new Particle(Player, TimeSpan.FromSeconds(10));
+        timedHint.AddAction(new Dialogue(150, Localizer.LookupString(159077213)));
+        timedHint.AddAction(new Dialogue(150, Localizer.LookupString(159077036)));
+        Player.AddEffect(timedHint);
         
         // The two branches are mirror layouts. The hint zones sit at x 400 or 0, the moving
         // platform at 200 or 300, and the drop platform at 450 or 50.
@@ -42,26 +42,26 @@ public sealed class IntroLevel : Level
         {
             // Zone hint: a 100x20 rectangle tied to the player. The second zone is 50 units lower,
             // at y 220.
-            Particle lockBullets = new Particle(new Rectangle(400, 170, 100, 20), Player);
-            lockBullets.AddAction(new Dialogue(150, Localizer.LookupString(159077118)));
-            Player.AddEffect(lockBullets);
-            lockBullets = new Particle(new Rectangle(400, 220, 100, 20), Player);
-            lockBullets.AddAction(new Dialogue(150, Localizer.LookupString(159077059)));
-            lockBullets.AddAction(new Dialogue(150, Localizer.LookupString(159076883)));
-            Player.AddEffect(lockBullets);
+            Particle zoneHint = new Particle(new Rectangle(400, 170, 100, 20), Player);
+            zoneHint.AddAction(new Dialogue(150, Localizer.LookupString(159077118)));
+            Player.AddEffect(zoneHint);
+            zoneHint = new Particle(new Rectangle(400, 220, 100, 20), Player);
+            zoneHint.AddAction(new Dialogue(150, Localizer.LookupString(159077059)));
+            zoneHint.AddAction(new Dialogue(150, Localizer.LookupString(159076883)));
+            Player.AddEffect(zoneHint);
 
             Hazards.Add(new MovingPlatform(World, new Vector2(200, 180), new Vector2(20, 20), 20, Player.GetHalfLength()));
             Hazards.Add(new DropPlatformActor(World, new Vector2(450, 180), new Vector2(20, 20), 5));
         }
         else
         {
-            Particle lockBullets = new Particle(new Rectangle(0, 170, 100, 20), Player);
-            lockBullets.AddAction(new Dialogue(150, Localizer.LookupString(159077118)));
-            Player.AddEffect(lockBullets);
-            lockBullets = new Particle(new Rectangle(0, 220, 100, 20), Player);
-            lockBullets.AddAction(new Dialogue(150, Localizer.LookupString(159076988)));
-            lockBullets.AddAction(new Dialogue(150, Localizer.LookupString(159076883)));
-            Player.AddEffect(lockBullets);
+            Particle zoneHint = new Particle(new Rectangle(0, 170, 100, 20), Player);
+            zoneHint.AddAction(new Dialogue(150, Localizer.LookupString(159077118)));
+            Player.AddEffect(zoneHint);
+            zoneHint = new Particle(new Rectangle(0, 220, 100, 20), Player);
+            zoneHint.AddAction(new Dialogue(150, Localizer.LookupString(159076988)));
+            zoneHint.AddAction(new Dialogue(150, Localizer.LookupString(159076883)));
+            Player.AddEffect(zoneHint);
 
             Hazards.Add(new MovingPlatform(World, new Vector2(300, 180), new Vector2(20, 20), 20, Player.GetHalfLength()));
             Hazards.Add(new DropPlatformActor(World, new Vector2(50, 180), new Vector2(20, 20), 5));

@@ -500,7 +500,7 @@ public abstract class Level
         {
             foreach (Dialogue dialogue in this.Dialogues)
             {
-                this.Player.ApplyEffect(dialogue);
+                this.Player.QueueDialogue(dialogue);
             }
         }
     }

@@ -8,18 +8,18 @@ using Microsoft.Xna.Framework;
 public sealed class LevelController
 {
     private Context world;
-    private Body Tower;
-    private Level TowerArea;
+    private Body walls;
+    private Level level;
     private TimeSpan secondsOnScreen;
     private TimeSpan stay;
     private bool schuift;
     private bool isActive;
-    private Actor Checker;
+    private Actor player;
 
     public LevelController(Context w, Level area)
     {
         world = w;
-        TowerArea = area;
+        level = area;
         BuildWalls();
         secondsOnScreen = TimeSpan.Zero;
         // schuift turns true only after more than 100 ms of enabled updates. Each widening clears
@@ -37,14 +37,14 @@ public sealed class LevelController
         isActive = status;
     }
 
-    public void SetBounceListener(Actor g)
+    public void SetBounceListener(Actor actor)
     {
-        Checker = g;
+        player = actor;
     }
 
     public void BuildWalls()
     {
-        Rectangle rectangleBound = TowerArea.GetScreenBounds();
+        Rectangle rectangleBound = level.GetScreenBounds();
         Polygon vertices = new Polygon(4);
 
         // Corners go around the rectangle in order. X and Y are used as they are, while Width and
@@ -54,20 +54,20 @@ public sealed class LevelController
         vertices.Add(new Vector2(Coords.ToSimulation(rectangleBound.Width), rectangleBound.Y));
         vertices.Add(new Vector2(rectangleBound.X, rectangleBound.Y));
 
-        Tower = BodyFactory.CreateBody(world, vertices);
-        Tower.SetCollisionCategories(SortKey.All);
-        Tower.SetCollidesWith(SortKey.All);
+        walls = BodyFactory.CreateBody(world, vertices);
+        walls.SetCollisionCategories(SortKey.All);
+        walls.SetCollidesWith(SortKey.All);
 
         // OnCollision recognises the wall by this tag, so it must stay set.
-        Tower.SetUserData(Faction.Walls);
-        Tower.AddCollisionHandler(new Callback(OnCollision));
+        walls.SetUserData(Faction.Walls);
+        walls.AddCollisionHandler(new Callback(OnCollision));
     }
 
     public void ResetBody(Vector2 position)
     {
         // The old body is removed first so only one wall body exists. The rebuild reads the
         // current bounds, including any ExpandBounds change.
-        world.RemoveBody(Tower);
+        world.RemoveBody(walls);
         BuildWalls();
     }
 
@@ -103,9 +103,9 @@ public sealed class LevelController
         Faction ObjectB = (Faction)fixtureB.GetBody().GetUserData();
 
         bool isPlayer = (ObjectA == Faction.Player || ObjectA == Faction.PlayerWheel || ObjectB == Faction.Player || ObjectB == Faction.PlayerWheel);
-        bool w8 = (ObjectA == Faction.Walls || ObjectB == Faction.Walls);
+        bool isWall = (ObjectA == Faction.Walls || ObjectB == Faction.Walls);
 
-        if (isPlayer && w8)
+        if (isPlayer && isWall)
         {
             Vector2 hitPos;
             // Use the position of whichever body is not the wall.
@@ -118,12 +118,12 @@ public sealed class LevelController
                 hitPos = Coords.ToDisplay(fixtureB.GetBody().GetPosition());
             }
 
-            // Only hits right of the screen's middle count. Checker must have been set through
+            // Only hits right of the screen's middle count. player must have been set through
             // SetBounceListener before such a hit.
             if (hitPos.X > Display.Viewport.Width / 2 && schuift)
             {
-                Checker.SetBraking(true);
-                TowerArea.ExpandBounds(new Vector2(4, 0));
+                player.SetBraking(true);
+                level.ExpandBounds(new Vector2(4, 0));
                 schuift = false;
             }
         }

@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework;
 /// matching the player's IsFinished() state.
 /// </summary>
 public abstract class Lever {
-    protected Rectangle src;
+    protected Rectangle leftZone;
     protected Rectangle rightZone;
     protected Rectangle bounds;
     protected bool isActivated;
@@ -14,7 +14,7 @@ public abstract class Lever {
     protected Level level;
     private StateMachine stateMachine;
 
-    public abstract void Update(GameTime time, InputState g_time);
+    public abstract void Update(GameTime time, InputState input);
 
     public Lever(Point where, Level level) {
         toCall = new System.Collections.Generic.List<Dialogue>();
@@ -24,7 +24,7 @@ public abstract class Lever {
         // Zones are 12×12 squares at the lever's right edge (x+35) and just past its left edge
         // (x-2), both 16 below the top.
         rightZone = new Rectangle(bounds.X + 35, bounds.Y + 16, 12, 12);
-        src = new Rectangle(bounds.X - 2, bounds.Y + 16, 12, 12);
+        leftZone = new Rectangle(bounds.X - 2, bounds.Y + 16, 12, 12);
         centerZone = new Rectangle(bounds.X + 16, bounds.Y + 26, 13, 13);
         isActivated = false;
     }
@@ -56,7 +56,7 @@ public abstract class Lever {
         {
             level.GetPlayer().RefreshView();
             for(int i=0;i < toCall.Count;i++)
-                level.GetPlayer().ApplyEffect(toCall[i]);
+                level.GetPlayer().QueueDialogue(toCall[i]);
 
         }
 
@@ -74,7 +74,7 @@ public abstract class Lever {
         spritebatch.Draw(Textures.SpriteSheet, bounds, sourceRectangle, Color.White);
         if (Debug.Enabled) {
             spritebatch.Draw(Textures.Pixel, rightZone, Color.Green);
-            spritebatch.Draw(Textures.Pixel, src, Color.Red);
+            spritebatch.Draw(Textures.Pixel, leftZone, Color.Red);
         }
     }
     public virtual void ProcessInput() {
@@ -90,7 +90,7 @@ public abstract class Lever {
             Activate();
             return;
         }
-        if (src.Contains(playerPoint) && !level.GetPlayer().IsFinished()) {
+        if (leftZone.Contains(playerPoint) && !level.GetPlayer().IsFinished()) {
             Activate();
         }
     }

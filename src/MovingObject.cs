@@ -13,27 +13,27 @@ public abstract class MovingObject
     protected PhysicsBox bottomBody;
     protected RevoluteJoint hinge;
     protected float force;
-    protected bool isStarted;
+    protected bool isJumping;
     protected bool isFinished;
-    protected Vector2 anchorOffset;
+    protected Vector2 spriteSize;
     protected Vector2 tipPoint;
     protected Vector2 restPoint;
     private float halfLength;
     protected List<Particle> effects;
     protected DateTime startTime = DateTime.Now;
-    protected Vector2 pivotOffset = Vector2.Zero;
+    protected Vector2 jumpForce = Vector2.Zero;
     protected float damping = 1.5f;
 
     public abstract void Update(GameTime gameTime, InputState inputState);
 
     public abstract void Draw(SpriteBatch spriteBatch);
 
-    public MovingObject(Context context, float density, Vector2 inPlanePos, Vector2 anchorOffset, Vector2 tipPoint, Vector2 restPoint, float launchHeight)
+    public MovingObject(Context context, float density, Vector2 inPlanePos, Vector2 spriteSize, Vector2 tipPoint, Vector2 restPoint, float launchHeight)
     {
         isFinished = false;
-        isStarted = false;
+        isJumping = false;
         effects = new List<Particle>();
-        this.anchorOffset = anchorOffset;
+        this.spriteSize = spriteSize;
         this.restPoint = restPoint;
         this.tipPoint = tipPoint;
         Vector2 topSize = new Vector2(tipPoint.X, launchHeight);
@@ -98,7 +98,7 @@ public abstract class MovingObject
     public void SetForce(float f, Vector2 offset)
     {
         force = f;
-        pivotOffset = offset;
+        jumpForce = offset;
     }
 
     /// <summary>

@@ -63,7 +63,7 @@ public sealed class Particle
                     this.actor.RefreshView();
                     foreach (Dialogue action in this.actions)
                     {
-                        this.actor.ApplyEffect(action);
+                        this.actor.QueueDialogue(action);
                     }
                 }
             }
@@ -73,7 +73,7 @@ public sealed class Particle
                 this.actor.RefreshView();
                 foreach (Dialogue action in this.actions)
                 {
-                    this.actor.ApplyEffect(action);
+                    this.actor.QueueDialogue(action);
                 }
             }
         }

@@ -12,18 +12,18 @@ using Microsoft.Xna.Framework.Media;
 public sealed class SpinnerEnemy : MovingObject
 {
     private AnimationSet anim;
-    private EnemyBrain senseSys;
+    private EnemyBrain brain;
     private Level level;
     private Actor player;
     private SoundEffectInstance motionBeep;
     private bool alarmSituation;
 
-    public SpinnerEnemy(Context game, Level level, Vector2 start, EnemyBrain brain)
-        : base(game, 2f, start, new Vector2(44f, 69f), new Vector2(20f, 40f), new Vector2(12f, 22f), 22f)
+    public SpinnerEnemy(Context context, Level level, Vector2 start, EnemyBrain brain)
+        : base(context, 2f, start, new Vector2(SpriteAnimations.FrameWidth, SpriteAnimations.FrameHeight), new Vector2(20f, 40f), new Vector2(12f, 22f), 22f)
     {
         this.level = level;
         anim = SpriteAnimations.BuildShortAnimations();
-        senseSys = brain;
+        this.brain = brain;
         player = level.GetPlayer();
         SetForce(1.0f, new Vector2(0f, -0.4f));
         SetSpring(1.2f, 1.5f, 3f, 10f);
@@ -104,7 +104,7 @@ public sealed class SpinnerEnemy : MovingObject
                     motionBeep.Stop();
                 return;
             }
-            Direction move_angular = senseSys.PerformAction(time, Coords.ToDisplay(bottomBody.GetBody().GetPosition()));
+            Direction move_angular = brain.PerformAction(time, Coords.ToDisplay(bottomBody.GetBody().GetPosition()));
             if (move_angular == Direction.NONE)
             {
                 hinge.SetMotorSpeed(0f);
@@ -144,8 +144,7 @@ public sealed class SpinnerEnemy : MovingObject
 
     public override void Draw(SpriteBatch batchdraw)
     {
-        Rectangle sourceRec = Rectangle.Empty;
-        sourceRec = new Rectangle((int)(topBody.GetPosition().X - (topBody.GetSize().X / 2f) - restPoint.X), (int)(topBody.GetPosition().Y - (topBody.GetSize().Y / 2f) - restPoint.Y + 2f), (int)anchorOffset.X, (int)anchorOffset.Y);
+        Rectangle sourceRec = new Rectangle((int)(topBody.GetPosition().X - (topBody.GetSize().X / 2f) - restPoint.X), (int)(topBody.GetPosition().Y - (topBody.GetSize().Y / 2f) - restPoint.Y + 2f), (int)spriteSize.X, (int)spriteSize.Y);
         anim.Draw(batchdraw, sourceRec, 0f, isFinished, Color.White);
         if (Debug.Enabled)
         {

@@ -11,8 +11,8 @@ public sealed class StaticPlatform : Hazard
     /// <param name="aWorld">The context.</param>
     /// <param name="wPosition">The wPosition.</param>
     /// <param name="wSize">Size of the w.</param>
-    /// <param name="wCollisionCategory">The collision category.</param>
-    public StaticPlatform(Context aWorld, Vector2 wPosition, Vector2 wSize, int wCollisionCategory) : base(aWorld, wPosition, wSize, wCollisionCategory, BodyType.Static)
+    /// <param name="wTileCount">The tile count.</param>
+    public StaticPlatform(Context aWorld, Vector2 wPosition, Vector2 wSize, int wTileCount) : base(aWorld, wPosition, wSize, wTileCount, BodyType.Static)
     {
         // A static body never moves; the SolidPlatform faction is set once the base constructor
         // has built it.

@@ -31,10 +31,10 @@ public sealed class Trigger
     /// </summary>
     /// <param name="rectangle">The rectangle.</param>
     /// <param name="isMain">if set to <c>true</c> [is main].</param>
-    /// <param name="aScreenManager">The level.</param>
-    public Trigger( Rectangle rectangle, bool isMain, Level aScreenManager )
+    /// <param name="aLevel">The level.</param>
+    public Trigger( Rectangle rectangle, bool isMain, Level aLevel )
     {
-        this.level = aScreenManager;
+        this.level = aLevel;
         this.instructionsBounds = rectangle;
         // The trigger covers the rectangle minus its top 54 pixels; e.g. (0,0,100,120) gives
         // (0,54,100,66). A height below 54 leaves a negative height, which contains no point.
@@ -53,8 +53,8 @@ public sealed class Trigger
         if (this.isMain && !this.level.IsReadyTimeElapsed() && this.level.GetPlayer() != null)
         {
             // The bottom body is tested, so the zone reacts to the player's lower part.
-            var wMousePoint = new Point((int) Coords.ToDisplay(this.level.GetPlayer().GetBottomBody().GetPosition().X), (int) Coords.ToDisplay(this.level.GetPlayer().GetBottomBody().GetPosition().Y));
-            if (this.triggerArea.Contains(wMousePoint))
+            var wPlayerPoint = new Point((int) Coords.ToDisplay(this.level.GetPlayer().GetBottomBody().GetPosition().X), (int) Coords.ToDisplay(this.level.GetPlayer().GetBottomBody().GetPosition().Y));
+            if (this.triggerArea.Contains(wPlayerPoint))
             {
                 this.level.ScheduleLevelChange(1, EventKind.HELP);
             }

@@ -22,7 +22,7 @@ public sealed class ViewportTracker : Lever
     /// <param name="level">The level.</param>
     public ViewportTracker( Point origin, Level level ) : base(origin, level)
     {
-        var wCurrentCamLocationSquare = Debug.GetTextureBounds();
+        var wCurrentCamLocationSquare = Debug.GetWindowBounds();
 
         // The rule kept here is that bounds plus the camera location always equals
         // originalLocation.
@@ -37,7 +37,7 @@ public sealed class ViewportTracker : Lever
     /// <param name="input">The input state.</param>
     public override void Update( GameTime gameTime, InputState input )
     {
-        var wCurrentCamLocationSquare = Debug.GetTextureBounds();
+        var wCurrentCamLocationSquare = Debug.GetWindowBounds();
         // Bounds and zones are recomputed only when the camera has moved.
         if (wCurrentCamLocationSquare.X != this.previousCamLocation.X || wCurrentCamLocationSquare.Y != this.previousCamLocation.Y)
         {
@@ -49,7 +49,7 @@ public sealed class ViewportTracker : Lever
             // Both 10x10 zones sit 16 pixels down, at the left edge and 35 pixels in, so they must
             // follow the new bounds.
             this.rightZone = new Rectangle(this.bounds.X + 35, this.bounds.Y + 16, 10, 10);
-            this.src = new Rectangle(this.bounds.X, this.bounds.Y + 16, 10, 10);
+            this.leftZone = new Rectangle(this.bounds.X, this.bounds.Y + 16, 10, 10);
         }
     }
 }

@@ -174,7 +174,7 @@ public sealed class DialogueTests : LevelTestBase
                 if (type == typeof(PuzzleLevel))
                 {
                     level.GetPlayer().RefreshView();
-                    level.GetPlayer().ApplyEffect(new Dialogue(150, Localizer.GetString(flagged), true));
+                    level.GetPlayer().QueueDialogue(new Dialogue(150, Localizer.GetString(flagged), true));
                 }
                 Assert.Equal(LevelMode.Playing, level.GetState());
                 Assert.NotEqual(Textures.MenuFont.HighlightColor, Picture(level)[293 * 500 + 131]);
