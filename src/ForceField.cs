@@ -73,9 +73,8 @@ public sealed class ForceField : PhysicsEntity
                     var vec2 = y.WorldCenter - x.WorldCenter;
                     var dist2 = vec2.LengthSquared();
 
-                    // 1.1920929E-07 is the single-precision epsilon; coincident centres are
-                    // skipped so the divisions below never divide by zero.
-                    if (dist2 < 1.1920929E-07f)
+                    // Coincident centres are skipped so the divisions below never divide by zero.
+                    if (dist2 < EngineFlags.Epsilon)
                         continue;
 
                     var dist = vec2.Length();
@@ -111,7 +110,7 @@ public sealed class ForceField : PhysicsEntity
                     var vec2 = point - x.Position;
                     var dist2 = vec2.LengthSquared();
 
-                    if (dist2 < 1.1920929E-07f)
+                    if (dist2 < EngineFlags.Epsilon)
                         continue;
 
                     var dist = vec2.Length();

@@ -29,7 +29,6 @@ public static class HullBuilder
             deque[1] = vertices[2];
             deque[2] = vertices[0];
             bottom = 2;
-            start = 3;
             while (start < vertices.Count)
             {
                 point = vertices[start];

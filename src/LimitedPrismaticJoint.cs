@@ -550,7 +550,7 @@ public sealed class LimitedPrismaticJoint : Joint
             {
                 // Each pass moves at most 0.2, so an offset of 0.5 from the bound is corrected by 0.2 this
                 // pass.
-                limitCorrection = MathUtils.Clamp(translation - this.lowerTranslation, -0.2f, 0.2f);
+                limitCorrection = MathUtils.Clamp(translation - this.lowerTranslation, -EngineFlags.MaxLinearCorrection, EngineFlags.MaxLinearCorrection);
                 linearError = Math.Abs(translation - this.lowerTranslation);
                 active = true;
             }
@@ -558,13 +558,13 @@ public sealed class LimitedPrismaticJoint : Joint
             {
                 // The 0.005 slop lets the body rest slightly inside the bound. With a lower bound
                 // of 1 and translation 0.9, the correction is -0.095.
-                limitCorrection = MathUtils.Clamp(translation - this.lowerTranslation + 0.005f, -0.2f, 0f);
+                limitCorrection = MathUtils.Clamp(translation - this.lowerTranslation + EngineFlags.LinearSlop, -EngineFlags.MaxLinearCorrection, 0f);
                 linearError = this.lowerTranslation - translation;
                 active = true;
             }
             else if (translation >= this.upperTranslation)
             {
-                limitCorrection = MathUtils.Clamp(translation - this.upperTranslation - 0.005f, 0f, 0.2f);
+                limitCorrection = MathUtils.Clamp(translation - this.upperTranslation - EngineFlags.LinearSlop, 0f, EngineFlags.MaxLinearCorrection);
                 linearError = translation - this.upperTranslation;
                 active = true;
             }
@@ -630,6 +630,6 @@ public sealed class LimitedPrismaticJoint : Joint
         body.SynchronizeTransform();
 
         // 误差是否在容许范围内
-        return linearError <= 0.005f && angularError <= 0.034906585f;
+        return linearError <= EngineFlags.LinearSlop && angularError <= 0.034906585f;
     }
 }

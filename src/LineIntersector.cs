@@ -38,14 +38,14 @@ public static class LineIntersector
     /// or lying parallel all return false. For (0,0)-(2,2) and (0,2)-(2,0), uA = 0.5 and the point
     /// is (1,1).
     /// </summary>
-    public static bool TrySegmentIntersection(Vector2 lineOneP1, Vector2 linOneP2, Vector2 linTwoP1, Vector2 linTwoP2, out Vector2 intersectionPoint)
+    public static bool TrySegmentIntersection(Vector2 lineOneP1, Vector2 lineOneP2, Vector2 lineTwoP1, Vector2 lineTwoP2, out Vector2 intersectionPoint)
     {
         intersectionPoint = Vector2.Zero;
 
-        if (lineOneP1 == linTwoP1 ||
-            lineOneP1 == linTwoP2 ||
-            linOneP2 == linTwoP1 ||
-            linOneP2 == linTwoP2)
+        if (lineOneP1 == lineTwoP1 ||
+            lineOneP1 == lineTwoP2 ||
+            lineOneP2 == lineTwoP1 ||
+            lineOneP2 == lineTwoP2)
         {
             return false;
         }
@@ -53,14 +53,14 @@ public static class LineIntersector
         float x11 = lineOneP1.X;
         float y11 = lineOneP1.Y;
 
-        float x12 = linOneP2.X;
-        float y12 = linOneP2.Y;
+        float x12 = lineOneP2.X;
+        float y12 = lineOneP2.Y;
 
-        float x21 = linTwoP1.X;
-        float y21 = linTwoP1.Y;
+        float x21 = lineTwoP1.X;
+        float y21 = lineTwoP1.Y;
 
-        float x22 = linTwoP2.X;
-        float y22 = linTwoP2.Y;
+        float x22 = lineTwoP2.X;
+        float y22 = lineTwoP2.Y;
 
         // Bounding boxes that do not overlap rule out a crossing before any division.
         if (Math.Max(x11, x12) < Math.Min(x21, x22) ||
