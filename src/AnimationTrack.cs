@@ -29,7 +29,7 @@ public class AnimationTrack
     /// <summary>
     /// Sets whether the frames loop.
     /// </summary>
-    public void AddFrames(bool loop)
+    public void SetLoop(bool loop)
     {
         this.loop = loop;
     }

@@ -39,11 +39,11 @@ public static class SpriteAnimations {
 		var normal = new AnimationTrack(Textures.SpriteSheet);
 		// Row FrameHeight without a multiplier is row 1, so this cell is at (0, 69).
 		normal.AddFrame(new KeyFrame(new Rectangle(0*FrameWidth, FrameHeight, FrameWidth, FrameHeight), normalSpeed));
-		normal.AddFrames(false);
+		normal.SetLoop(false);
 		danceAnimation.AddFrameGroup(AnimationKey.Appear, normal);
 
 		var flails = new AnimationTrack(Textures.SpriteSheet);
-		flails.AddFrames(false);
+		flails.SetLoop(false);
 		// This sequence goes up rows 0 to 3 of column 7 and back down again. Six 100 ms frames
 		// plus the 500 ms peak give 1.1 s for one pass.
 		flails.AddFrame(new KeyFrame(new Rectangle(7*FrameWidth, 0*FrameHeight, FrameWidth, FrameHeight), mid));
@@ -76,24 +76,24 @@ public static class SpriteAnimations {
 		// FrameHeight. The whole turn totals 2950 ms.
 		turnAround.AddFrame(new KeyFrame(new Rectangle(6*FrameWidth, FrameHeight, FrameWidth, FrameHeight), midSlow));
 		turnAround.AddFrame(new KeyFrame(new Rectangle(0*FrameWidth, 0*FrameHeight, FrameWidth, FrameHeight), midFast));
-		turnAround.AddFrames(false);
+		turnAround.SetLoop(false);
 		danceAnimation.AddFrameGroup(AnimationKey.Turn, turnAround);
 
 		// Idle is an AnimationController that holds several alternative tracks instead of one
 		// sequence. Each AddTrack below adds another variant.
 		var idle = new AnimationController(Textures.SpriteSheet);
 		var idleTrack = new AnimationTrack(Textures.SpriteSheet);
-		idleTrack.AddFrames(false);
+		idleTrack.SetLoop(false);
 		idleTrack.AddFrame(new KeyFrame(new Rectangle(0*FrameWidth, 0*FrameHeight, FrameWidth, FrameHeight), normalSpeed));
 		idle.AddTrack(idleTrack);
 		// The variable is reassigned to a fresh track after each AddTrack, so earlier variants
 		// keep their own frames.
 		idleTrack = new AnimationTrack(Textures.SpriteSheet);
-		idleTrack.AddFrames(false);
+		idleTrack.SetLoop(false);
 		idleTrack.AddFrame(new KeyFrame(new Rectangle(0*FrameWidth, 0*FrameHeight, FrameWidth, FrameHeight), subNormaL));
 		idle.AddTrack(idleTrack);
 		idleTrack = new AnimationTrack(Textures.SpriteSheet);
-		idleTrack.AddFrames(false);
+		idleTrack.SetLoop(false);
 		// This variant goes from (0,0) across row 2 and back. Seven 50 ms frames plus a 3 s hold
 		// at column 4 give 3.35 s.
 		idleTrack.AddFrame(new KeyFrame(new Rectangle(0*FrameWidth, 0*FrameHeight, FrameWidth, FrameHeight), fast));
@@ -106,7 +106,7 @@ public static class SpriteAnimations {
 		idleTrack.AddFrame(new KeyFrame(new Rectangle(1*FrameWidth, 2*FrameHeight, FrameWidth, FrameHeight), fast));
 		idle.AddTrack(idleTrack);
 		idleTrack = new AnimationTrack(Textures.SpriteSheet);
-		idleTrack.AddFrames(false);
+		idleTrack.SetLoop(false);
 		// This variant is mirrored around the 3 s hold at (0,2). Four 100 ms frames plus the hold
 		// give 3.4 s.
 		idleTrack.AddFrame(new KeyFrame(new Rectangle(6*FrameWidth, 1*FrameHeight, FrameWidth, FrameHeight), mid));
@@ -126,9 +126,9 @@ public static class SpriteAnimations {
 		danceAnimation.AddFrameGroup(AnimationKey.WalkRight, painting);
 
 		AnimationTrack walk = new AnimationTrack(Textures.SpriteSheet);
-		// This group passes true to AddFrames, unlike the earlier groups in this method, which
+		// This group passes true to SetLoop, unlike the earlier groups in this method, which
 		// pass false.
-		walk.AddFrames(true);
+		walk.SetLoop(true);
 		var shortTime = TimeSpan.FromMilliseconds(100);
 		// Step flags sit on the first cell of each row, at frames 0 and 4. That gives two marks
 		// per 800 ms pass of eight 100 ms frames.
@@ -144,7 +144,7 @@ public static class SpriteAnimations {
 
 
 		AnimationTrack flyBooster = new AnimationTrack(Textures.SpriteSheet);
-		flyBooster.AddFrames(true);
+		flyBooster.SetLoop(true);
 		// Despite the name, this is 200 ms per frame, twice the walk frame time. Eight frames take
 		// 1.6 s.
 		var fastTime = TimeSpan.FromMilliseconds(200);
@@ -172,18 +172,18 @@ public static class SpriteAnimations {
 		var animation = new AnimationSet();
 		var idle = new AnimationTrack(Textures.SpriteSheet);
 		var longTime = TimeSpan.FromSeconds(5);
-		idle.AddFrames(true);
+		idle.SetLoop(true);
 		idle.AddFrame(new KeyFrame(new Rectangle(0 * FrameWidth, 3 * FrameHeight, FrameWidth, FrameHeight), longTime));
 		animation.AddFrameGroup(AnimationKey.Idle, idle);
 
 		var appear = new AnimationTrack(Textures.SpriteSheet);
-		appear.AddFrames(false);
+		appear.SetLoop(false);
 		appear.AddFrame(new KeyFrame(new Rectangle(6 * FrameWidth, 2 * FrameHeight, FrameWidth, FrameHeight), longTime));
 		animation.AddFrameGroup(AnimationKey.Appear, appear);
 
 		var walkRight = new AnimationTrack(Textures.SpriteSheet);
 		var rightTime = TimeSpan.FromMilliseconds(100);
-		walkRight.AddFrames(true);
+		walkRight.SetLoop(true);
 		// WalkRight and WalkLeft use identical cells (1..4, 3) at 100 ms each. Any facing
 		// difference must come from outside these rectangles.
 		walkRight.AddFrame(new KeyFrame(new Rectangle(1 * FrameWidth, 3 * FrameHeight, FrameWidth, FrameHeight), rightTime));
@@ -193,7 +193,7 @@ public static class SpriteAnimations {
 		animation.AddFrameGroup(AnimationKey.WalkRight, walkRight);
 
 		var walkLeft = new AnimationTrack(Textures.SpriteSheet);
-		walkLeft.AddFrames(true);
+		walkLeft.SetLoop(true);
 		var leftTime = TimeSpan.FromMilliseconds(100);
 		walkLeft.AddFrame(new KeyFrame(new Rectangle(1 * FrameWidth, 3 * FrameHeight, FrameWidth, FrameHeight), leftTime));
 		walkLeft.AddFrame(new KeyFrame(new Rectangle(2 * FrameWidth, 3 * FrameHeight, FrameWidth, FrameHeight), leftTime));
@@ -215,7 +215,7 @@ public static class SpriteAnimations {
 
 		// waiting
 		var waiting = new AnimationTrack(Textures.SpriteSheet);
-		waiting.AddFrames(false);
+		waiting.SetLoop(false);
 		// Appear plays row 4 from column 6 down to column 0, taking 700 ms. It ends on the cell
 		// that Idle shows.
 		waiting.AddFrame(new KeyFrame(new Rectangle(6 * FrameWidth, 4 * FrameHeight, FrameWidth, FrameHeight), frameTime));
@@ -228,12 +228,12 @@ public static class SpriteAnimations {
 		danceAnimation.AddFrameGroup(AnimationKey.Appear, waiting);
 
 		var alsoNormal = new AnimationTrack(Textures.SpriteSheet);
-		alsoNormal.AddFrames(false);
+		alsoNormal.SetLoop(false);
 		alsoNormal.AddFrame(new KeyFrame(new Rectangle(0 * FrameWidth, 4 * FrameHeight, FrameWidth, FrameHeight), frameTime));
 		danceAnimation.AddFrameGroup(AnimationKey.Idle, alsoNormal);
 
 		var opening = new AnimationTrack(Textures.SpriteSheet);
-		opening.AddFrames(false);
+		opening.SetLoop(false);
 		// Turn is Appear reversed and puts Trigger on its first frame. It ends on cell (6,4),
 		// which Opened holds.
 		opening.AddFrame(new KeyFrame(new Rectangle(1 * FrameWidth, 4 * FrameHeight, FrameWidth, FrameHeight), frameTime, FrameFlag.Trigger));
@@ -247,13 +247,13 @@ public static class SpriteAnimations {
 		// The variable opening is reused for a new track, so the Turn group keeps the track built
 		// above.
 		opening = new AnimationTrack(Textures.SpriteSheet);
-		opening.AddFrames(false);
+		opening.SetLoop(false);
 		opening.AddFrame(new KeyFrame(new Rectangle(6 * FrameWidth, 4 * FrameHeight, FrameWidth, FrameHeight), frameTime));
 		danceAnimation.AddFrameGroup(AnimationKey.Opened, opening);
 
 		// flyDown
 		var flyDown = new AnimationTrack(Textures.SpriteSheet);
-		flyDown.AddFrames(false);
+		flyDown.SetLoop(false);
 		// This sequence has 28 frames, so it runs for 2.8 s. The Step flags are at frames 2 and
 		// 16, and Trigger is at frame 21.
 		flyDown.AddFrame(new KeyFrame(new Rectangle(7 * FrameWidth, 4 * FrameHeight, FrameWidth, FrameHeight), frameTime));
@@ -292,7 +292,7 @@ public static class SpriteAnimations {
 
 		// flyUp
 		var flyUp = new AnimationTrack(Textures.SpriteSheet);
-		flyUp.AddFrames(false);
+		flyUp.SetLoop(false);
 		// FlyUp matches the tail of FallDown from (3,5) on: 16 frames over 1.6 s, with Trigger at
 		// frame 9.
 		flyUp.AddFrame(new KeyFrame(new Rectangle(3 * FrameWidth, 5 * FrameHeight, FrameWidth, FrameHeight), frameTime));
@@ -314,7 +314,7 @@ public static class SpriteAnimations {
 		danceAnimation.AddFrameGroup(AnimationKey.FlyUp, flyUp);
 
 		var breaking = new AnimationTrack(Textures.SpriteSheet);
-		breaking.AddFrames(false);
+		breaking.SetLoop(false);
 		// Die fires Trigger on its first frame, while the idle cell is still showing. It then runs
 		// down column 10 and takes 800 ms in total.
 		breaking.AddFrame(new KeyFrame(new Rectangle(0 * FrameWidth, 4 * FrameHeight, FrameWidth, FrameHeight), frameTime, FrameFlag.Trigger));
