@@ -189,12 +189,12 @@ public sealed class DialogueBuilder
             return;
         }
 
-        Vector2 textPosition = new Vector2((float) this.GetPosition().X, (float) this.GetPosition().Y);
-        Vector2 shadowPosition = new Vector2((float) (this.GetPosition().X - 1), (float) (this.GetPosition().Y + 1));
-        Vector2 bottomRight = new Vector2((float) (this.GetPosition().X + 1), (float) (this.GetPosition().Y + 1));
-        Vector2 bottomLeft = new Vector2((float) (this.GetPosition().X - 1), (float) (this.GetPosition().Y + 1));
-        Vector2 topRight = new Vector2((float) (this.GetPosition().X + 1), (float) (this.GetPosition().Y - 1));
-        Vector2 topLeft = new Vector2((float) (this.GetPosition().X - 1), (float) (this.GetPosition().Y - 1));
+        Vector2 textPosition = new Vector2(this.GetPosition().X, this.GetPosition().Y);
+        Vector2 shadowPosition = new Vector2(this.GetPosition().X - 1, this.GetPosition().Y + 1);
+        Vector2 bottomRight = new Vector2(this.GetPosition().X + 1, this.GetPosition().Y + 1);
+        Vector2 bottomLeft = new Vector2(this.GetPosition().X - 1, this.GetPosition().Y + 1);
+        Vector2 topRight = new Vector2(this.GetPosition().X + 1, this.GetPosition().Y - 1);
+        Vector2 topLeft = new Vector2(this.GetPosition().X - 1, this.GetPosition().Y - 1);
         foreach (string line in this.shownLines)
         {
             spriteBatch.DrawString(this.GetFont(), line, bottomRight, Color.White);

@@ -34,7 +34,7 @@ public sealed class FinalLevel : Level
         {
             Dialogues.Add(new Dialogue(150, Localizer.LookupString(159077621)));
             Dialogues.Add(new Dialogue(150, Localizer.LookupString(159077581), true));
-            // Round 1 copies the save and player count into static Debug fields, which keep them
+            // Round 1 copies the save and level index into static Debug fields, which keep them
             // after this level is gone.
             Debug.LastEvent = Save;
             Debug.LastLevel = levelIndex;

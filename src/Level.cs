@@ -94,7 +94,7 @@ public abstract class Level
         this.Removals = new List<Hazard>();
         this.Entities = new List<SpinnerEnemy>();
         this.Pickups = new List<Hazard>();
-        this.GameCamera.SetCenter(new Vector2((float)this.ScreenBounds.Center.X, (float)this.ScreenBounds.Center.Y));
+        this.GameCamera.SetCenter(new Vector2(this.ScreenBounds.Center.X, this.ScreenBounds.Center.Y));
         this.State = LevelMode.Intro;
         this.Dialogues = new List<Dialogue>();
         this.IsTimerRunning = false;
@@ -384,7 +384,7 @@ public abstract class Level
         Display.Resize(amount);
         this.GetCamera().Refresh();
         // The camera is centred again on the larger bounds, so 600x600 centres on (300, 300).
-        this.GameCamera.SetCenter(new Vector2((float)this.ScreenBounds.Center.X, (float)this.ScreenBounds.Center.Y));
+        this.GameCamera.SetCenter(new Vector2(this.ScreenBounds.Center.X, this.ScreenBounds.Center.Y));
         this.Controller.ResetBody(amount);
     }
 

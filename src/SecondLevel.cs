@@ -58,7 +58,7 @@ public sealed class SecondLevel : Level
         }
 
         this.Pickups.Add(new Bonus(this.World, new Vector2(250, 475), new Vector2(50, 50), 10));
-        // The sign's dialogue is added after the branch because every stage creates a Signpost.
+        // The sign's dialogue is added after the branch because every stage creates a Sign.
         this.Sign.AddChild(new Dialogue(150, Localizer.GetString(159084140)));
         this.Player.AddTrigger(this.Sign);
         this.Player.AddHazard(this.Curtain);

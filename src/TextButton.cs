@@ -22,7 +22,7 @@ using Microsoft.Xna.Framework.Graphics;
 						// runs.
 						Vector2 size = Font().MeasureString(this.text);
 						Bounds(new Rectangle(position.X, position.Y, (int)size.X, (int)size.Y));
-						TextPosition(new Vector2((float)Bounds().X, (float)Bounds().Y));
+						TextPosition(new Vector2(Bounds().X, Bounds().Y));
 		}
 		#endregion
 
@@ -31,7 +31,7 @@ using Microsoft.Xna.Framework.Graphics;
 		{
 						Vector2 size = Font().MeasureString(text);
 						Bounds(new Rectangle(position.X, position.Y, (int)size.X, (int)size.Y));
-						TextPosition(new Vector2((float)Bounds().X, (float)Bounds().Y));
+						TextPosition(new Vector2(Bounds().X, Bounds().Y));
 		}
 
 		public override void SetCenteredY(int y)

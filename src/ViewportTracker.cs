@@ -6,12 +6,12 @@ using Microsoft.Xna.Framework;
 public sealed class ViewportTracker : Lever
 {
     /// <summary>
-    /// The original wCamLocation
+    /// The original location: bounds plus the window location
     /// </summary>
     private Vector2 originalLocation;
 
     /// <summary>
-    /// The previous wCamLocation
+    /// The previous window location
     /// </summary>
     private Point previousCamLocation;
 
